@@ -1,0 +1,317 @@
+using UnityEngine;
+
+/// <summary>
+/// Moves one cube along a four-point path when the shared static Goal_flag is 1 or 2; which_cube
+/// picks the original path or its mirror in X.
+/// </summary>
+public class GoalEffect : MonoBehaviour
+{
+    /// <summary>
+    /// Static, so every GoalEffect in the scene shares it, and whatever value Photon receives
+    /// reaches all of them at once.
+    /// </summary>
+    public static int Goal_flag;
+    public int which_cube;
+
+    Rigidbody rb;
+    Renderer colors;
+    Transform Pos;
+
+    public float[] Road_X;
+    public float[] Road_Y;
+
+    public float Road_Z;
+
+    public float sep;
+
+    Vector3 pos;
+    Vector3 vel;
+
+    float x = 0;
+    float y = 0;
+    float dx;
+    float dy;
+
+    int j = 0;
+    float tmp;
+
+    bool pos_Sign = false;
+
+    void Start()
+    {
+        rb = transform.GetComponent<Rigidbody>();
+        colors = GetComponent<Renderer>();
+        Pos = GetComponent<Transform>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        pos = Pos.position;
+
+        if (Goal_flag == 1)
+        {
+            if (which_cube == 0)
+            {
+                if (pos_Sign == false)
+                {
+                    // Runs once per goal, because pos_Sign stays true until Goal_flag goes back to
+                    // something other than 1 or 2.
+                    Pos.position = new Vector3(Road_X[0], Road_Y[0], Road_Z);
+
+                    pos_Sign = true;
+                }
+
+                Positioning();
+            }
+            else
+            {
+                if (pos_Sign == false)
+                {
+                    // Negates the inspector arrays in place, so the path is mirrored. Every later
+                    // goal on this cube negates them again, which flips the path back each time.
+                    for (j = 0; j < Road_X.Length; j++)
+                    {
+                        Road_X[j] *= -1;
+
+                        Debug.Log("Road[X]_" + j + "==" + Road_X[j]);
+                    }
+
+                    Pos.position = new Vector3(Road_X[0], Road_Y[0], Road_Z);
+
+                    pos_Sign = true;
+                }
+
+                Positioning();
+            }
+        }
+        else if(Goal_flag == 2)
+        {
+            if (which_cube == 0)
+            {
+                if (pos_Sign == false)
+                {
+
+                    // Reverses both arrays in place so the path runs from its end to its start.
+                    // Like the mirroring, this lasts into later goals, so the direction
+                    // alternates.
+                    for (j = 0; j < Road_X.Length/2; j++)
+                    {
+                        tmp = Road_X[j];
+                        Road_X[j] = Road_X[Road_X.Length - 1 - j];
+                        Road_X[Road_X.Length - 1 - j] = tmp;
+
+                        tmp = Road_Y[j];
+                        Road_Y[j] = Road_Y[Road_Y.Length - 1 - j];
+                        Road_Y[Road_Y.Length - 1 - j] = tmp;
+
+                        Debug.Log("Road[X]_" + j + "==" + Road_X[j]);
+                        Debug.Log("Road[X]_" + (Road_X.Length - 1 - j) + "==" + Road_X[Road_X.Length - 1 - j]);
+                        Debug.Log("Road[Y]_" + j + "==" + Road_Y[j]);
+                        Debug.Log("Road[Y]_" + (Road_Y.Length - 1 - j) + "==" + Road_Y[Road_Y.Length - 1 - j]);
+
+                    }
+
+                    Pos.position = new Vector3(Road_X[0], Road_Y[0], Road_Z);
+
+                    pos_Sign = true;
+                }
+
+                Positioning2();
+            }
+            else
+            {
+                if (pos_Sign == false)
+                {
+
+                    for (j = 0; j < Road_X.Length / 2; j++)
+                    {
+                        Debug.Log("y------------" + j);
+
+                        tmp = Road_X[j];
+                        // Swaps the ends and negates them together, so the path is reversed and
+                        // mirrored in one pass; when the length is odd, the middle element keeps
+                        // its sign.
+                        Road_X[j] = Road_X[Road_X.Length - 1 - j]*-1;
+                        Road_X[Road_X.Length - 1 - j] = tmp*-1;
+
+                        tmp = Road_Y[j];
+                        Road_Y[j] = Road_Y[Road_Y.Length - 1 - j];
+                        Road_Y[Road_Y.Length - 1 - j] = tmp;
+
+                        Debug.Log("Road[X]_" + j + "==" + Road_X[j]);
+                        Debug.Log("Road[X]_" + (Road_X.Length - 1 - j) + "==" + Road_X[Road_X.Length - 1 - j]);
+                        Debug.Log("Road[Y]_" + j + "==" + Road_Y[j]);
+                        Debug.Log("Road[Y]_" + (Road_Y.Length - 1 - j) + "==" + Road_Y[Road_Y.Length - 1 - j]);
+
+                    }
+
+                    Pos.position = new Vector3(Road_X[0], Road_Y[0], Road_Z);
+
+                    pos_Sign = true;
+                }
+
+                Positioning2();
+            }
+        }
+        else
+        {
+
+            // Clears pos_Sign so the next goal places the cube again and transforms its path
+            // again.
+            pos_Sign = false;
+        }
+    }
+
+    /// <summary>
+    /// Each branch tests the current position against a path corner; the tests that use == on Y and
+    /// X only pass if an earlier step snapped the value to exactly that corner.
+    /// </summary>
+    void Positioning()
+    {
+        Debug.Log("Positioning");
+
+        if (pos.x < Road_X[1] && pos.y == Road_Y[1])
+        {
+            x = Road_X[1] - Road_X[0];
+            // Speed is distance / sep per second: from 0 to 90 with sep 30 gives 3 units/s.
+            dx = x / sep;
+            vel = new Vector3(dx, 0, 0);
+
+            // This never runs, because the branch is only entered while pos.x is below Road_X[1].
+            if (pos.x > Road_X[1])
+            {
+                vel = new Vector3(0, 0, 0);
+                pos.x = Road_X[1];
+                Pos.position = pos;
+            }
+        }
+        else if (pos.x == Road_X[2] && pos.y < Road_Y[2])
+        {
+            y = Road_Y[2] - Road_Y[1];
+            dy = y / sep;
+            vel = new Vector3(0, dy, 0);
+
+            if (pos.y > Road_Y[2])
+            {
+                vel = new Vector3(0, 0, 0);
+                pos.y = Road_Y[2];
+                Pos.position = pos;
+            }
+        }
+        else if (pos.x > Road_X[3] || pos.x < Road_X[3])
+        {
+            if (pos.y == Road_Y[3])
+            {
+                x = Road_X[3] - Road_X[2];
+                dx = x / sep;
+                vel = new Vector3(dx, 0, 0);
+
+                if (pos.x < Road_X[3] && which_cube == 0)
+                {
+                    vel = new Vector3(0, 0, 0);
+                    pos.x = Road_X[3];
+                    Pos.position = pos;
+
+                    // Clearing the shared flag ends the goal for every cube, and through Photon
+                    // for other clients too.
+                    Invoke("flagreset", 0.5f);
+                }
+                else if(pos.x > Road_X[3] && which_cube != 0)
+                {
+                    vel = new Vector3(0, 0, 0);
+                    pos.x = Road_X[3];
+                    Pos.position = pos;
+
+                    Invoke("flagreset", 0.5f);
+                }
+                
+            }
+        }
+
+        // vel is a field, so when no branch matches, the cube keeps the velocity from the last
+        // frame.
+        rb.velocity = vel;
+    }
+
+    void Positioning2()
+    {
+        Debug.Log("Positioning2");
+        if (pos.x > Road_X[1] && pos.y == Road_Y[1])
+        {
+            x = Road_X[1] - Road_X[0];
+            dx = x / sep;
+            vel = new Vector3(dx, 0, 0);
+
+            if (pos.x > Road_X[1])
+            {
+                vel = new Vector3(0, 0, 0);
+                pos.x = Road_X[1];
+                Pos.position = pos;
+            }
+        }
+        else if (pos.x == Road_X[2] && pos.y < Road_Y[2])
+        {
+            y = Road_Y[2] - Road_Y[1];
+            dy = y / sep;
+            vel = new Vector3(0, dy, 0);
+
+            if (pos.y > Road_Y[2])
+            {
+                vel = new Vector3(0, 0, 0);
+                pos.y = Road_Y[2];
+                Pos.position = pos;
+            }
+        }
+        else if (pos.x < Road_X[3] || pos.x > Road_X[3])
+        {
+            if (pos.y == Road_Y[3])
+            {
+                x = Road_X[3] - Road_X[2];
+                dx = x / sep;
+                vel = new Vector3(dx, 0, 0);
+
+                if (pos.x < Road_X[3] && which_cube == 0)
+                {
+                    vel = new Vector3(0, 0, 0);
+                    pos.x = Road_X[3];
+                    Pos.position = pos;
+
+                    Invoke("flagreset", 0.5f);
+                }
+                else if (pos.x > Road_X[3] && which_cube != 0)
+                {
+                    vel = new Vector3(0, 0, 0);
+                    pos.x = Road_X[3];
+                    Pos.position = pos;
+
+                    Invoke("flagreset", 0.5f);
+                }
+            }
+        }
+
+        rb.velocity = vel;
+    }
+
+    /// <summary>
+    /// Only sends or receives data if this component is observed by a PhotonView; the owner writes
+    /// and all other clients take its value.
+    /// </summary>
+    void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
+    {
+        if (stream.isWriting == true)
+        {
+            stream.SendNext(Goal_flag);
+        }
+        else
+        {
+
+            Goal_flag = (int)stream.ReceiveNext();
+        }
+    }
+
+    void flagreset()
+    {
+        Goal_flag = 0;
+    }
+}
