@@ -263,6 +263,7 @@ public class GameManager_Local : MonoBehaviour
     public int pt_g { get; set; }               // guest側パドルタイプ機能オブジェクトの管理番号
     public int ps_g { get; set; }               // guest側パドルサイズ機能オブジェクトの管理番号
     public int cs_g { get; set; }               // guest側CPU強さ機能オブジェクトの管理番号
+    public static class PointType_Remote { public const int modeTwo = 1; }   // パドルタイプの番号（0:パドル, 1:バー）
 
     private bool mastersetting_flag;            // host側guest側を切り替えるフラグ
 

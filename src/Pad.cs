@@ -121,6 +121,14 @@ public class Pad : MonoBehaviour
     //パックの速度変化
     public void ObjectVelocityChange(bool up)
     {
+        if(up)
+        {
+            GetComponent<Rigidbody>().velocity *= 1.5f;
+        }
+        else
+        {
+            GetComponent<Rigidbody>().velocity /= 1.5f;
+        }
     }
 
     private void OnCollisionEnter(Collision collision)

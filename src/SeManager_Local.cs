@@ -26,4 +26,9 @@ public class SeManager_Local : MonoBehaviour
         _as.PlayOneShot(_ac[clip_number]);
     }
 
+    public static void PlayOneShot(int clip_number)
+    {
+        PlayOneShot(clip_number, 1.0f);
+    }
+
 }

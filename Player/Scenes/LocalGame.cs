@@ -1,0 +1,324 @@
+// The local_Game scene: a match against the computer (settings panel, field, goals, camera, HUD, result,
+// heat map) and the prefabs GameManager_Local instantiates (rackets, computer rackets, puck, guide, marker).
+// Field: walls' inner faces at x ±2.675 and z ±1.545, top of the field at y 0.05, rackets at z ∓1.17.
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+static partial class Scenes
+{
+    static GameObject roundRacket, barRacket, roundCpu, barCpu, puck, guide, pushMarker;
+    static Material fieldMat, floorMat, goalLineMat, myRacketMat, enemyRacketMat;
+
+    static partial void LocalGameScene()
+    {
+        LocalPrefabs();
+        var gm = Kit.Obj("GameManager").AddComponent<GameManager_Local>();
+
+        // Camera rig: the centre object holds the camera 6.5 above, looking down (host view).
+        var center = Kit.Obj("CameraCenter");
+        center.transform.position = new Vector3(0, 2.1f, 0.25f);
+        var cam = MainCamera(center.transform);
+        cam.transform.localPosition = new Vector3(0, 6.5f, 0);
+        cam.transform.localEulerAngles = new Vector3(90, 0, 0);
+        cam.AddComponent<Camera_Rotated_Around>().Center_object = center;
+
+        // Field, floor (F recolours it), walls, goals, goal lines and out zones.
+        var field = Box("Field", null, Vector3.zero, new Vector3(2.675f, 0.05f, 1.545f), null, false, fieldMat);
+        Box("Floor", null, new Vector3(0, -0.1f, 0), new Vector3(7, 0.1f, 5), null, false, floorMat);
+        Box("LeftWall", null, new Vector3(-2.875f, 0.1f, 0), new Vector3(0.4f, 0.3f, 3.6f), "SideWall", true, null);
+        Box("RightWall", null, new Vector3(2.875f, 0.1f, 0), new Vector3(0.4f, 0.3f, 3.6f), "SideWall", true, null);
+        GameObject[] my = Goal("MyGoal", -1), enemy = Goal("EnemyGoal", 1);
+        var myLine = Box("MyGoalLine", null, new Vector3(0, 0.05f, -1.545f), new Vector3(0.5325f, 0.005f, 1f), null, false, goalLineMat);
+        var enemyLine = Box("EnemyGoalLine", null, new Vector3(0, 0.05f, 1.545f), new Vector3(0.5325f, 0.005f, 1f), null, false, goalLineMat);
+        var myOut = Box("MyOutZone", null, new Vector3(0, 0.1f, -1.6f), new Vector3(1.58f, 0.15f, 0.1f), null, true, Kit.Mat("OutZone"));
+        Kit.Set(myOut.AddComponent<OutZone_Local>(), "Master_flag", true);
+        var enemyOut = Box("EnemyOutZone", null, new Vector3(0, 0.1f, 1.6f), new Vector3(1.58f, 0.15f, 0.1f), null, true, Kit.Mat("OutZone"));
+        enemyOut.AddComponent<OutZone_Local>();
+        var ghost = Box("Ghost_Pad", null, new Vector3(0, 0.1f, -1.245f), new Vector3(0.3f, 0.05f, 0.3f), null, false, Kit.Mat("Ghost"));
+        ghost.GetComponent<MeshRenderer>().enabled = false;
+        Transform myPoint = Kit.Obj("MyGoalPoint").transform, enemyPoint = Kit.Obj("EnemyGoalPoint").transform;
+        myPoint.position = new Vector3(0, 0.1f, -1.6f); myPoint.localScale = new Vector3(1.6f, 1, 0.25f);
+        enemyPoint.position = new Vector3(0, 0.1f, 1.6f); enemyPoint.localScale = new Vector3(1.6f, 1, 0.25f);
+        Transform rightPoint = Kit.Obj("GoalEffectRight").transform, leftPoint = Kit.Obj("GoalEffectLeft").transform;
+        rightPoint.position = new Vector3(2.5f, 0, 0); leftPoint.position = new Vector3(-2.5f, 0, 0);
+
+        // Sounds and effects.
+        var audio = Kit.Obj("Audio").transform;
+        var bgm = Src("GameBGM", audio, "game_bgm");
+        bgm.gameObject.AddComponent<SetBGM>();
+        var select = Src("Select", audio, "select");
+        var se = Kit.Obj("SeManager", audio).AddComponent<SeManager_Local>();
+        Kit.Set(se, "audiosource", se.gameObject.AddComponent<AudioSource>());
+        Kit.Set(se, "audioclips", new[] { Kit.Clip("hit"), Kit.Clip("wall"), Kit.Clip("goal") });
+        var effects = Kit.Obj("Effects").transform;
+
+        // HUD: names, scores, rules, count-down, in-game buttons.
+        var canvas = Kit.Canvas("Canvas").transform;
+        var hud = Kit.UI("HUD", canvas, 0, 0, Screen.width, Screen.height).transform;
+        var cm = Kit.Obj("CanvasManager").AddComponent<CanvasManager_Local>();
+        var youScore = Kit.Tmp("YouScore", hud, "", -300, 480);
+        var cpuScore = Kit.Tmp("ComputerScore", hud, "", 300, 480);
+        Kit.Set(cm, "host_name_tmp", Kit.Tmp("YouName", hud, "", -300, 520));
+        Kit.Set(cm, "guest_name_tmp", Kit.Tmp("ComputerName", hud, "", 300, 520));
+        Kit.Set(cm, "host_score_tmp", youScore);
+        Kit.Set(cm, "guest_score_tmp", cpuScore);
+        Kit.Set(cm, "room_tmp", Kit.Tmp("Room", hud, "", 0, 520));
+        Kit.Set(cm, "anim_master", youScore.gameObject.AddComponent<Animator>());
+        Kit.Set(cm, "anim_guest", cpuScore.gameObject.AddComponent<Animator>());
+        var goalText = Kit.Tmp("Goal", hud, "GOAL", 0, 100).gameObject;
+        goalText.SetActive(false);
+        var predictionButton = Kit.Btn("PredictionLine", hud, "Line", 860, 0);
+        var muteButton = Kit.Btn("Mute", hud, null, 860, -60);
+        Kit.Btn("GazeButton", hud, "Gaze", 860, -120).gameObject.tag = "exe_awake";
+
+        // Result canvas (off until game set) and the two heat-map canvases.
+        var result = Kit.Canvas("ResultCanvas");
+        result.GetComponent<Canvas>().enabled = false;
+        var winlose = Kit.Tmp("Result", result.transform, "", 0, 0);
+        var hm = Kit.Canvas("HeatMapCanvas");
+        hm.AddComponent<Image>();
+        var line = Kit.Canvas("LineCanvas");
+        line.AddComponent<Image>();
+
+        // GameManager_Local's inspector.
+        Kit.Set(gm, "centerGameObj", center);
+        Kit.Set(gm, "field_meshRender", field.GetComponent<MeshRenderer>());
+        Kit.Set(gm, "CountDownText", Kit.Tmp("CountDown", hud, "", 0, 0));
+        Kit.Set(gm, "countdown_audio", Src("CountDown", audio, "countdown"));
+        Kit.Set(gm, "cm_l", cm);
+        Kit.Set(gm, "pad_local", puck);
+        Kit.Set(gm, "pad_pushposition", pushMarker);
+        Kit.Set(gm, "gamebgm", bgm);
+        Kit.Set(gm, "airhockypad_master", roundRacket);
+        Kit.Set(gm, "airhockypad_guest", roundCpu);
+        Kit.Set(gm, "bar_master", barRacket);
+        Kit.Set(gm, "bar_guest", barCpu);
+        Kit.Set(gm, "guide", guide);
+        Kit.Set(gm, "gameset_canvas", result.GetComponent<Canvas>());
+        Kit.Set(gm, "winlose_tmp", winlose);
+        Kit.Set(gm, "kamifubuki_particlesystem", Fx("Kamifubuki", effects));
+        Kit.Set(gm, "winbgm", Src("WinBGM", audio, "win"));
+        Kit.Set(gm, "losebgm", Src("LoseBGM", audio, "lose"));
+        Kit.Set(gm, "goaleffect_tmp", goalText);
+        Kit.Set(gm, "right_goaleffectcube", EffectCube("GoalEffectCubeRight", effects));
+        Kit.Set(gm, "left_goaleffectcube", EffectCube("GoalEffectCubeLeft", effects));
+        Kit.Set(gm, "goaleffect_audio", Src("GoalEffectSE", audio, "goal_effect"));
+        Kit.Set(gm, "goal_audio", Src("GoalSE", audio, "goal"));
+        Kit.Set(gm, "goalLineMat", goalLineMat);
+        Kit.Set(gm, "padinstance_particle", Fx("PadInstance", effects));
+        Kit.Set(gm, "padinstance_audio", Src("PadInstanceSE", audio, "pad_instance"));
+        Kit.Set(gm, "battlefild_objects_daikei", field);
+        Kit.Set(gm, "selectSE", select);
+        Kit.Set(gm, "packFast_Btn", Kit.Btn("Faster", hud, "Faster", -860, 120));
+        Kit.Set(gm, "packSlow_Btn", Kit.Btn("Slower", hud, "Slower", -860, 60));
+        Kit.Set(gm, "packStreach_Btn", Kit.Btn("GoalSize", hud, "Goal size", -860, 0));
+        Kit.Set(gm, "packReset_Btn", Kit.Btn("ResetPuck", hud, "Reset", -860, -60));
+        Kit.Set(gm, "cameraPos_Btn", Kit.Btn("CameraView", hud, "Camera", -860, -120));
+        Kit.Set(gm, "_myGoal_Obj", my[0]);
+        Kit.Set(gm, "_myBottomLeftBar", my[1]);
+        Kit.Set(gm, "_myBottomRightBar", my[2]);
+        Kit.Set(gm, "_enemyGoal_Obj", enemy[0]);
+        Kit.Set(gm, "_enemyBottomLeftBar", enemy[2]);   // the computer's left is the player's right
+        Kit.Set(gm, "_enemyBottomRightBar", enemy[1]);
+        Kit.Set(gm, "_myGoalLine_Obj", myLine);
+        Kit.Set(gm, "_enemyGoalLine_Obj", enemyLine);
+        Kit.Set(gm, "_myOutZone", myOut);
+        Kit.Set(gm, "_enemyOutZone", enemyOut);
+        Kit.Set(gm, "gameMatchPointUI_Text", Kit.Tmp("MatchPoint", hud, "", 0, 480));
+        Kit.Set(gm, "gameMatchTimeUI_Text", Kit.Tmp("Time", hud, "", 0, 440));
+        Kit.Set(gm, "goal_Kamihubuki_ParticleSystem", new[] { Fx("GoalConfettiLeft", effects), Fx("GoalConfettiRight", effects) });
+        Kit.Set(gm, "r_t", rightPoint);
+        Kit.Set(gm, "l_t", leftPoint);
+        Kit.Set(gm, "e_t", enemyPoint);
+        Kit.Set(gm, "m_t", myPoint);
+        SettingPanel(gm, canvas);
+
+        // Keys, colours, goal scaling, prediction line, mute, gaze record.
+        var colors = Kit.Obj("ColorManager").AddComponent<ColorManager>();
+        Kit.Set(colors, "battlefloor", floorMat);
+        Kit.Set(colors, "myracket", myRacketMat);
+        Kit.Set(colors, "enemyracket", enemyRacketMat);
+        var keys = Kit.Obj("KeyManager").AddComponent<KeyManager_Local>();
+        Kit.Set(keys, "cameras", cam.GetComponent<Camera>());
+        Kit.Set(keys, "centerobject", center);
+        Kit.Set(keys, "CM", colors);
+        Kit.Set(keys, "GML", gm);
+        var scale = Kit.Obj("GoalScale").AddComponent<GoalScallChenge_Local>();
+        Kit.Set(scale, "MyGoalCenterBar", my[0]);
+        Kit.Set(scale, "MyOutZone", myOut);
+        Kit.Set(scale, "MyBottomLeftBar", my[1]);
+        Kit.Set(scale, "MyBottomRightBar", my[2]);
+        Kit.Set(scale, "EnemyGoalCenterBar", enemy[0]);
+        Kit.Set(scale, "EnemyOutZone", enemyOut);
+        Kit.Set(scale, "EnemyLeftBottomBar", enemy[1]);
+        Kit.Set(scale, "EnemyBottomRightBar", enemy[2]);
+        var prediction = Kit.Obj("PredictionLine").AddComponent<LocalPredictionLine_DomainService>();
+        Kit.Set(prediction, "buttonImage", predictionButton.GetComponent<Image>());
+        predictionButton.onClick.AddListener(prediction.Swich_IsDisplay);
+        var mute = Kit.Obj("MuteManager").AddComponent<BGM_SE_MuteManagement>();
+        Kit.Set(mute, "selectSE", select);
+        Kit.Set(mute, "muteState_Button", muteButton);
+        Kit.Set(mute, "muteState_Sprite", Kit.Sprs("Mute", 2));
+        var gaze = Kit.Obj("GazeView").AddComponent<GazeView_Local>();
+        Kit.Set(gaze, "hm_canvas", hm);
+        Kit.Set(gaze, "line_canvas", line);
+    }
+
+    /// <summary>The settings panel: rules, puck count, 3D motion, and the paddle options of each side.</summary>
+    static void SettingPanel(GameManager_Local gm, Transform canvas)
+    {
+        var p = Kit.UI("Settings", canvas, 0, 0, 1200, 800).transform;
+        p.gameObject.AddComponent<Image>();
+        Kit.Set(gm, "gamesettingpanel", p.gameObject);
+        Kit.Set(gm, "gameMatchPoint_btn", new[] { Kit.Btn("PointDown", p, "-", -100, 340), Kit.Btn("PointUp", p, "+", 100, 340) });
+        Kit.Set(gm, "gameMatchPoint_Text", Kit.Tmp("Point", p, "", 0, 340));
+        Kit.Set(gm, "gameMatchTime_btn", new[] { Kit.Btn("TimeDown", p, "-", -100, 280), Kit.Btn("TimeUp", p, "+", 100, 280) });
+        Kit.Set(gm, "gameMatchTime_Text", Kit.Tmp("Time", p, "", 0, 280));
+        Kit.Set(gm, "numOfPack_btn", new[] { Kit.Btn("OnePuck", p, "1 puck", -100, 220), Kit.Btn("TwoPucks", p, "2 pucks", 100, 220) });
+        Kit.Set(gm, "dimensionalMotion_btn", new[] { Kit.Btn("Motion2D", p, "2D", -100, 160), Kit.Btn("Motion3D", p, "3D", 100, 160) });
+        Kit.Btn("YouTab", p, "You", -100, 100, () => gm.ChangeSettingCharactor(true));
+        Kit.Btn("ComputerTab", p, "Computer", 100, 100, () => gm.ChangeSettingCharactor(false));
+        Kit.Set(gm, "tmp", new[] { Kit.Tmp("EditingYou", p, "Setting: You", 0, 60), Kit.Tmp("EditingComputer", p, "Setting: Computer", 0, 60) });
+        Kit.Set(gm, "paddlecontrol_images", Row(p, 0, new[] { "Mouse", "Step", "Sweep" }, i => gm.ChangeParameter_Control(i), false));
+        Kit.Set(gm, "paddletype_images", Row(p, -60, new[] { "Round", "Bar" }, i => gm.ChangeParameter_Type(i), true));
+        Kit.Set(gm, "paddlesize_images", Row(p, -120, new[] { "Small", "Normal", "Large" }, i => gm.ChangeParameter_Size(i), true));
+        Kit.Set(gm, "cpustrong_images", Row(p, -180, new[] { "Weak", "Average", "Strong" }, i => gm.ChangeParameter_Strong(i), false));
+        Kit.Btn("OK", p, "OK", 0, -300, gm.Ok_Button);
+    }
+
+    /// <summary>
+    /// A row of option buttons calling handler(index). With marks, each button holds a "You" and a
+    /// "Computer" image and the array lists all "You" images, then all "Computer" ones (as the
+    /// handlers index them); otherwise the buttons' own images.
+    /// </summary>
+    static Image[] Row(Transform p, float y, string[] labels, System.Action<int> handler, bool marks)
+    {
+        int n = labels.Length;
+        var images = new Image[marks ? 2 * n : n];
+        for (int i = 0; i < n; i++)
+        {
+            int k = i;
+            var b = Kit.Btn(labels[i], p, labels[i], (i - (n - 1) / 2f) * 200, y, () => handler(k));
+            if (!marks) { images[i] = b.GetComponent<Image>(); continue; }
+            images[i] = Kit.Img("You", b.transform, -60, 0);
+            images[n + i] = Kit.Img("Computer", b.transform, 60, 0);
+        }
+        return images;
+    }
+
+    /// <summary>One end of the table at side -1 (the player's) or 1: goal centre bar and two bottom bars (walls).</summary>
+    static GameObject[] Goal(string name, int side)
+    {
+        var g = Kit.Obj(name);
+        g.transform.position = new Vector3(0, 0.1f, side * 1.665f);
+        g.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
+        var center = Box("CenterBar", g.transform, Vector3.zero, new Vector3(160, 5, 36), null, false, null);
+        var left = Box("LeftBar", g.transform, new Vector3(-180, 0, 0), new Vector3(200, 10, 24), "Wall", true, null);
+        var right = Box("RightBar", g.transform, new Vector3(180, 0, 0), new Vector3(200, 10, 24), "Wall", true, null);
+        return new[] { center, left, right };
+    }
+
+    /// <summary>A box shaped object (local position and scale), with a renderer and optionally a box collider.</summary>
+    static GameObject Box(string name, Transform parent, Vector3 pos, Vector3 scale, string tag, bool collider, Material mat)
+    {
+        var go = Kit.Obj(name, parent, tag);
+        go.transform.localPosition = pos;
+        go.transform.localScale = scale;
+        go.AddComponent<MeshRenderer>().material = mat ?? Kit.Mat(name);
+        if (collider) go.AddComponent<BoxCollider>();
+        return go;
+    }
+
+    static AudioSource Src(string name, Transform parent, string clip)
+    {
+        var a = Kit.Obj(name, parent).AddComponent<AudioSource>();
+        a.clip = Kit.Clip(clip);
+        return a;
+    }
+
+    static ParticleSystem Fx(string name, Transform parent)
+    {
+        var p = Kit.Obj(name, parent).AddComponent<ParticleSystem>();
+        p.startLifetime = 2f;
+        return p;
+    }
+
+    static GameObject EffectCube(string name, Transform parent)
+    {
+        var go = Kit.Obj(name, parent);
+        go.transform.position = new Vector3(0, 0, 100);
+        go.AddComponent<ParticleSystem>();
+        go.AddComponent<TrailRenderer>().enabled = false;
+        return go;
+    }
+
+    /// <summary>The prefabs and shared materials, made once and kept across loads of the scene.</summary>
+    static void LocalPrefabs()
+    {
+        if (puck != null) return;
+        fieldMat = Kit.Mat("Field");
+        floorMat = Kit.Mat("BattleFloor");
+        goalLineMat = Kit.Mat("GoalLine");
+        myRacketMat = Kit.Mat("MyRacket");
+        enemyRacketMat = Kit.Mat("EnemyRacket");
+        roundRacket = Racket("Racket_Round", "MyRacket", new Vector3(0.5f, 0.5f, 0.1f), myRacketMat, false);
+        barRacket = Racket("Racket_Bar", "MyRacket", new Vector3(0.8f, 0.15f, 0.1f), myRacketMat, false);
+        roundCpu = Racket("CPURacket_Round", "EnemyRacket", new Vector3(0.5f, 0.5f, 0.1f), enemyRacketMat, true);
+        barCpu = Racket("CPURacket_Bar", "EnemyRacket", new Vector3(0.8f, 0.15f, 0.1f), enemyRacketMat, true);
+
+        var star = Kit.Obj("StarParticle");
+        star.AddComponent<ParticleSystem>();
+        star.AddComponent<SelfDestroyScript>();
+        Kit.Prefab(star);
+
+        // The puck: a flat disc turned like the rackets (local z is up), sliding on the table.
+        puck = Kit.Obj("Pad", null, "Pad");
+        puck.layer = 8;
+        puck.transform.rotation = Quaternion.Euler(-90, 0, 0);
+        puck.transform.localScale = new Vector3(0.3f, 0.3f, 0.05f);
+        var mr = puck.AddComponent<MeshRenderer>();
+        mr.materials = new[] { Kit.Mat("PadTop"), Kit.Mat("PadSide") };
+        puck.AddComponent<BoxCollider>();
+        var rb = puck.AddComponent<Rigidbody>();
+        rb.useGravity = false;
+        rb.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotation;
+        var pad = puck.AddComponent<Pad_Local>();
+        Kit.Set(pad, "starParticle", star.GetComponent<ParticleSystem>());
+        Kit.Set(pad, "mr", mr);
+        Kit.Set(pad, "rb", rb);
+        puck.AddComponent<Painter_PredictionLine>();
+        puck.AddComponent<GhostPadDisplayer>();
+        puck.AddComponent<LineRenderer>();
+        Kit.Prefab(puck);
+
+        guide = Kit.Obj("Guide");
+        guide.AddComponent<GuideParent_Local>();
+        var guideLine = Kit.Obj("Line", guide.transform);
+        guideLine.transform.localScale = new Vector3(0.02f, 1, 0.01f);
+        guideLine.AddComponent<MeshRenderer>().material = Kit.Mat("Guide");
+        Kit.Prefab(guide);
+
+        pushMarker = Kit.Obj("PushPosition");
+        pushMarker.AddComponent<MeshRenderer>().material = Kit.Mat("PushPosition");
+        Kit.Prefab(pushMarker);
+    }
+
+    /// <summary>A racket prefab turned so local z is up (its lossyScale.z is its height, x its width).</summary>
+    static GameObject Racket(string name, string tag, Vector3 scale, Material mat, bool cpu)
+    {
+        var r = Kit.Obj(name, null, tag);
+        r.layer = 9;
+        r.transform.rotation = Quaternion.Euler(-90, 0, 0);
+        r.transform.localScale = scale;
+        r.AddComponent<MeshRenderer>().material = mat;
+        r.AddComponent<BoxCollider>();
+        if (cpu)
+        {
+            var zone = Kit.Obj("SearchZone", r.transform);
+            Kit.Set(r.AddComponent<CPUPlaying_Local>(), "serchzone", zone);
+        }
+        else r.AddComponent<Racket_Local>();
+        return Kit.Prefab(r);
+    }
+}
