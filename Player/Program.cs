@@ -75,7 +75,7 @@ static class Program
         string rest = line.Substring(w[0].Length).Trim();
         switch (w[0])
         {
-            case "wait": Host.Wait(F(w[1])); break;
+            case "wait": Host.WaitForWebRequests(10); Host.Wait(F(w[1])); break;
             case "key": var k = Key(w[1]); Host.SetKey(k, true); Host.Frame(); Host.SetKey(k, false); Host.Frame(); break;
             case "hold": k = Key(w[1]); Host.SetKey(k, true); Host.Wait(F(w[2])); Host.SetKey(k, false); Host.Frame(); break;
             case "mouse": Host.SetMousePosition(new Vector3(F(w[1]), F(w[2]), 0)); break;
@@ -121,6 +121,7 @@ static class Program
     {
         var t = go.transform;
         Console.WriteLine($"{Host.PathOf(go)} active={go.activeSelf} inHierarchy={go.activeInHierarchy} tag={go.tag} position={t.position} localPosition={t.localPosition} euler={t.eulerAngles} scale={t.localScale}");
+        if (go.name == "PhotonMono") Console.WriteLine($"  PhotonNetwork connected={PhotonNetwork.connected} room={PhotonNetwork.room?.Name ?? "none"} players={PhotonNetwork.playerList.Length} master={PhotonNetwork.isMasterClient} playerName={PhotonNetwork.playerName}");
         foreach (var c in go.GetComponents<Component>())
         {
             string s = c.GetType().Name;
@@ -137,7 +138,7 @@ static class Program
                 case AudioSource a: s += $" clip={(a.clip == null ? "none" : a.clip.name)} playing={a.isPlaying} volume={a.volume}"; break;
                 case Rigidbody rb: s += " velocity=" + rb.velocity; break;
                 case LineRenderer l: s += " points=" + l.positionCount; break;
-                case Renderer rd: s += " color=" + rd.material.color; break;
+                case Renderer rd: s += " color=" + (rd.sharedMaterial == null ? "none" : rd.sharedMaterial.color.ToString()); break;
             }
             Console.WriteLine("  " + s);
         }
@@ -147,10 +148,10 @@ static class Program
     {
         switch (w[1])
         {
-            case "room": PhotonPeers.CreateRoom(w[2], w[3]); break;
+            case "room": Kit.PeerRoom(w[2], w.Skip(3).ToArray()); break;
             case "join": PhotonPeers.Join(w[2]); break;
             case "leave": PhotonPeers.Leave(w[2]); break;
-            case "set": PhotonPeers.SetRoomProperty(w[2], Value(w[3])); break;
+            case "set": PhotonPeers.SetRoomProperty(w[2], Value(w[3]), w.Length > 4 ? w[4] : null); break;
             case "rpc":
                 var view = Find(w[2]).GetComponent<PhotonView>();
                 PhotonPeers.Rpc(view, w[3], w.Skip(4).Select(Value).ToArray());

@@ -488,8 +488,8 @@ namespace UnityEngine
         static bool SerializableType(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (IsStandIn(t)) return (t.IsValueType || Plain(t)) && !typeof(Delegate).IsAssignableFrom(t);
             if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
+            if (IsStandIn(t)) return (t.IsValueType || Plain(t)) && !typeof(Delegate).IsAssignableFrom(t);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
             return t.IsSerializable && !t.IsAbstract && !t.IsInterface && !t.IsGenericType && Plain(t);
         }
