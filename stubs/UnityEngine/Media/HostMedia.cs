@@ -1,4 +1,7 @@
-// Stand-in's own host-facing API for the media part (not Unity's): placeholders for missing art.
+// Stand-in's own host-facing API for the media part (not Unity's): placeholders for missing art, waiting for web requests.
+using System.Diagnostics;
+using System.Threading;
+
 namespace UnityEngine
 {
     public static partial class Host
@@ -13,6 +16,23 @@ namespace UnityEngine
             Sprite sprite = Sprite.Create(tex, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
             sprite.name = name;
             return sprite;
+        }
+
+        /// <summary>WWW and UnityWebRequest fetches still running (they run in real time, frames may run faster).</summary>
+        public static int PendingWebRequests { get { lock (WebFetch.gate) return WebFetch.pending; } }
+
+        /// <summary>Blocks up to the given real seconds until no fetch is running; true when none is.</summary>
+        public static bool WaitForWebRequests(float seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            lock (WebFetch.gate)
+                while (WebFetch.pending > 0)
+                {
+                    int left = (int)(seconds * 1000) - (int)clock.ElapsedMilliseconds;
+                    if (left <= 0) return false;
+                    Monitor.Wait(WebFetch.gate, left);
+                }
+            return true;
         }
     }
 }

@@ -41,12 +41,11 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        private bool m_Enabled = true;
         private Material[] m_Materials = new Material[0];
         // Materials this renderer made as its own copies; those are not copied again.
         private readonly HashSet<Material> instances = new HashSet<Material>();
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool enabled { get; set; } = true;
 
         public Material sharedMaterial
         {

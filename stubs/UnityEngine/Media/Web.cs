@@ -3,12 +3,27 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
     internal static class WebFetch
     {
+        internal static readonly object gate = new object();
+        internal static int pending;
+
+        /// <summary>Runs work on a background task, counted in Host.PendingWebRequests until it ends.</summary>
+        public static Task Start(Action work)
+        {
+            lock (gate) pending++;
+            return Task.Run(() =>
+            {
+                try { work(); }
+                finally { lock (gate) { pending--; Monitor.PulseAll(gate); } }
+            });
+        }
+
         /// <summary>
         /// Stand-in's own setting for runs and tests: UNITY_STUB_URL_HOST (e.g. "http://127.0.0.1:8123") replaces
         /// the scheme and host[:port] of every http/https URL fetched.
@@ -114,7 +129,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            task = Task.Run(() => WebFetch.Fetch(url, out data, out long code, out err, out bool networkError));
+            task = WebFetch.Start(() => WebFetch.Fetch(url, out data, out long code, out err, out bool networkError));
         }
 
         public string url { get; }
@@ -144,26 +159,18 @@ namespace UnityEngine.Networking
         public string text => WebFetch.Text(data);
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest
     {
         private UnityWebRequestAsyncOperation operation;
 
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        private UnityWebRequest(string url) { this.url = url; }
 
-        public static UnityWebRequest Get(string uri)
-        {
-            return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandler() };
-        }
+        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri) { downloadHandler = new DownloadHandler() }; }
 
-        public string url { get; set; }
-        public string method { get; set; }
+        public string url { get; }
         public DownloadHandler downloadHandler { get; set; }
-        public bool isDone => operation != null && operation.isDone;
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
         public long responseCode { get; private set; }
@@ -173,8 +180,8 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its request cannot be changed");
-            var op = operation = new UnityWebRequestAsyncOperation { webRequest = this };
-            Task.Run(() =>
+            var op = operation = new UnityWebRequestAsyncOperation();
+            WebFetch.Start(() =>
             {
                 WebFetch.Fetch(url, out byte[] data, out long code, out string err, out bool networkError);
                 if (downloadHandler != null) downloadHandler.data = data;
