@@ -115,7 +115,7 @@ public class ColorPaletteManager : MonoBehaviour
             btnAudioSource.PlayOneShot(btnAudioSource.clip);
         });
         // Assumes the attention panel has a Button child; its click only hides the panel.
-        attentionPanelObj.GetComponentInChildren<Button>().onClick.AddListener(() =>
+        attentionPanelObj.GetComponentInChildren<Button>(true).onClick.AddListener(() =>
         {
             attentionPanelObj.SetActive(false);
             btnAudioSource.PlayOneShot(btnAudioSource.clip);

@@ -191,7 +191,7 @@ public class OptionManager : MonoBehaviour
             SelectSE.Play();
         });
         // Dialog buttons are taken in hierarchy order: the first only closes, the second resets.
-        Button[] dialogButtons = defalt_dialog_Panel.GetComponentsInChildren<Button>();
+        Button[] dialogButtons = defalt_dialog_Panel.GetComponentsInChildren<Button>(true);
         dialogButtons[0].onClick.AddListener(() =>
         {
             defalt_dialog_Panel.SetActive(false);

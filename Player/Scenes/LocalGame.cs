@@ -1,6 +1,7 @@
 // The local_Game scene: a match against the computer (settings panel, field, goals, camera, HUD, result,
 // heat map) and the prefabs GameManager_Local instantiates (rackets, computer rackets, puck, guide, marker).
-// Field: walls' inner faces at x ±2.675 and z ±1.545, top of the field at y 0.05, rackets at z ∓1.17.
+// Field: walls' inner faces at x ±2.675 and z ±1.545 (out zones 0.05 behind the goal mouths), top of the field at
+// y 0.05, rackets at z ∓1.17.
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -31,9 +32,9 @@ static partial class Scenes
         GameObject[] my = Goal("MyGoal", -1), enemy = Goal("EnemyGoal", 1);
         var myLine = Box("MyGoalLine", null, new Vector3(0, 0.05f, -1.545f), new Vector3(0.5325f, 0.005f, 1f), null, false, goalLineMat);
         var enemyLine = Box("EnemyGoalLine", null, new Vector3(0, 0.05f, 1.545f), new Vector3(0.5325f, 0.005f, 1f), null, false, goalLineMat);
-        var myOut = Box("MyOutZone", null, new Vector3(0, 0.1f, -1.6f), new Vector3(1.58f, 0.15f, 0.1f), null, true, Kit.Mat("OutZone"));
+        var myOut = Box("MyOutZone", null, new Vector3(0, 0.1f, -1.65f), new Vector3(1.58f, 0.15f, 0.1f), null, true, Kit.Mat("OutZone"));
         Kit.Set(myOut.AddComponent<OutZone_Local>(), "Master_flag", true);
-        var enemyOut = Box("EnemyOutZone", null, new Vector3(0, 0.1f, 1.6f), new Vector3(1.58f, 0.15f, 0.1f), null, true, Kit.Mat("OutZone"));
+        var enemyOut = Box("EnemyOutZone", null, new Vector3(0, 0.1f, 1.65f), new Vector3(1.58f, 0.15f, 0.1f), null, true, Kit.Mat("OutZone"));
         enemyOut.AddComponent<OutZone_Local>();
         var ghost = Box("Ghost_Pad", null, new Vector3(0, 0.1f, -1.245f), new Vector3(0.3f, 0.05f, 0.3f), null, false, Kit.Mat("Ghost"));
         ghost.GetComponent<MeshRenderer>().enabled = false;

@@ -272,7 +272,7 @@ public static class PhotonNetwork
         }
         if (room == null) return;
         foreach (var v in UnityEngine.Object.FindObjectsOfType<PhotonView>())
-            if (v.isMine) v.Serialize(new PhotonStream(true, null), player);
+            if (v.isMine) v.Serialize(new PhotonStream(true, null), player, time);
     }
 
     // ---- calling the scripts ----

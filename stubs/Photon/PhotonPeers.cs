@@ -76,7 +76,8 @@ public static class PhotonPeers
         var r = RoomOf(null);
         var sender = Controller(view, r);
         if (sender.isLocal) throw new InvalidOperationException("This client controls view " + view.viewID + ".");
-        PhotonNetwork.Notify(r, () => { if (view != null) view.Serialize(new PhotonStream(false, values), sender); });
+        var sent = PhotonNetwork.time;
+        PhotonNetwork.Notify(r, () => { if (view != null) view.Serialize(new PhotonStream(false, values), sender, sent); });
     }
 
     /// <summary>A remote player in this client's room instantiates a prefab (as PhotonNetwork.Instantiate does on its side).</summary>

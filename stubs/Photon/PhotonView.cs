@@ -75,10 +75,10 @@ public class PhotonView : Photon.MonoBehaviour
         return true;
     }
 
-    /// <summary>Calls OnPhotonSerializeView on each observed component with the given stream.</summary>
-    internal void Serialize(PhotonStream stream, PhotonPlayer sender)
+    /// <summary>Calls OnPhotonSerializeView on each observed component with the given stream, stamped with its send time.</summary>
+    internal void Serialize(PhotonStream stream, PhotonPlayer sender, double sent)
     {
-        var info = new PhotonMessageInfo(sender, PhotonNetwork.time);
+        var info = new PhotonMessageInfo(sender, sent);
         foreach (var c in ObservedComponents)
             if (c != null) PhotonNetwork.Call(c, "OnPhotonSerializeView", stream, info);
     }
