@@ -13,6 +13,8 @@ static class Program
 {
     static int Main(string[] args)
     {
+        // Web fetches, WAV loads and the gaze helper's reader run on pool threads; two cores would give only two.
+        System.Threading.ThreadPool.SetMinThreads(16, 16);
         Console.OutputEncoding = new UTF8Encoding(false);
         Console.InputEncoding = new UTF8Encoding(false);
         string root = "PlayerRun";
@@ -55,8 +57,13 @@ static class Program
         }
         if (!quit) Application.Quit();
         Console.WriteLine("quit");
+        Console.Out.Flush();
+        _exit(0);   // Mono's own shutdown can hang on a web request's socket still closing
         return 0;
     }
+
+    [System.Runtime.InteropServices.DllImport("libc")]
+    static extern void _exit(int status);
 
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
@@ -138,7 +145,7 @@ static class Program
                 case AudioSource a: s += $" clip={(a.clip == null ? "none" : a.clip.name)} playing={a.isPlaying} volume={a.volume}"; break;
                 case Rigidbody rb: s += " velocity=" + rb.velocity; break;
                 case LineRenderer l: s += " points=" + l.positionCount; break;
-                case Renderer rd: s += " color=" + (rd.sharedMaterial == null ? "none" : rd.sharedMaterial.color.ToString()); break;
+                case Renderer rd: s += $" enabled={rd.enabled} color=" + (rd.sharedMaterial == null ? "none" : rd.sharedMaterial.color.ToString()); break;
             }
             Console.WriteLine("  " + s);
         }

@@ -145,6 +145,13 @@ static partial class Scenes
         Kit.Set(keys, "centerobject", center);
         Kit.Set(keys, "CM", colors);
         Kit.Set(keys, "GML", gm);
+        Kit.Btn("Exit", hud, null, 860, 480, keys.ExitGame);
+        for (int i = 0; i < 4; i++)   // icon buttons: white, black, blue, red rackets
+        {
+            int k = i;
+            Kit.Btn("MyRacketColor" + i, hud, null, -860 + 40 * i, -480, () => colors.HostRacketColorChange(k));
+            Kit.Btn("EnemyRacketColor" + i, hud, null, -860 + 40 * i, 480, () => colors.EnemyRacketColorChange(k));
+        }
         var scale = Kit.Obj("GoalScale").AddComponent<GoalScallChenge_Local>();
         Kit.Set(scale, "MyGoalCenterBar", my[0]);
         Kit.Set(scale, "MyOutZone", myOut);

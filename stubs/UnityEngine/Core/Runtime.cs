@@ -49,6 +49,11 @@ namespace UnityEngine
 
         static void Write(string line)
         {
+            lock (opened) WriteLocked(line);   // script threads (process readers) log too
+        }
+
+        static void WriteLocked(string line)
+        {
             try
             {
                 var path = Path.Combine(Application.dataPath, "Player.log");
