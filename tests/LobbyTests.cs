@@ -3,7 +3,7 @@ using Xunit;
 
 public class LobbyTests
 {
-    static readonly string[] Connect = { "click Canvas/MenuBackground/StartButton", "wait 0.1", "click Canvas/OnlineButton", "wait 0.1" };
+    static readonly string[] Connect = { "click LicenceCanvas/Yes", "click Canvas/MenuBackground/StartButton", "wait 0.1", "click Canvas/OnlineButton", "wait 0.1" };
 
     static string[] Run(params string[] commands)
     {

@@ -7,7 +7,7 @@ public class TitleMenuTests
     public void StartShowsChoicesAndLocalLoadsTheLocalGame()
     {
         var output = PlayerProcess.Run(PlayerProcess.NewRoot(),
-            "screen", "click Canvas/MenuBackground/StartButton", "screen", "click Canvas/LocalButton", "wait 0.1", "screen");
+            "click LicenceCanvas/Yes", "screen", "click Canvas/MenuBackground/StartButton", "screen", "click Canvas/LocalButton", "wait 0.1", "screen");
         var parts = output.Split(new[] { "scene: " }, System.StringSplitOptions.None);
         Assert.Equal(4, parts.Length);
         Assert.Contains("Canvas/MenuBackground/StartButton/Text: Start", parts[1]);
@@ -23,7 +23,7 @@ public class TitleMenuTests
     public void DwellingThreeSecondsClicksAndEscapeQuits()
     {
         var output = PlayerProcess.Run(PlayerProcess.NewRoot(),
-            "enter Canvas/MenuBackground/StartButton", "wait 2.5", "screen", "wait 1", "screen", "key Escape", "screen");
+            "click LicenceCanvas/Yes", "enter Canvas/MenuBackground/StartButton", "wait 2.5", "screen", "wait 1", "screen", "key Escape", "screen");
         var parts = output.Split(new[] { "scene: " }, System.StringSplitOptions.None);
         Assert.Equal(3, parts.Length);
         Assert.DoesNotContain("LocalButton", parts[1]);

@@ -212,7 +212,7 @@ public class TitleSettingsTests
         Directory.CreateDirectory(bgm);
         Wav(Path.Combine(bgm, "b_song.wav"));
         Wav(Path.Combine(bgm, "a_song.wav"));
-        var output = Run(root, NoServer, Until("scene_num:0", 2), "show " + Bgm, "pick " + Bgm + " 2", "wait 0.05", "show BGMManager",
+        var output = Run(root, NoServer, Yes, Until("scene_num:0", 2), "show " + Bgm, "pick " + Bgm + " 2", "wait 0.05", "show BGMManager",
             "pick " + Bgm + "#1 1");
         Assert.Contains("options=Defalt_BGM|a_song|b_song", Shown(output, Bgm));
         Assert.Contains("clip=b_song playing=True", Shown(output, "BGMManager"));
@@ -226,7 +226,7 @@ public class TitleSettingsTests
     [Fact]
     public void T7_ButtonAndBKeySwitchSoundAndSprite()
     {
-        var output = Run(PlayerProcess.NewRoot(), NoServer, "wait 0.3", "click Canvas/MuteButton", "wait 0.1", "show Canvas/MuteButton",
+        var output = Run(PlayerProcess.NewRoot(), NoServer, Yes, "wait 0.3", "click Canvas/MuteButton", "wait 0.1", "show Canvas/MuteButton",
             "key B", "wait 0.1", "show Canvas/MuteButton", "key B", "wait 0.1", "show Canvas/MuteButton");
         Assert.Contains("sprite=sound_off", Shown(output, "Canvas/MuteButton"));
         Assert.Contains("sprite=sound_on", Shown(output, "Canvas/MuteButton", 1));
@@ -238,7 +238,7 @@ public class TitleSettingsTests
     {
         var root = PlayerProcess.NewRoot();
         string gaze = "Canvas/GazeButton", grey = "color=RGBA(0.300, 0.300, 0.300, 1.000)";
-        var output = Run(root, NoServer, Until("No!", 2), "show " + gaze, "key X", Until("Yes!"), "show " + gaze, "click " + gaze, Until("No!", 3),
+        var output = Run(root, NoServer, Yes, Until("No!", 2), "show " + gaze, "key X", Until("Yes!"), "show " + gaze, "click " + gaze, Until("No!", 3),
             "show " + gaze, "click Canvas/MenuBackground/StartButton", "click Canvas/LocalButton", "wait 0.5", "key X", Until("Yes!", 2),
             "key Escape", "wait 0.5", "show Exe_Awake#1", "show " + gaze, "key X", Until("No!", 4), "show " + gaze, "quit");
         var log = Log(root);
