@@ -483,6 +483,7 @@ public class GameOption_online : Photon.MonoBehaviour
     void OnMasterClientSwitched(PhotonPlayer newMasterClient)
     {
         // Any change of master client sends this client back to the title scene.
+        RoomCreate.leaveRoom_Resion_MasterPlayerLeave_Flag = true;
         PhotonNetwork.LeaveRoom(true);
         SceneManager.LoadScene("Title");
     }
@@ -518,6 +519,7 @@ public class GameOption_online : Photon.MonoBehaviour
             // with one player.
             if (countdownCol != null) StopCoroutine(countdownCol);
             if (createPadCol != null) StopCoroutine(createPadCol);
+            if (padCreateAndPush != null) { StopCoroutine(padCreateAndPush); padCreateAndPush = null; }
             countdown_text.text = "";
             yield return new WaitForEndOfFrame();
 
