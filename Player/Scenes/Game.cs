@@ -19,52 +19,24 @@ static partial class Scenes
         var go = gameOption.AddComponent<GameOption_online>();
         pv.ObservedComponents.Add(go);
 
-        // Camera rig: the centre holds the camera 6.5 above, looking down (master view; the guest turns it 180).
-        var center = Kit.Obj("CameraCenter");
-        center.transform.position = new Vector3(0, 2.1f, 0.25f);
-        var cam = MainCamera(center.transform);
-        cam.transform.localPosition = new Vector3(0, 6.5f, 0);
-        cam.transform.localEulerAngles = new Vector3(90, 0, 0);
-        cam.AddComponent<Camera_Rotated_Around>().Center_object = center;
-
-        // Field, floor, side walls, the prism rail along the left wall, goals, goal lines, out zones, ghost puck.
-        var field = Box("Field", null, Vector3.zero, new Vector3(2.675f, 0.05f, 1.545f), null, false, Kit.Mat("Field"));
-        Box("Floor", null, new Vector3(0, -0.1f, 0), new Vector3(7, 0.1f, 5), null, false, null);
-        Box("LeftWall", null, new Vector3(-2.875f, 0.1f, 0), new Vector3(0.4f, 0.3f, 3.6f), "SideWall", true, null);
-        Box("RightWall", null, new Vector3(2.875f, 0.1f, 0), new Vector3(0.4f, 0.3f, 3.6f), "SideWall", true, null);
+        var t = Table(Kit.Mat("Field"), null, onGoalLineMat);   // the guest turns the camera 180
+        GameObject center = t.center, cam = t.cam, field = t.field, myLine = t.myLine, enemyLine = t.enemyLine;
+        GameObject[] my = t.my, enemy = t.enemy;
+        Transform myPoint = t.myPoint, enemyPoint = t.enemyPoint, rightPoint = t.rightPoint, leftPoint = t.leftPoint;
+        Transform audio = t.audio, effects = t.effects, canvas = t.canvas, hud = t.hud;
+        AudioSource bgm = t.bgm, select = t.select;
+        // The prism rail along the left wall, the out zones, the pad container and cubes.
         Box("Prism", null, new Vector3(-2.675f, 0.3f, 0), new Vector3(0.1f, 0.1f, 3.09f), null, false, null);
-        GameObject[] my = Goal("MyGoal", -1), enemy = Goal("EnemyGoal", 1);
-        var myLine = Box("MyGoalLine", null, new Vector3(0, 0.05f, -1.545f), new Vector3(0.5325f, 0.005f, 1f), null, false, onGoalLineMat);
-        var enemyLine = Box("EnemyGoalLine", null, new Vector3(0, 0.05f, 1.545f), new Vector3(0.5325f, 0.005f, 1f), null, false, onGoalLineMat);
         var myOut = Box("MyOutZone", null, new Vector3(0, 0.1f, -1.6f), new Vector3(1.58f, 0.15f, 0.1f), "MyOutZone", true, null);
         myOut.AddComponent<OutZone_Online>();
         var enemyOut = Box("EnemyOutZone", null, new Vector3(0, 0.1f, 1.6f), new Vector3(1.58f, 0.15f, 0.1f), "EnemyOutZone", true, null);
         Kit.Set(enemyOut.AddComponent<OutZone_Online>(), "Master_flag", true);
-        var ghost = Box("Ghost_Pad", null, new Vector3(0, 0.1f, -1.245f), new Vector3(0.3f, 0.05f, 0.3f), null, false, null);
-        ghost.GetComponent<MeshRenderer>().enabled = false;
-        Transform myPoint = Kit.Obj("MyGoalPoint").transform, enemyPoint = Kit.Obj("EnemyGoalPoint").transform;
-        myPoint.position = new Vector3(0, 0.1f, -1.6f); myPoint.localScale = new Vector3(1.6f, 1, 0.25f);
-        enemyPoint.position = new Vector3(0, 0.1f, 1.6f); enemyPoint.localScale = new Vector3(1.6f, 1, 0.25f);
-        Transform rightPoint = Kit.Obj("GoalEffectRight").transform, leftPoint = Kit.Obj("GoalEffectLeft").transform;
-        rightPoint.position = new Vector3(2.5f, 0, 0); leftPoint.position = new Vector3(-2.5f, 0, 0);
         Kit.Obj("PadContainer").AddComponent<PadContainer>();
         var cubes = Kit.Obj("PadCubes").AddComponent<PadCubeCtrl>();
         cubes.PadCube = new GameObject[3];
         for (int i = 0; i < 3; i++) cubes.PadCube[i] = Box("PadCube" + i, cubes.transform, Vector3.zero, new Vector3(20, 5, 5), null, false, null);
 
-        // Sounds and effects.
-        var audio = Kit.Obj("Audio").transform;
-        var bgm = Src("GameBGM", audio, "game_bgm");
-        bgm.gameObject.AddComponent<SetBGM>();
-        var select = Src("Select", audio, "select");
-        var se = Kit.Obj("SeManager", audio).AddComponent<SeManager_Local>();
-        Kit.Set(se, "audiosource", se.gameObject.AddComponent<AudioSource>());
-        Kit.Set(se, "audioclips", new[] { Kit.Clip("hit"), Kit.Clip("wall"), Kit.Clip("goal") });
-        var effects = Kit.Obj("Effects").transform;
-
         // HUD: room, names, scores, player images, rules, count-down, in-game buttons.
-        var canvas = Kit.Canvas("Canvas").transform;
-        var hud = Kit.UI("HUD", canvas, 0, 0, Screen.width, Screen.height).transform;
         var statsObj = Kit.Obj("StatsManager");
         var sm = statsObj.AddComponent<StatsManager>();
         Kit.Set(sm, "_pv", statsObj.AddComponent<PhotonView>());

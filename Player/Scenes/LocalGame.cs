@@ -16,47 +16,19 @@ static partial class Scenes
         LocalPrefabs();
         var gm = Kit.Obj("GameManager").AddComponent<GameManager_Local>();
 
-        // Camera rig: the centre object holds the camera 6.5 above, looking down (host view).
-        var center = Kit.Obj("CameraCenter");
-        center.transform.position = new Vector3(0, 2.1f, 0.25f);
-        var cam = MainCamera(center.transform);
-        cam.transform.localPosition = new Vector3(0, 6.5f, 0);
-        cam.transform.localEulerAngles = new Vector3(90, 0, 0);
-        cam.AddComponent<Camera_Rotated_Around>().Center_object = center;
-
-        // Field, floor (F recolours it), walls, goals, goal lines and out zones.
-        var field = Box("Field", null, Vector3.zero, new Vector3(2.675f, 0.05f, 1.545f), null, false, fieldMat);
-        Box("Floor", null, new Vector3(0, -0.1f, 0), new Vector3(7, 0.1f, 5), null, false, floorMat);
-        Box("LeftWall", null, new Vector3(-2.875f, 0.1f, 0), new Vector3(0.4f, 0.3f, 3.6f), "SideWall", true, null);
-        Box("RightWall", null, new Vector3(2.875f, 0.1f, 0), new Vector3(0.4f, 0.3f, 3.6f), "SideWall", true, null);
-        GameObject[] my = Goal("MyGoal", -1), enemy = Goal("EnemyGoal", 1);
-        var myLine = Box("MyGoalLine", null, new Vector3(0, 0.05f, -1.545f), new Vector3(0.5325f, 0.005f, 1f), null, false, goalLineMat);
-        var enemyLine = Box("EnemyGoalLine", null, new Vector3(0, 0.05f, 1.545f), new Vector3(0.5325f, 0.005f, 1f), null, false, goalLineMat);
+        var t = Table(fieldMat, floorMat, goalLineMat);
+        GameObject center = t.center, cam = t.cam, field = t.field, myLine = t.myLine, enemyLine = t.enemyLine;
+        GameObject[] my = t.my, enemy = t.enemy;
+        Transform myPoint = t.myPoint, enemyPoint = t.enemyPoint, rightPoint = t.rightPoint, leftPoint = t.leftPoint;
+        Transform audio = t.audio, effects = t.effects, canvas = t.canvas, hud = t.hud;
+        AudioSource bgm = t.bgm, select = t.select;
+        // Out zones 0.05 behind the goal mouths.
         var myOut = Box("MyOutZone", null, new Vector3(0, 0.1f, -1.65f), new Vector3(1.58f, 0.15f, 0.1f), null, true, Kit.Mat("OutZone"));
         Kit.Set(myOut.AddComponent<OutZone_Local>(), "Master_flag", true);
         var enemyOut = Box("EnemyOutZone", null, new Vector3(0, 0.1f, 1.65f), new Vector3(1.58f, 0.15f, 0.1f), null, true, Kit.Mat("OutZone"));
         enemyOut.AddComponent<OutZone_Local>();
-        var ghost = Box("Ghost_Pad", null, new Vector3(0, 0.1f, -1.245f), new Vector3(0.3f, 0.05f, 0.3f), null, false, Kit.Mat("Ghost"));
-        ghost.GetComponent<MeshRenderer>().enabled = false;
-        Transform myPoint = Kit.Obj("MyGoalPoint").transform, enemyPoint = Kit.Obj("EnemyGoalPoint").transform;
-        myPoint.position = new Vector3(0, 0.1f, -1.6f); myPoint.localScale = new Vector3(1.6f, 1, 0.25f);
-        enemyPoint.position = new Vector3(0, 0.1f, 1.6f); enemyPoint.localScale = new Vector3(1.6f, 1, 0.25f);
-        Transform rightPoint = Kit.Obj("GoalEffectRight").transform, leftPoint = Kit.Obj("GoalEffectLeft").transform;
-        rightPoint.position = new Vector3(2.5f, 0, 0); leftPoint.position = new Vector3(-2.5f, 0, 0);
-
-        // Sounds and effects.
-        var audio = Kit.Obj("Audio").transform;
-        var bgm = Src("GameBGM", audio, "game_bgm");
-        bgm.gameObject.AddComponent<SetBGM>();
-        var select = Src("Select", audio, "select");
-        var se = Kit.Obj("SeManager", audio).AddComponent<SeManager_Local>();
-        Kit.Set(se, "audiosource", se.gameObject.AddComponent<AudioSource>());
-        Kit.Set(se, "audioclips", new[] { Kit.Clip("hit"), Kit.Clip("wall"), Kit.Clip("goal") });
-        var effects = Kit.Obj("Effects").transform;
 
         // HUD: names, scores, rules, count-down, in-game buttons.
-        var canvas = Kit.Canvas("Canvas").transform;
-        var hud = Kit.UI("HUD", canvas, 0, 0, Screen.width, Screen.height).transform;
         var cm = Kit.Obj("CanvasManager").AddComponent<CanvasManager_Local>();
         var youScore = Kit.Tmp("YouScore", hud, "", -300, 480);
         var cpuScore = Kit.Tmp("ComputerScore", hud, "", 300, 480);
@@ -213,43 +185,6 @@ static partial class Scenes
             images[n + i] = Kit.Img("Computer", b.transform, 60, 0);
         }
         return images;
-    }
-
-    /// <summary>One end of the table at side -1 (the player's) or 1: goal centre bar and two bottom bars (walls).</summary>
-    static GameObject[] Goal(string name, int side)
-    {
-        var g = Kit.Obj(name);
-        g.transform.position = new Vector3(0, 0.1f, side * 1.665f);
-        g.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
-        var center = Box("CenterBar", g.transform, Vector3.zero, new Vector3(160, 5, 36), null, false, null);
-        var left = Box("LeftBar", g.transform, new Vector3(-180, 0, 0), new Vector3(200, 10, 24), "Wall", true, null);
-        var right = Box("RightBar", g.transform, new Vector3(180, 0, 0), new Vector3(200, 10, 24), "Wall", true, null);
-        return new[] { center, left, right };
-    }
-
-    /// <summary>A box shaped object (local position and scale), with a renderer and optionally a box collider.</summary>
-    static GameObject Box(string name, Transform parent, Vector3 pos, Vector3 scale, string tag, bool collider, Material mat)
-    {
-        var go = Kit.Obj(name, parent, tag);
-        go.transform.localPosition = pos;
-        go.transform.localScale = scale;
-        go.AddComponent<MeshRenderer>().material = mat ?? Kit.Mat(name);
-        if (collider) go.AddComponent<BoxCollider>();
-        return go;
-    }
-
-    static AudioSource Src(string name, Transform parent, string clip)
-    {
-        var a = Kit.Obj(name, parent).AddComponent<AudioSource>();
-        a.clip = Kit.Clip(clip);
-        return a;
-    }
-
-    static ParticleSystem Fx(string name, Transform parent)
-    {
-        var p = Kit.Obj(name, parent).AddComponent<ParticleSystem>();
-        p.startLifetime = 2f;
-        return p;
     }
 
     static GameObject EffectCube(string name, Transform parent)
