@@ -20,9 +20,7 @@ static partial class Scenes
         pv.ObservedComponents.Add(go);
 
         var t = Table(Kit.Mat("Field"), null, onGoalLineMat);   // the guest turns the camera 180
-        GameObject center = t.center, cam = t.cam, field = t.field, myLine = t.myLine, enemyLine = t.enemyLine;
-        GameObject[] my = t.my, enemy = t.enemy;
-        Transform myPoint = t.myPoint, enemyPoint = t.enemyPoint, rightPoint = t.rightPoint, leftPoint = t.leftPoint;
+        GameObject cam = t.cam;
         Transform audio = t.audio, effects = t.effects, canvas = t.canvas, hud = t.hud;
         AudioSource bgm = t.bgm, select = t.select;
         // The prism rail along the left wall, the out zones, the pad container and cubes.
@@ -84,49 +82,18 @@ static partial class Scenes
         // GameOption_online's inspector.
         Kit.Set(go, "_pv", pv);
         Kit.Set(go, "SM", sm);
-        Kit.Set(go, "field_meshRender", field.GetComponent<MeshRenderer>());
         Kit.Set(go, "systemSE", Src("SystemSE", audio, "system"));
-        Kit.Set(go, "centerGameObj", center);
-        Kit.Set(go, "battlefild_objects_daikei", field);
-        Kit.Set(go, "r_t", rightPoint);
-        Kit.Set(go, "l_t", leftPoint);
-        Kit.Set(go, "e_t", enemyPoint);
-        Kit.Set(go, "m_t", myPoint);
         Kit.Set(go, "airhockypad_master", onRoundMaster);
         Kit.Set(go, "bar_master", onBarMaster);
         Kit.Set(go, "airhockypad_guest", onRoundGuest);
         Kit.Set(go, "bar_guest", onBarGuest);
         Kit.Set(go, "guide", onGuide);
-        Kit.Set(go, "padinstance_particle", Fx("PadInstance", effects));
-        Kit.Set(go, "padinstance_audio", Src("PadInstanceSE", audio, "pad_instance"));
         Kit.Set(go, "countdown_text", Kit.Tmp("CountDown", hud, "", 0, 0));
-        Kit.Set(go, "countdown_audio", Src("CountDown", audio, "countdown"));
-        Kit.Set(go, "goal_audio", Src("GoalSE", audio, "goal"));
-        Kit.Set(go, "goal_Kamihubuki_ParticleSystem", new[] { Fx("GoalConfettiLeft", effects), Fx("GoalConfettiRight", effects) });
         Kit.Set(go, "gameset_canvas", result.GetComponent<Canvas>());
-        Kit.Set(go, "gamebgm", bgm);
         Kit.Set(go, "def_bgmlist", new[] { bgm.clip, Kit.Clip("win"), Kit.Clip("lose") });
         Kit.Set(go, "winlose_tmp", winlose);
-        Kit.Set(go, "kamifubuki_particlesystem", Fx("Kamifubuki", effects));
-        Kit.Set(go, "selectSE", select);
-        Kit.Set(go, "packFast_Btn", Kit.Btn("Faster", hud, "Faster", -860, 120));
-        Kit.Set(go, "packSlow_Btn", Kit.Btn("Slower", hud, "Slower", -860, 60));
-        Kit.Set(go, "packStreach_Btn", Kit.Btn("GoalSize", hud, "Goal size", -860, 0));
-        Kit.Set(go, "packReset_Btn", Kit.Btn("ResetPuck", hud, "Reset", -860, -60));
-        Kit.Set(go, "cameraPos_Btn", Kit.Btn("CameraView", hud, "Camera", -860, -120));
+        SetTableFields(go, t, myOut, enemyOut);
         Kit.Set(go, "goalLineMat", onGoalLineMat);
-        Kit.Set(go, "_myGoal_Obj", my[0]);
-        Kit.Set(go, "_myBottomLeftBar", my[1]);
-        Kit.Set(go, "_myBottomRightBar", my[2]);
-        Kit.Set(go, "_enemyGoal_Obj", enemy[0]);
-        Kit.Set(go, "_enemyBottomLeftBar", enemy[2]);   // the guest's left is the master's right
-        Kit.Set(go, "_enemyBottomRightBar", enemy[1]);
-        Kit.Set(go, "_myGoalLine_Obj", myLine);
-        Kit.Set(go, "_enemyGoalLine_Obj", enemyLine);
-        Kit.Set(go, "_myOutZone", myOut);
-        Kit.Set(go, "_enemyOutZone", enemyOut);
-        Kit.Set(go, "gameMatchPointUI_Text", Kit.Tmp("MatchPoint", hud, "", 0, 480));
-        Kit.Set(go, "gameMatchTimeUI_Text", Kit.Tmp("Time", hud, "", 0, 440));
         OptionCanvas(go, canvas);
 
         // Keys, prediction line, mute, gaze record.

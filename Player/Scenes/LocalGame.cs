@@ -17,11 +17,10 @@ static partial class Scenes
         var gm = Kit.Obj("GameManager").AddComponent<GameManager_Local>();
 
         var t = Table(fieldMat, floorMat, goalLineMat);
-        GameObject center = t.center, cam = t.cam, field = t.field, myLine = t.myLine, enemyLine = t.enemyLine;
+        GameObject center = t.center, cam = t.cam;
         GameObject[] my = t.my, enemy = t.enemy;
-        Transform myPoint = t.myPoint, enemyPoint = t.enemyPoint, rightPoint = t.rightPoint, leftPoint = t.leftPoint;
         Transform audio = t.audio, effects = t.effects, canvas = t.canvas, hud = t.hud;
-        AudioSource bgm = t.bgm, select = t.select;
+        AudioSource select = t.select;
         // Out zones 0.05 behind the goal mouths.
         var myOut = Box("MyOutZone", null, new Vector3(0, 0.1f, -1.65f), new Vector3(1.58f, 0.15f, 0.1f), null, true, Kit.Mat("OutZone"));
         Kit.Set(myOut.AddComponent<OutZone_Local>(), "Master_flag", true);
@@ -55,14 +54,10 @@ static partial class Scenes
         line.AddComponent<Image>();
 
         // GameManager_Local's inspector.
-        Kit.Set(gm, "centerGameObj", center);
-        Kit.Set(gm, "field_meshRender", field.GetComponent<MeshRenderer>());
         Kit.Set(gm, "CountDownText", Kit.Tmp("CountDown", hud, "", 0, 0));
-        Kit.Set(gm, "countdown_audio", Src("CountDown", audio, "countdown"));
         Kit.Set(gm, "cm_l", cm);
         Kit.Set(gm, "pad_local", puck);
         Kit.Set(gm, "pad_pushposition", pushMarker);
-        Kit.Set(gm, "gamebgm", bgm);
         Kit.Set(gm, "airhockypad_master", roundRacket);
         Kit.Set(gm, "airhockypad_guest", roundCpu);
         Kit.Set(gm, "bar_master", barRacket);
@@ -70,41 +65,14 @@ static partial class Scenes
         Kit.Set(gm, "guide", guide);
         Kit.Set(gm, "gameset_canvas", result.GetComponent<Canvas>());
         Kit.Set(gm, "winlose_tmp", winlose);
-        Kit.Set(gm, "kamifubuki_particlesystem", Fx("Kamifubuki", effects));
         Kit.Set(gm, "winbgm", Src("WinBGM", audio, "win"));
         Kit.Set(gm, "losebgm", Src("LoseBGM", audio, "lose"));
         Kit.Set(gm, "goaleffect_tmp", goalText);
         Kit.Set(gm, "right_goaleffectcube", EffectCube("GoalEffectCubeRight", effects));
         Kit.Set(gm, "left_goaleffectcube", EffectCube("GoalEffectCubeLeft", effects));
         Kit.Set(gm, "goaleffect_audio", Src("GoalEffectSE", audio, "goal_effect"));
-        Kit.Set(gm, "goal_audio", Src("GoalSE", audio, "goal"));
         Kit.Set(gm, "goalLineMat", goalLineMat);
-        Kit.Set(gm, "padinstance_particle", Fx("PadInstance", effects));
-        Kit.Set(gm, "padinstance_audio", Src("PadInstanceSE", audio, "pad_instance"));
-        Kit.Set(gm, "battlefild_objects_daikei", field);
-        Kit.Set(gm, "selectSE", select);
-        Kit.Set(gm, "packFast_Btn", Kit.Btn("Faster", hud, "Faster", -860, 120));
-        Kit.Set(gm, "packSlow_Btn", Kit.Btn("Slower", hud, "Slower", -860, 60));
-        Kit.Set(gm, "packStreach_Btn", Kit.Btn("GoalSize", hud, "Goal size", -860, 0));
-        Kit.Set(gm, "packReset_Btn", Kit.Btn("ResetPuck", hud, "Reset", -860, -60));
-        Kit.Set(gm, "cameraPos_Btn", Kit.Btn("CameraView", hud, "Camera", -860, -120));
-        Kit.Set(gm, "_myGoal_Obj", my[0]);
-        Kit.Set(gm, "_myBottomLeftBar", my[1]);
-        Kit.Set(gm, "_myBottomRightBar", my[2]);
-        Kit.Set(gm, "_enemyGoal_Obj", enemy[0]);
-        Kit.Set(gm, "_enemyBottomLeftBar", enemy[2]);   // the computer's left is the player's right
-        Kit.Set(gm, "_enemyBottomRightBar", enemy[1]);
-        Kit.Set(gm, "_myGoalLine_Obj", myLine);
-        Kit.Set(gm, "_enemyGoalLine_Obj", enemyLine);
-        Kit.Set(gm, "_myOutZone", myOut);
-        Kit.Set(gm, "_enemyOutZone", enemyOut);
-        Kit.Set(gm, "gameMatchPointUI_Text", Kit.Tmp("MatchPoint", hud, "", 0, 480));
-        Kit.Set(gm, "gameMatchTimeUI_Text", Kit.Tmp("Time", hud, "", 0, 440));
-        Kit.Set(gm, "goal_Kamihubuki_ParticleSystem", new[] { Fx("GoalConfettiLeft", effects), Fx("GoalConfettiRight", effects) });
-        Kit.Set(gm, "r_t", rightPoint);
-        Kit.Set(gm, "l_t", leftPoint);
-        Kit.Set(gm, "e_t", enemyPoint);
-        Kit.Set(gm, "m_t", myPoint);
+        SetTableFields(gm, t, myOut, enemyOut);
         SettingPanel(gm, canvas);
 
         // Keys, colours, goal scaling, prediction line, mute, gaze record.

@@ -57,6 +57,44 @@ static partial class Scenes
         return t;
     }
 
+    /// <summary>The fields GameManager_Local and GameOption_online both have, under the same names: the table's parts,
+    /// its sounds and effects, the in-game buttons and the rule texts.</summary>
+    static void SetTableFields(MonoBehaviour m, MatchTable t, GameObject myOut, GameObject enemyOut)
+    {
+        Kit.Set(m, "centerGameObj", t.center);
+        Kit.Set(m, "field_meshRender", t.field.GetComponent<MeshRenderer>());
+        Kit.Set(m, "countdown_audio", Src("CountDown", t.audio, "countdown"));
+        Kit.Set(m, "gamebgm", t.bgm);
+        Kit.Set(m, "kamifubuki_particlesystem", Fx("Kamifubuki", t.effects));
+        Kit.Set(m, "goal_audio", Src("GoalSE", t.audio, "goal"));
+        Kit.Set(m, "padinstance_particle", Fx("PadInstance", t.effects));
+        Kit.Set(m, "padinstance_audio", Src("PadInstanceSE", t.audio, "pad_instance"));
+        Kit.Set(m, "battlefild_objects_daikei", t.field);
+        Kit.Set(m, "selectSE", t.select);
+        Kit.Set(m, "packFast_Btn", Kit.Btn("Faster", t.hud, "Faster", -860, 120));
+        Kit.Set(m, "packSlow_Btn", Kit.Btn("Slower", t.hud, "Slower", -860, 60));
+        Kit.Set(m, "packStreach_Btn", Kit.Btn("GoalSize", t.hud, "Goal size", -860, 0));
+        Kit.Set(m, "packReset_Btn", Kit.Btn("ResetPuck", t.hud, "Reset", -860, -60));
+        Kit.Set(m, "cameraPos_Btn", Kit.Btn("CameraView", t.hud, "Camera", -860, -120));
+        Kit.Set(m, "_myGoal_Obj", t.my[0]);
+        Kit.Set(m, "_myBottomLeftBar", t.my[1]);
+        Kit.Set(m, "_myBottomRightBar", t.my[2]);
+        Kit.Set(m, "_enemyGoal_Obj", t.enemy[0]);
+        Kit.Set(m, "_enemyBottomLeftBar", t.enemy[2]);   // the other side's left is this side's right
+        Kit.Set(m, "_enemyBottomRightBar", t.enemy[1]);
+        Kit.Set(m, "_myGoalLine_Obj", t.myLine);
+        Kit.Set(m, "_enemyGoalLine_Obj", t.enemyLine);
+        Kit.Set(m, "_myOutZone", myOut);
+        Kit.Set(m, "_enemyOutZone", enemyOut);
+        Kit.Set(m, "gameMatchPointUI_Text", Kit.Tmp("MatchPoint", t.hud, "", 0, 480));
+        Kit.Set(m, "gameMatchTimeUI_Text", Kit.Tmp("Time", t.hud, "", 0, 440));
+        Kit.Set(m, "goal_Kamihubuki_ParticleSystem", new[] { Fx("GoalConfettiLeft", t.effects), Fx("GoalConfettiRight", t.effects) });
+        Kit.Set(m, "r_t", t.rightPoint);
+        Kit.Set(m, "l_t", t.leftPoint);
+        Kit.Set(m, "e_t", t.enemyPoint);
+        Kit.Set(m, "m_t", t.myPoint);
+    }
+
     /// <summary>One end of the table at side -1 (the player's) or 1: goal centre bar and two bottom bars (walls).</summary>
     static GameObject[] Goal(string name, int side)
     {
