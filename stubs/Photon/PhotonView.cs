@@ -93,7 +93,6 @@ public class PhotonStream
     internal PhotonStream(bool write, object[] received) { isWriting = write; values = new List<object>(received ?? new object[0]); }
 
     public bool isWriting { get; }
-    public bool isReading => !isWriting;
 
     public void SendNext(object obj)
     {

@@ -18,7 +18,6 @@ namespace UnityEngine
         }
 
         internal void NewId() { id = ++nextId; }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return id; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }

@@ -8,12 +8,10 @@ namespace UnityEngine
     public static class Time
     {
         internal static double now, fixedNow;
-        internal static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float time { get { return (float)now; } }
         public static float deltaTime { get; internal set; } = 1f / 60f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
     }
 
     public static class Input
@@ -24,9 +22,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetMouseButton(int button) { return mHeld.Contains(button); }
         public static bool GetMouseButtonDown(int button) { return mDown.Contains(button); }
-        public static bool GetMouseButtonUp(int button) { return mUp.Contains(button); }
 
         internal static void Set<T>(HashSet<T> h, HashSet<T> d, HashSet<T> u, T key, bool isDown)
         {

@@ -6,7 +6,6 @@ namespace UnityEngine
         static System.Random rng = new System.Random();
 
         internal static void Seed(int seed) { rng = new System.Random(seed); }
-        public static void InitState(int seed) { Seed(seed); }
 
         // Max excluded; min when the range is empty.
         public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : min; }

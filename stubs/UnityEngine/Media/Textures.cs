@@ -38,16 +38,6 @@ namespace UnityEngine
             Array.Copy(colors, pixels, pixels.Length);
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return pixels[Wrap(y, height) * width + Wrap(x, width)];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color;
-        }
-
         // Uploads to the graphics card in Unity; there is none here.
         public void Apply() { }
 
@@ -77,28 +67,6 @@ namespace UnityEngine
             }
             catch (ArgumentException) { return false; }
         }
-
-        public byte[] EncodeToPNG()
-        {
-            using (var bmp = new Bitmap(width, height, PixelFormat.Format32bppArgb))
-            using (var ms = new MemoryStream())
-            {
-                var argb = new int[width * height];
-                for (int y = 0; y < height; y++)
-                    for (int x = 0; x < width; x++)
-                    {
-                        Color32 c = pixels[(height - 1 - y) * width + x];
-                        argb[y * width + x] = c.a << 24 | c.r << 16 | c.g << 8 | c.b;
-                    }
-                BitmapData bd = bmp.LockBits(new System.Drawing.Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
-                for (int row = 0; row < height; row++) Marshal.Copy(argb, row * width, bd.Scan0 + row * bd.Stride, width);
-                bmp.UnlockBits(bd);
-                bmp.Save(ms, ImageFormat.Png);
-                return ms.ToArray();
-            }
-        }
-
-        private static int Wrap(int v, int n) { return ((v % n) + n) % n; }
     }
 
     public class Sprite : Object

@@ -24,10 +24,6 @@ namespace UnityEngine
             return System.Array.IndexOf(names, layerName);
         }
 
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-        }
 
         public static int GetMask(params string[] layerNames)
         {
