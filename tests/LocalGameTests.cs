@@ -117,7 +117,7 @@ public class LocalGameTests
         var v = Enumerable.Range(0, 3).Select(i => Vec(Shown(output, "Pad(Clone)", i), "velocity")).ToArray();
         for (int k = 0; k < 3; k += 2)
         {
-            Assert.Equal(v[0][k] * 1.5f, v[1][k], 1);
+            Assert.Equal(v[0][k] * 1.5, v[1][k], 0.015);   // shown with two decimals
             Assert.Equal(v[0][k], v[2][k], 2);
         }
         Assert.Contains("scale=(320.00, 5.00, 36.00)", Shown(output, "MyGoal/CenterBar", 0));

@@ -38,15 +38,7 @@ static partial class Scenes
         var statsObj = Kit.Obj("StatsManager");
         var sm = statsObj.AddComponent<StatsManager>();
         Kit.Set(sm, "_pv", statsObj.AddComponent<PhotonView>());
-        var masterScore = Kit.Tmp("MasterScore", hud, "", -300, 480);
-        var guestScore = Kit.Tmp("GuestScore", hud, "", 300, 480);
-        Kit.Set(sm, "host_name_tmp", Kit.Tmp("MasterName", hud, "", -300, 520));
-        Kit.Set(sm, "guest_name_tmp", Kit.Tmp("GuestName", hud, "", 300, 520));
-        Kit.Set(sm, "host_score_tmp", masterScore);
-        Kit.Set(sm, "guest_score_tmp", guestScore);
-        Kit.Set(sm, "room_tmp", Kit.Tmp("Room", hud, "", 0, 520));
-        Kit.Set(sm, "anim_master", masterScore.gameObject.AddComponent<Animator>());
-        Kit.Set(sm, "anim_guest", guestScore.gameObject.AddComponent<Animator>());
+        ScoreTexts(sm, hud, "Master", "Guest");
         Kit.Set(sm, "mImg", Kit.Img("MasterImage", hud, -450, 500));
         Kit.Set(sm, "gImg", Kit.Img("GuestImage", hud, 450, 500));
         var predictionButton = Kit.Btn("PredictionLine", hud, "Line", 860, 0);

@@ -29,15 +29,7 @@ static partial class Scenes
 
         // HUD: names, scores, rules, count-down, in-game buttons.
         var cm = Kit.Obj("CanvasManager").AddComponent<CanvasManager_Local>();
-        var youScore = Kit.Tmp("YouScore", hud, "", -300, 480);
-        var cpuScore = Kit.Tmp("ComputerScore", hud, "", 300, 480);
-        Kit.Set(cm, "host_name_tmp", Kit.Tmp("YouName", hud, "", -300, 520));
-        Kit.Set(cm, "guest_name_tmp", Kit.Tmp("ComputerName", hud, "", 300, 520));
-        Kit.Set(cm, "host_score_tmp", youScore);
-        Kit.Set(cm, "guest_score_tmp", cpuScore);
-        Kit.Set(cm, "room_tmp", Kit.Tmp("Room", hud, "", 0, 520));
-        Kit.Set(cm, "anim_master", youScore.gameObject.AddComponent<Animator>());
-        Kit.Set(cm, "anim_guest", cpuScore.gameObject.AddComponent<Animator>());
+        ScoreTexts(cm, hud, "You", "Computer");
         var goalText = Kit.Tmp("Goal", hud, "GOAL", 0, 100).gameObject;
         goalText.SetActive(false);
         var predictionButton = Kit.Btn("PredictionLine", hud, "Line", 860, 0);

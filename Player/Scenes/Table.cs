@@ -95,6 +95,20 @@ static partial class Scenes
         Kit.Set(m, "m_t", t.myPoint);
     }
 
+    /// <summary>The names, scores and room label that CanvasManager_Local and StatsManager both show, under the same field names.</summary>
+    static void ScoreTexts(MonoBehaviour m, Transform hud, string host, string guest)
+    {
+        var hostScore = Kit.Tmp(host + "Score", hud, "", -300, 480);
+        var guestScore = Kit.Tmp(guest + "Score", hud, "", 300, 480);
+        Kit.Set(m, "host_name_tmp", Kit.Tmp(host + "Name", hud, "", -300, 520));
+        Kit.Set(m, "guest_name_tmp", Kit.Tmp(guest + "Name", hud, "", 300, 520));
+        Kit.Set(m, "host_score_tmp", hostScore);
+        Kit.Set(m, "guest_score_tmp", guestScore);
+        Kit.Set(m, "room_tmp", Kit.Tmp("Room", hud, "", 0, 520));
+        Kit.Set(m, "anim_master", hostScore.gameObject.AddComponent<Animator>());
+        Kit.Set(m, "anim_guest", guestScore.gameObject.AddComponent<Animator>());
+    }
+
     /// <summary>One end of the table at side -1 (the player's) or 1: goal centre bar and two bottom bars (walls).</summary>
     static GameObject[] Goal(string name, int side)
     {
