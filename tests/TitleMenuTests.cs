@@ -20,12 +20,15 @@ public class TitleMenuTests
     }
 
     [Fact]
-    public void DwellingThreeSecondsClicksAndEscapeQuits()
+    public void ArrowBobsDwellingThreeSecondsClicksAndEscapeQuits()
     {
-        var output = PlayerProcess.Run(PlayerProcess.NewRoot(),
-            "click LicenceCanvas/Yes", "enter Canvas/MenuBackground/StartButton", "wait 2.5", "screen", "wait 1", "screen", "key Escape", "screen");
+        var output = PlayerProcess.Run(PlayerProcess.NewRoot(), "click LicenceCanvas/Yes",
+            "show Canvas/MenuBackground/Arrow", "wait 0.4", "show Canvas/MenuBackground/Arrow", "enter Canvas/MenuBackground/StartButton", "wait 2.5", "screen", "wait 1", "screen", "key Escape", "screen");
         var parts = output.Split(new[] { "scene: " }, System.StringSplitOptions.None);
         Assert.Equal(3, parts.Length);
+        var arrow = System.Array.FindAll(parts[0].Split('\n'), l => l.StartsWith("Canvas/MenuBackground/Arrow "));
+        Assert.Equal(2, arrow.Length);
+        Assert.NotEqual(arrow[0], arrow[1]);   // the arrow bobs
         Assert.DoesNotContain("LocalButton", parts[1]);
         Assert.Contains("Canvas/LocalButton/Text: Local", parts[2]);
         Assert.EndsWith("quit", output.Trim());
