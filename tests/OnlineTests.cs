@@ -94,7 +94,7 @@ public class OnlineTests
     public void O2_MasterAndGuestPlayToMatchPoint()
     {
         var parts = Run(Root(), MasterWithGuest, Repeat("click " + Opt + "PointDown", 4), new[] { "click " + Opt + "TwoPucks",
-            "click " + Opt + "Large", "click " + Opt + "OK", "wait 1.5", "screen", "wait 10", "show PadContainer/Pad(Clone)#1",
+            "click " + Opt + "Large", "click " + Opt + "OK", "wait 1.5", "screen", "wait 5", "show PadContainer/Pad(Clone)", "wait 5",
             "mouse 1100 540", "wait 0.1", "show AirHockeyPad_Master(Clone)", "show AirHockeyPad_Master(Clone)/Guide(Clone)",
             "click " + Hud + "GoalSize" }, Repeat("click " + Hud + "Faster", 3), Enumerable.Repeat(new[] { "wait 1", "screen" }, 45).SelectMany(c => c).ToArray());
         Assert.Contains(Hud + "CountDown: Ready", parts[1]);
