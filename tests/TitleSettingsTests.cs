@@ -224,6 +224,18 @@ public class TitleSettingsTests
     }
 
     [Fact]
+    public void T6_AnMp3ThatCannotBeConvertedIsKept()
+    {
+        var root = PlayerProcess.NewRoot();
+        var mp3 = Path.Combine(root, "YOUR_RESOURCES", "BGM", "song.mp3");
+        Directory.CreateDirectory(Path.GetDirectoryName(mp3));
+        File.WriteAllBytes(mp3, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+        Run(root, NoServer, Yes, "wait 0.2");
+        Assert.Contains("Convert_mp3_to_wav", Log(root));
+        Assert.True(File.Exists(mp3));
+    }
+
+    [Fact]
     public void T7_ButtonAndBKeySwitchSoundAndSprite()
     {
         var output = Run(PlayerProcess.NewRoot(), NoServer, Yes, "wait 0.3", "click Canvas/MuteButton", "wait 0.1", "show Canvas/MuteButton",

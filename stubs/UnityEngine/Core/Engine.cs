@@ -248,9 +248,9 @@ namespace UnityEngine
             {
                 bool more;
                 try { more = c.routine.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); more = false; }
+                catch (Exception e) { Debug.LogException(e); Finish(c, false); return; }
                 if (c.done) return;
-                if (!more) { Finish(c); return; }
+                if (!more) { Finish(c, true); return; }
                 var y = c.routine.Current;
                 c.waitObj = y;
                 c.readyFrame = Time.frameCount + 1;
@@ -262,14 +262,19 @@ namespace UnityEngine
                 else if (y is IEnumerator e) { c.wait = WaitCo; c.waitObj = StartCoroutine(c.owner, e, null); if (c.waitObj == null) c.wait = WaitFrame; }
                 else if (y is AsyncOperation) c.wait = WaitAsync;
                 else c.wait = WaitFrame;
-                if (c.wait != WaitCo || !((Coroutine)c.waitObj).finished) return;
+                if (c.wait != WaitCo) return;
+                var awaited = (Coroutine)c.waitObj;
+                if (!awaited.finished) { if (awaited.done) Finish(c, false); return; }
             }
         }
-        static void Finish(Coroutine c)
+        // A coroutine that ends normally resumes its waiters; one that throws ends them too, as in Unity.
+        static void Finish(Coroutine c, bool normally)
         {
-            c.done = c.finished = true;
+            c.done = true;
+            c.finished = normally;
             coroutines.Remove(c);
-            foreach (var w in coroutines.ToArray()) if (w.wait == WaitCo && w.waitObj == c && !w.done) Step(w);
+            foreach (var w in coroutines.ToArray())
+                if (w.wait == WaitCo && w.waitObj == c && !w.done) { if (normally) Step(w); else Finish(w, false); }
         }
         static bool Ready(Coroutine c)
         {
