@@ -837,7 +837,16 @@ public class GameManager_Local : MonoBehaviour
             }
         }
 
-        StartCoroutine(PadCreateAndPushManage(5.0f, 1));
+        StartCoroutine(PadPositionReset_Coroutine());
+    }
+
+    /// <summary>
+    /// The destroyed pucks free their slots only at the end of the frame, so the relaunch waits for it.
+    /// </summary>
+    private IEnumerator PadPositionReset_Coroutine()
+    {
+        yield return new WaitForEndOfFrame();
+        yield return StartCoroutine(PadCreateAndPushManage(5.0f, 1));
     }
     /// <summary>
     /// Toggles between normal goals and double-width goals. Doubling the goal width by 160 is

@@ -110,7 +110,7 @@ public class LocalGameTests
     {
         const string goal = "show MyGoal/CenterBar";
         var output = Run(PlayerProcess.NewRoot(), S + "OK", "wait 5.7", "show Pad(Clone)", "click Canvas/HUD/Faster", "show Pad(Clone)",
-            "click Canvas/HUD/Slower", "show Pad(Clone)", "click Canvas/HUD/GoalSize", goal, "show EnemyGoal/RightBar", "key Period", goal,
+            "click Canvas/HUD/Slower", "show Pad(Clone)", "click Canvas/HUD/ResetPuck", "wait 5.2", "show Pad(Clone)", "click Canvas/HUD/GoalSize", goal, "show EnemyGoal/RightBar", "key Period", goal,
             "show Floor", "key F", "show Floor", "hold RightArrow 15", goal, "show EnemyGoal/CenterBar", "hold LeftArrow 20", goal,
             "key C", "show CameraCenter", "click Canvas/HUD/CameraView", "wait 1.1", "show CameraCenter",
             "key R", "wait 0.1", "screen", "key Escape", "wait 0.1", "screen");
@@ -120,6 +120,7 @@ public class LocalGameTests
             Assert.Equal(v[0][k] * 1.5, v[1][k], 0.015);   // shown with two decimals
             Assert.Equal(v[0][k], v[2][k], 2);
         }
+        Assert.NotEqual(0f, Vec(Shown(output, "Pad(Clone)", 3), "velocity")[0]);   // Reset brings a launched puck back
         Assert.Contains("scale=(320.00, 5.00, 36.00)", Shown(output, "MyGoal/CenterBar", 0));
         Assert.Contains("localPosition=(220.00, 0.00, 0.00) euler=(0.00, 0.00, 0.00) scale=(120.00, 10.00, 24.00)", Shown(output, "EnemyGoal/RightBar"));
         Assert.Contains("scale=(160.00, 5.00, 36.00)", Shown(output, "MyGoal/CenterBar", 1));

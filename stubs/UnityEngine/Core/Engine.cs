@@ -345,6 +345,7 @@ namespace UnityEngine
                 RunCoroutines(Ready);
                 RunInvokes();
                 SendAll("LateUpdate");
+                ProcessDestroys();   // as in Unity, before the frame is drawn and end-of-frame coroutines run
                 inEndOfFrame = true;
                 RunCoroutines(c => c.wait == WaitEnd && c.readyFrame <= Time.frameCount);
                 inEndOfFrame = false;
