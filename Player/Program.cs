@@ -163,6 +163,11 @@ static class Program
                 var view = Find(w[2]).GetComponent<PhotonView>();
                 PhotonPeers.Rpc(view, w[3], w.Skip(4).Select(Value).ToArray());
                 break;
+            case "spawn":
+                var rotation = w.Length > 7 ? Quaternion.Euler(F(w[7]), F(w[8]), F(w[9])) : Quaternion.identity;
+                PhotonPeers.Instantiate(w[2], w[3], new Vector3(F(w[4]), F(w[5]), F(w[6])), rotation);
+                break;
+            case "serialize": PhotonPeers.Serialize(Find(w[2]).GetComponent<PhotonView>(), w.Skip(3).Select(Value).ToArray()); break;
             default: Console.WriteLine("unknown peer command: " + w[1]); break;
         }
     }

@@ -111,13 +111,16 @@ public class OnlineTests
         Assert.Contains("ResultCanvas/Result: " + (m > g ? "You Win" : "You Lose"), end);
 
         parts = Run(Root(), InPeerRoom(0), new[] { "click " + Opt + "OK", "wait 1.5", "screen", "show AirHockeyPad_Guest(Clone)",
-            "show CameraCenter/Main Camera", "peer rpc GameOption CountDownStart_PunRPC", "wait 0.1", "screen", "peer set GuestScore 1", "peer rpc GameOption GameSet_PunRPC", "wait 0.1", "screen" });
+            "show CameraCenter/Main Camera", "peer rpc GameOption CountDownStart_PunRPC", "wait 0.1", "screen", "wait 6", "peer spawn Carol Pad 0 0.075 0 90 0 0",
+            "peer serialize GameOption 250.5", "wait 0.1", "show PadContainer/Pad(Clone)", "screen", "peer set GuestScore 1", "peer rpc GameOption GameSet_PunRPC", "wait 0.1", "screen" });
         Assert.Matches(@"AirHockeyPad_Guest\(Clone\) active=True inHierarchy=True tag=EnemyRacket position=\(\S+ 0\.11, 1\.17\)", parts[1]);
         Assert.Contains("CameraCenter/Main Camera active=True inHierarchy=True tag=MainCamera position=(0.00, 8.60, -0.25) localPosition=(0.00, 6.50, 0.00) euler=(89.99, 180.00, 0.00)", parts[1]);
         Assert.Contains(Hud + "GuestName: Alice", parts[1]);
         Assert.DoesNotContain("CountDown", parts[1]);
         Assert.Contains(Hud + "CountDown: Ready", parts[2]);
-        Assert.Contains("ResultCanvas/Result: You Win", parts[3]);
+        Assert.Contains("PadContainer/Pad(Clone) active=True inHierarchy=True tag=Pad position=(0.00, 0.08, 0.00)", parts[2]);   // the master's puck
+        Assert.Contains(Hud + "Time: 250\n", parts[3]);                  // the time left follows the master
+        Assert.Contains("ResultCanvas/Result: You Win", parts[4]);
 
         parts = Run(Root(), InPeerRoom(1), new[] { "screen", "peer set MasterScore 2", "peer rpc GameOption GameSet_PunRPC", "wait 0.1", "screen" });
         Assert.Contains(Opt + "OK/Text: OK", parts[1]);                 // a spectator sees the options until OK
