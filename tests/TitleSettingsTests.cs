@@ -77,9 +77,15 @@ public class TitleSettingsTests
     {
         var root = PlayerProcess.NewRoot();
         var licence = Path.Combine(root, "Player_Data", "StreamingAssets", "LicenceAccept.txt");
-        var s = Screens(Run(root, NoServer, "screen", Yes, "screen"));
+        const string start = "Canvas/MenuBackground/StartButton";
+        var s = Screens(Run(root, NoServer, "screen", "click " + start, "enter " + start, "wait 3.2", "screen", Yes, "click " + start, "screen"));
         Assert.Contains("LicenceCanvas/Yes/Text: Yes", s[1]);
-        Assert.DoesNotContain("LicenceCanvas", s[2]);
+        Assert.Contains("not clickable: " + start, s[1]);          // the terms canvas takes the pointer: no click, no dwell
+        Assert.Contains(start + "/Text: Start", s[2]);
+        Assert.DoesNotContain("Canvas/LocalButton", s[2]);
+        Assert.Contains("LicenceCanvas/Yes/Text: Yes", s[2]);
+        Assert.DoesNotContain("LicenceCanvas", s[3]);
+        Assert.Contains("Canvas/LocalButton/Text: Local", s[3]);
         Assert.Equal("OK", File.ReadLines(licence).First());
         Assert.DoesNotContain("LicenceCanvas", Run(root, NoServer, "screen"));
 

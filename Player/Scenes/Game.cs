@@ -65,10 +65,10 @@ static partial class Scenes
         replay.GetComponent<Button>().onClick.AddListener(replay.GameRePlay);
         end.GetComponent<Button>().onClick.AddListener(end.GameEnd);
         var hm = Kit.Canvas("HeatMapCanvas");
-        hm.AddComponent<Image>();
+        hm.AddComponent<Image>().raycastTarget = false;   // the pictures shown over the result take no pointer
         hm.SetActive(false);
         var line = Kit.Canvas("LineCanvas");
-        line.AddComponent<Image>();
+        line.AddComponent<Image>().raycastTarget = false;
         line.SetActive(false);
 
         // GameOption_online's inspector.

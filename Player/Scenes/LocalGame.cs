@@ -41,9 +41,9 @@ static partial class Scenes
         result.GetComponent<Canvas>().enabled = false;
         var winlose = Kit.Tmp("Result", result.transform, "", 0, 0);
         var hm = Kit.Canvas("HeatMapCanvas");
-        hm.AddComponent<Image>();
+        hm.AddComponent<Image>().raycastTarget = false;   // the pictures shown over the result take no pointer
         var line = Kit.Canvas("LineCanvas");
-        line.AddComponent<Image>();
+        line.AddComponent<Image>().raycastTarget = false;
 
         // GameManager_Local's inspector.
         Kit.Set(gm, "CountDownText", Kit.Tmp("CountDown", hud, "", 0, 0));

@@ -32,6 +32,8 @@ static partial class Scenes
     static void Licence()
     {
         var canvas = Kit.Canvas("LicenceCanvas");
+        canvas.GetComponent<Canvas>().sortingOrder = 1;   // drawn above the title's canvases; its background takes the pointer
+        Kit.UI("Background", canvas.transform, 0, 0, Screen.width, Screen.height).AddComponent<Image>();
         Kit.Tmp("Text", canvas.transform, "Do you accept the terms of use?", 0, 100);
         var m = canvas.AddComponent<LicenceAcseptManager>();
         Kit.Set(m, "LicenceCanvas", canvas.GetComponent<Canvas>());

@@ -61,6 +61,8 @@ namespace UnityEngine.UI
             set { m_Material = value; SetAllDirty(); }
         }
 
+        // Whether the graphic takes the pointer (HostUI), as Unity's GraphicRaycaster asks.
+        public bool raycastTarget { get; set; } = true;
         public virtual Material defaultMaterial => s_DefaultMaterial ?? (s_DefaultMaterial = new Material(Shader.Find("UI/Default")));
         public virtual Texture mainTexture => null;
         public RectTransform rectTransform => transform as RectTransform;

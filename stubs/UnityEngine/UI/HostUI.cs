@@ -11,7 +11,7 @@ namespace UnityEngine
         // Calls OnPointerEnter on every enabled handler of a shown object.
         public static void PointerEnter(GameObject go)
         {
-            if (!Shown(go)) return;
+            if (!Shown(go) || Covered(go)) return;
             var data = PointerData(go);
             foreach (var mb in go.GetComponents<MonoBehaviour>())
                 if (mb.enabled && mb is IPointerEnterHandler h) Deliver(() => h.OnPointerEnter(data));
@@ -52,7 +52,7 @@ namespace UnityEngine
 
         static T Usable<T>(GameObject go) where T : Selectable
         {
-            if (!Shown(go)) return null;
+            if (!Shown(go) || Covered(go)) return null;
             var s = go.GetComponent<T>();
             return s != null && s.enabled && s.interactable ? s : null;
         }
@@ -67,6 +67,33 @@ namespace UnityEngine
                 if (canvas != null && !canvas.enabled) return false;
             }
             return true;
+        }
+
+        // As Unity's raycasters: the pointer at the object's point goes to a shown raycast-target Graphic of an enabled canvas
+        // drawn above the object's own (a higher sortingOrder; on the same order, the later canvas) whose rectangle covers it.
+        static bool Covered(GameObject go)
+        {
+            var own = go.GetComponentInParent<Canvas>();
+            if (own == null) return false;
+            var all = Engine.Objects(false);
+            int ownIndex = all.IndexOf(own.gameObject);
+            Vector2 point = go.transform.position;
+            foreach (var g in all)
+            {
+                var canvas = g.GetComponentInParent<Canvas>();
+                if (canvas == null || canvas == own || !Shown(g)) continue;
+                if (canvas.sortingOrder != own.sortingOrder ? canvas.sortingOrder < own.sortingOrder : all.IndexOf(canvas.gameObject) < ownIndex) continue;
+                foreach (var graphic in g.GetComponents<Graphic>())
+                    if (graphic.enabled && graphic.raycastTarget && graphic.rectTransform != null && WorldRect(graphic.rectTransform).Contains(point)) return true;
+            }
+            return false;
+        }
+
+        static Rect WorldRect(RectTransform t)
+        {
+            Vector3 p = t.position, s = t.lossyScale;
+            var r = t.rect;
+            return new Rect(p.x + r.x * s.x, p.y + r.y * s.y, r.width * s.x, r.height * s.y);
         }
 
         static PointerEventData PointerData(GameObject go)
