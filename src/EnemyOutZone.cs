@@ -1,9 +1,11 @@
 using UnityEngine;
 using ExitGames.Client.Photon;
+using System.Collections.Generic;
 
 public class EnemyOutZone : MonoBehaviour
 {
     GameObject pat;
+    Queue<GameObject> pats = new Queue<GameObject>();
     AudioSource PadCreate;
     Systems systems;
     // Start is called before the first frame update
@@ -35,6 +37,7 @@ public class EnemyOutZone : MonoBehaviour
             // The effect is spawned over the network, so this same client destroys it in D four
             // seconds later.
             pat = PhotonNetwork.Instantiate("PadInstanseParticle", new Vector3(0, 210, 0), Quaternion.Euler(0, 0, 0), 0);
+            pats.Enqueue(pat);
             PadCreate.Play();
             Invoke("D", 4f);
         }
@@ -55,6 +58,6 @@ public class EnemyOutZone : MonoBehaviour
 
     void D()
     {
-        PhotonNetwork.Destroy(pat);
+        PhotonNetwork.Destroy(pats.Dequeue());
     }
 }

@@ -33,8 +33,8 @@ public class FieldManager : Graphic
         var size = rectTransform.sizeDelta;
         if (sprite != null)
         {
-            float xMin = 0;
-            float yMin = 0;
+            float xMin = sprite.rect.x;
+            float yMin = sprite.rect.y;
             if (sprite.packed)
             {
                 xMin = sprite.textureRect.x;

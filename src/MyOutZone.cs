@@ -13,6 +13,7 @@ public class MyOutZone : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        systems = FindObjectOfType<Systems>();
         // master_flag is set in the Inspector and picks blue or red for this zone.
         if (master_flag) {
             GetComponent<Renderer>().material.color = new Color(0.45882353f, 0.45882353f, 1f);

@@ -13,8 +13,8 @@ public class Porigon : Racket
     Mesh _mesh;
 
     /// <summary>
-    /// Mesh and Rackets are only set when the player name is "Player"; otherwise Update reads a
-    /// null mesh and Rackets.
+    /// Mesh and Rackets are only set when the player name is "Player"; otherwise Update draws
+    /// nothing.
     /// </summary>
     void Awake()
     {
@@ -114,6 +114,7 @@ public class Porigon : Racket
     }
     void Update()
     {
+        if (Rackets == null) return;
         // Drawn at minus the root's Y scale in Z, so the ring sits in front of the racket by its
         // thickness.
         Graphics.DrawMesh(this._mesh, new Vector3(Rackets.transform.position.x, Rackets.transform.position.y, -Rackets.transform.localScale.y), Quaternion.Euler(90, 0, 0), _material, 0);

@@ -51,7 +51,7 @@ public class SpecialManager : Photon.MonoBehaviour
             g = Random.Range(0f, 255f);
             b = Random.Range(0f, 255f);
 
-            Panels[i].GetComponent<Image>().material.color = new Color(r / 255f, g / 255f, b / 255f,200f/255f);
+            Panels[i].GetComponent<Image>().color = new Color(r / 255f, g / 255f, b / 255f,200f/255f);
             Panels[i].SetActive(false);
             i++;
         }

@@ -27,14 +27,14 @@ public class SpeedMeter : MonoBehaviour
         if (hits != Pad.hit)
         {
             
-            // Only the newest icon is kept in Speed, so Destroy on reset removes that one alone.
+            // Every icon is parented to the meter, so the reset below removes them all.
             Speed = Instantiate(SpeedImage, new Vector3(0, 20 * hits, 0), Quaternion.Euler(0f, 0.0f, 0.0f));
             Speed.transform.SetParent(this.transform, false);
             hits = Pad.hit;
         }
         if(Pad.hit == 0)
         {
-            Destroy(Speed);
+            foreach (Transform icon in transform) Destroy(icon.gameObject);
         }
     }
 }

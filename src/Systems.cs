@@ -41,6 +41,8 @@ public class Systems : Photon.MonoBehaviour
 
     bool TimeStart_flag;
 
+    bool End_flag;
+
     AudioSource Win_BGM;
 
     AudioSource Lose_BGM;
@@ -118,6 +120,8 @@ public class Systems : Photon.MonoBehaviour
 
         One = false;
 
+        End_flag = false;
+
         deltime = 0;
 
         count = 0;
@@ -191,10 +195,11 @@ public class Systems : Photon.MonoBehaviour
             // A missing StatsManager throws NullReferenceException, caught below, so neither
             // scores nor end check run.
             FindObjectOfType<StatsManager>().SetScores(host_score, guest_score, flag, true);
-            if (host_score >= match_point || guest_score >= match_point)
+            if ((host_score >= match_point || guest_score >= match_point) && !End_flag)
             {
-                // Receiving every serialized update calls this, so the end coroutine can start
-                // more than once while a score stays at 3 or above.
+                // Receiving every serialized update calls this, so End_flag starts the end
+                // coroutine only once per match; preset clears it for the next one.
+                End_flag = true;
                 StartCoroutine(Clear_State(host_score, guest_score, 3.0f));
             }
         }

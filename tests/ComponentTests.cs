@@ -31,6 +31,16 @@ public class ComponentTests : IDisposable
 
     public void Dispose() { PhotonNetwork.Disconnect(); }
 
+    /// <summary>Counts the log lines holding text while run runs.</summary>
+    static int Logged(string text, Action run)
+    {
+        int n = 0;
+        Action<string> count = line => n += line.Contains(text) ? 1 : 0;
+        Host.LogMessage += count;
+        try { run(); } finally { Host.LogMessage -= count; }
+        return n;
+    }
+
     /// <summary>This client connects anew and creates a new room (and so is its master).</summary>
     static void Room(Hashtable props = null)
     {
@@ -165,7 +175,7 @@ public class ComponentTests : IDisposable
         Pad.hit = 0;
         Host.Frame();
         Assert.Equal("Hit : 0", text.text);
-        Assert.Equal(new float[] { 0, 20 }, icons());   // the reset makes one more icon and removes only that newest one
+        Assert.Empty(icons());   // the reset removes every icon
     }
 
     [Fact]
@@ -228,6 +238,8 @@ public class ComponentTests : IDisposable
         Assert.NotNull(effect);
         Near(new Vector3(0, 210, 0), effect.transform.position);
         Assert.True(enemySe.isPlaying);
+        mine.GetComponent<MyOutZone>().ScoreManager();
+        Assert.Equal(1, Systems.guest_score);
         UnityEngine.Object.Destroy(pad);
 
         var sm = Obj("SpecialManager", Vector3.zero).AddComponent<SpecialManager>();
@@ -236,7 +248,8 @@ public class ComponentTests : IDisposable
         sm.Special_SE = new[] { Sound(sm.gameObject), Sound(sm.gameObject), Sound(sm.gameObject) };
         Host.Frame();
         Assert.True(sm.Panels.All(p => !p.activeSelf) && !sm.EncountPanel.activeSelf);
-        Assert.Equal(200f / 255f, sm.Panels[0].GetComponent<Image>().material.color.a, 3);
+        Assert.Equal(200f / 255f, sm.Panels[0].GetComponent<Image>().color.a, 3);
+        Assert.Equal(Color.white, sm.Panels[0].GetComponent<Image>().material.color);   // the shared UI material stays
         sm.StartCoroutine(sm.specials());
         Host.Wait(0.45f);   // one panel every 0.3 s
         Assert.Equal(new[] { true, true, false, false }, sm.Panels.Select(p => p.activeSelf));
@@ -250,6 +263,12 @@ public class ComponentTests : IDisposable
         Assert.False(SpecialManager.SpecialEnd_flag);
         Host.Wait(1.1f);
         Assert.True(SpecialManager.SpecialEnd_flag);
+
+        var stats = Obj("StatsManager", Vector3.zero).AddComponent<StatsManager>();
+        foreach (var f in new[] { "host_score_tmp", "guest_score_tmp" }) Set(stats, f, new GameObject(f, typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+        Set(stats, "anim_master", stats.gameObject.AddComponent<Animator>());
+        Systems.host_score = 3;   // each serialized update after the third point calls Score_Writer again
+        Assert.Equal(1, Logged("GameEND", () => { for (int i = 0; i < 3; i++) { GameObject.Find("System").GetComponent<Systems>().Score_Writer(true); Host.Frame(); } Host.Wait(3.1f); }));
     }
 
     [Fact]
@@ -338,6 +357,14 @@ public class ComponentTests : IDisposable
         Assert.Equal(441, padMesh.vertices.Length);
         Assert.Equal(15f, padMesh.bounds.size.x, 3);
         Assert.Equal(3f, padMesh.bounds.size.y, 3);
+
+        field.sprite = Sprite.Create(new Texture2D(64, 64), new Rect(32, 16, 32, 32), Vector2.zero);   // one of a sheet's sprites
+        var vh = new VertexHelper();
+        typeof(FieldManager).GetMethod("OnPopulateMesh", Any).Invoke(field, new object[] { vh });
+        Assert.Equal(new Vector2(0.75f, 0.5f), ((System.Collections.Generic.List<UIVertex>)Get(vh, "vertices"))[0].uv0);   // its centre
+        PhotonNetwork.playerName = "Gallery";
+        Obj("GalleryRing", Vector3.zero, typeof(PhotonView), typeof(Porigon));
+        Assert.Equal(0, Logged("Porigon.Update", () => Host.Wait(0.05f)));
     }
 
     [Fact]
