@@ -19,6 +19,9 @@ public class GoalEffect : MonoBehaviour
 
     public float[] Road_X;
     public float[] Road_Y;
+    // The inspector paths, put back after each goal so that no goal's mirroring or reversal lasts.
+    float[] Road_X_org;
+    float[] Road_Y_org;
 
     public float Road_Z;
 
@@ -42,6 +45,8 @@ public class GoalEffect : MonoBehaviour
         rb = transform.GetComponent<Rigidbody>();
         colors = GetComponent<Renderer>();
         Pos = GetComponent<Transform>();
+        Road_X_org = (float[])Road_X.Clone();
+        Road_Y_org = (float[])Road_Y.Clone();
     }
 
     // Update is called once per frame
@@ -68,8 +73,7 @@ public class GoalEffect : MonoBehaviour
             {
                 if (pos_Sign == false)
                 {
-                    // Negates the inspector arrays in place, so the path is mirrored. Every later
-                    // goal on this cube negates them again, which flips the path back each time.
+                    // Negates the arrays in place, so the path is mirrored for this goal.
                     for (j = 0; j < Road_X.Length; j++)
                     {
                         Road_X[j] *= -1;
@@ -93,8 +97,6 @@ public class GoalEffect : MonoBehaviour
                 {
 
                     // Reverses both arrays in place so the path runs from its end to its start.
-                    // Like the mirroring, this lasts into later goals, so the direction
-                    // alternates.
                     for (j = 0; j < Road_X.Length/2; j++)
                     {
                         tmp = Road_X[j];
@@ -157,9 +159,11 @@ public class GoalEffect : MonoBehaviour
         else
         {
 
-            // Clears pos_Sign so the next goal places the cube again and transforms its path
-            // again.
+            // Clears pos_Sign and puts back the inspector path, so the next goal places the cube
+            // again and transforms its path afresh.
             pos_Sign = false;
+            Road_X_org.CopyTo(Road_X, 0);
+            Road_Y_org.CopyTo(Road_Y, 0);
         }
     }
 
@@ -171,28 +175,28 @@ public class GoalEffect : MonoBehaviour
     {
         Debug.Log("Positioning");
 
-        if (pos.x < Road_X[1] && pos.y == Road_Y[1])
+        if ((pos.x < Road_X[1] || pos.x > Road_X[1]) && pos.y == Road_Y[1])
         {
             x = Road_X[1] - Road_X[0];
             // Speed is distance / sep per second: from 0 to 90 with sep 30 gives 3 units/s.
             dx = x / sep;
             vel = new Vector3(dx, 0, 0);
 
-            // This never runs, because the branch is only entered while pos.x is below Road_X[1].
-            if (pos.x > Road_X[1])
+            // Snaps the cube to the corner once it has passed it in the leg's direction.
+            if ((pos.x - Road_X[1]) * x > 0)
             {
                 vel = new Vector3(0, 0, 0);
                 pos.x = Road_X[1];
                 Pos.position = pos;
             }
         }
-        else if (pos.x == Road_X[2] && pos.y < Road_Y[2])
+        else if (pos.x == Road_X[2] && (pos.y < Road_Y[2] || pos.y > Road_Y[2]))
         {
             y = Road_Y[2] - Road_Y[1];
             dy = y / sep;
             vel = new Vector3(0, dy, 0);
 
-            if (pos.y > Road_Y[2])
+            if ((pos.y - Road_Y[2]) * y > 0)
             {
                 vel = new Vector3(0, 0, 0);
                 pos.y = Road_Y[2];
@@ -237,26 +241,26 @@ public class GoalEffect : MonoBehaviour
     void Positioning2()
     {
         Debug.Log("Positioning2");
-        if (pos.x > Road_X[1] && pos.y == Road_Y[1])
+        if ((pos.x > Road_X[1] || pos.x < Road_X[1]) && pos.y == Road_Y[1])
         {
             x = Road_X[1] - Road_X[0];
             dx = x / sep;
             vel = new Vector3(dx, 0, 0);
 
-            if (pos.x > Road_X[1])
+            if ((pos.x - Road_X[1]) * x > 0)
             {
                 vel = new Vector3(0, 0, 0);
                 pos.x = Road_X[1];
                 Pos.position = pos;
             }
         }
-        else if (pos.x == Road_X[2] && pos.y < Road_Y[2])
+        else if (pos.x == Road_X[2] && (pos.y < Road_Y[2] || pos.y > Road_Y[2]))
         {
             y = Road_Y[2] - Road_Y[1];
             dy = y / sep;
             vel = new Vector3(0, dy, 0);
 
-            if (pos.y > Road_Y[2])
+            if ((pos.y - Road_Y[2]) * y > 0)
             {
                 vel = new Vector3(0, 0, 0);
                 pos.y = Road_Y[2];

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A copy of GoalEffect with its own static flag, so it runs apart from GoalEffect. It has no
-/// flagreset, so its Invoke calls find nothing and its flag is only cleared from outside.
+/// A copy of GoalEffect with its own static flag and flagreset, so it runs apart from GoalEffect.
 /// </summary>
 public class GoalEffect2 : MonoBehaviour
 {
@@ -18,6 +17,9 @@ public class GoalEffect2 : MonoBehaviour
 
     public float[] Road_X;
     public float[] Road_Y;
+    // The inspector paths, put back after each goal so that no goal's mirroring or reversal lasts.
+    float[] Road_X_org;
+    float[] Road_Y_org;
 
     public float Road_Z;
 
@@ -41,6 +43,8 @@ public class GoalEffect2 : MonoBehaviour
         rb = transform.GetComponent<Rigidbody>();
         colors = GetComponent<Renderer>();
         Pos = GetComponent<Transform>();
+        Road_X_org = (float[])Road_X.Clone();
+        Road_Y_org = (float[])Road_Y.Clone();
     }
 
     // Update is called once per frame
@@ -65,7 +69,7 @@ public class GoalEffect2 : MonoBehaviour
             {
                 if (pos_Sign == false)
                 {
-                    // Changes the serialized arrays in place; each goal flips their sign again.
+                    // Changes the serialized arrays in place for this goal.
                     for (j = 0; j < Road_X.Length; j++)
                     {
                         Road_X[j] *= -1;
@@ -88,8 +92,7 @@ public class GoalEffect2 : MonoBehaviour
                 if (pos_Sign == false)
                 {
 
-                    // Reverses the arrays in place, so the path runs the other way on each later
-                    // goal.
+                    // Reverses the arrays in place, so the path runs the other way for this goal.
                     for (j = 0; j < Road_X.Length/2; j++)
                     {
                         tmp = Road_X[j];
@@ -150,6 +153,8 @@ public class GoalEffect2 : MonoBehaviour
         {
 
             pos_Sign = false;
+            Road_X_org.CopyTo(Road_X, 0);
+            Road_Y_org.CopyTo(Road_Y, 0);
         }
 
         Debug.Log("Pos" + pos);
@@ -159,27 +164,27 @@ public class GoalEffect2 : MonoBehaviour
     {
         Debug.Log("Positioning");
 
-        if (pos.x < Road_X[1] && pos.y == Road_Y[1])
+        if ((pos.x < Road_X[1] || pos.x > Road_X[1]) && pos.y == Road_Y[1])
         {
             x = Road_X[1] - Road_X[0];
             // With a path from 0 to 90 and sep 30, the speed is 3 units/s.
             dx = x / sep;
             vel = new Vector3(dx, 0, 0);
 
-            if (pos.x > Road_X[1])
+            if ((pos.x - Road_X[1]) * x > 0)
             {
                 vel = new Vector3(0, 0, 0);
                 pos.x = Road_X[1];
                 Pos.position = pos;
             }
         }
-        else if (pos.x == Road_X[2] && pos.y < Road_Y[2])
+        else if (pos.x == Road_X[2] && (pos.y < Road_Y[2] || pos.y > Road_Y[2]))
         {
             y = Road_Y[2] - Road_Y[1];
             dy = y / sep;
             vel = new Vector3(0, dy, 0);
 
-            if (pos.y > Road_Y[2])
+            if ((pos.y - Road_Y[2]) * y > 0)
             {
                 vel = new Vector3(0, 0, 0);
                 pos.y = Road_Y[2];
@@ -200,7 +205,6 @@ public class GoalEffect2 : MonoBehaviour
                     pos.x = Road_X[3];
                     Pos.position = pos;
 
-                    // flagreset is not defined in this class, so this Invoke does nothing here.
                     Invoke("flagreset", 0.5f);
                 }
                 else if(pos.x > Road_X[3] && which_cube != 0)
@@ -222,26 +226,26 @@ public class GoalEffect2 : MonoBehaviour
     void Positioning2()
     {
         Debug.Log("Positioning2");
-        if (pos.x > Road_X[1] && pos.y == Road_Y[1])
+        if ((pos.x > Road_X[1] || pos.x < Road_X[1]) && pos.y == Road_Y[1])
         {
             x = Road_X[1] - Road_X[0];
             dx = x / sep;
             vel = new Vector3(dx, 0, 0);
 
-            if (pos.x > Road_X[1])
+            if ((pos.x - Road_X[1]) * x > 0)
             {
                 vel = new Vector3(0, 0, 0);
                 pos.x = Road_X[1];
                 Pos.position = pos;
             }
         }
-        else if (pos.x == Road_X[2] && pos.y < Road_Y[2])
+        else if (pos.x == Road_X[2] && (pos.y < Road_Y[2] || pos.y > Road_Y[2]))
         {
             y = Road_Y[2] - Road_Y[1];
             dy = y / sep;
             vel = new Vector3(0, dy, 0);
 
-            if (pos.y > Road_Y[2])
+            if ((pos.y - Road_Y[2]) * y > 0)
             {
                 vel = new Vector3(0, 0, 0);
                 pos.y = Road_Y[2];
@@ -289,5 +293,10 @@ public class GoalEffect2 : MonoBehaviour
 
             Goal_flag = (int)stream.ReceiveNext();
         }
+    }
+
+    void flagreset()
+    {
+        Goal_flag = 0;
     }
 }

@@ -58,6 +58,7 @@ public class goaleffectmanager : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
+            StopAllCoroutines();
             Goal_flag = 0;
             GoalEffectTMP.SetActive(false);
             right_trail.enabled = false;
@@ -274,6 +275,7 @@ public class goaleffectmanager : MonoBehaviour
 
     public void BackButton()
     {
+        StopAllCoroutines();
         Goal_flag = 0;
         GoalEffectTMP.SetActive(false);
 

@@ -85,7 +85,7 @@ public class ComponentTests : IDisposable
         m.left_trail = m.left_cube.AddComponent<TrailRenderer>();
         m.bomb_se = Sound(m.gameObject);
         m.GoalEffectTMP = Obj("GoalEffectTMP", Vector3.zero);
-        // Paths right, up, then left, at one unit per physics step so the corners are met exactly.
+        // Paths right, up, then left; sep 0.99 makes each step 1.0101 units, so the cubes pass the corners and must snap to them.
         Func<Type, int, MonoBehaviour> cube = (type, which) =>
         {
             var c = (MonoBehaviour)Obj(type.Name + which, new Vector3(147, 210, 100), typeof(Rigidbody)).AddComponent(type);
@@ -94,10 +94,13 @@ public class ComponentTests : IDisposable
             Set(c, "Road_X", new float[] { -50, 0, 0, -50 });
             Set(c, "Road_Y", new float[] { 0, 0, 50, 50 });
             Set(c, "Road_Z", 5f);
-            Set(c, "sep", 1f);
+            Set(c, "sep", 0.99f);
             return c;
         };
-        MonoBehaviour ge0 = cube(typeof(GoalEffect), 0), ge1 = cube(typeof(GoalEffect), 1), ge2 = cube(typeof(GoalEffect2), 0);
+        MonoBehaviour ge0 = cube(typeof(GoalEffect), 0), ge1 = cube(typeof(GoalEffect), 1), ge2 = cube(typeof(GoalEffect2), 0), ge3 = cube(typeof(GoalEffect2), 1);
+        var cubes = new[] { ge0, ge1, ge2, ge3 };
+        Action<int> flag = f => { GoalEffect.Goal_flag = GoalEffect2.Goal_flag = f; Host.Frame(); };
+        Action<float> at = y => { foreach (var c in cubes) Near(new Vector3(c == ge0 || c == ge2 ? -50 : 50, y, 5), c.transform.position); };   // path ends, mirrored for cubes 1
         Host.Frame();
         Assert.False(m.GoalEffectTMP.activeSelf);
 
@@ -108,7 +111,7 @@ public class ComponentTests : IDisposable
         Assert.InRange(m.right_cube.transform.position.y, 94f, 326f);
         Assert.Equal(0f, ge0.transform.position.x);
         Assert.InRange(ge0.transform.position.y, 1f, 49f);
-        Near(new Vector3(50, 0, 5), ge1.transform.position);   // the mirrored cube is placed at its start and stays
+        Near(Vector3.Scale(ge0.transform.position, new Vector3(-1, 1, 1)), ge1.transform.position);   // the mirrored cube runs the mirrored path
         Assert.Equal(new float[] { 50, 0, 0, 50 }, (float[])Get(ge1, "Road_X"));
 
         Host.Wait(2.3f);
@@ -117,15 +120,37 @@ public class ComponentTests : IDisposable
         Assert.True(m.right_part.isPlaying && m.left_part.isPlaying && m.bomb_se.isPlaying);
         Assert.False(m.right_trail.enabled || m.GoalEffectTMP.activeSelf);
         Assert.Equal(0, goaleffectmanager.Goal_flag);
-        Near(new Vector3(-50, 50, 5), ge0.transform.position);
-        Near(new Vector3(-50, 50, 5), ge2.transform.position);
+        at(50);
         Assert.Equal(0, GoalEffect.Goal_flag);
-        Assert.Equal(1, GoalEffect2.Goal_flag);   // GoalEffect2 has no flagreset to invoke
+        Assert.Equal(0, GoalEffect2.Goal_flag);
 
         Host.Wait(1.2f);
         Near(new Vector3(147, 210, 100), m.right_cube.transform.position);
         Near(new Vector3(-147, 210, 100), m.left_cube.transform.position);
         Assert.True(m.right_trail.enabled && m.left_trail.enabled);
+
+        // Escape during the animation stops it: the cubes stay parked.
+        goaleffectmanager.Goal_flag = 1;
+        Host.Wait(1.5f);
+        Host.SetKey(KeyCode.Escape, true);
+        Host.Frame();
+        Host.SetKey(KeyCode.Escape, false);
+        Host.Wait(1f);
+        Near(new Vector3(147, 210, 100), m.right_cube.transform.position);
+
+        // A second type-1 goal mirrors the path once, not back; a type-2 goal runs the reversed path
+        // along each leg, and the goal after it starts from the path's start again.
+        flag(1);
+        at(0);
+        flag(0);
+        flag(2);
+        Host.Wait(0.5f);
+        foreach (var c in cubes) Assert.True(Math.Abs(c.transform.position.x) is > 1f and < 49f && c.transform.position.y == 50, c.name + " " + c.transform.position);
+        Host.Wait(3.5f);
+        at(0);
+        Assert.Equal(0, GoalEffect.Goal_flag + GoalEffect2.Goal_flag);
+        flag(1);
+        at(0);
     }
 
     [Fact]
