@@ -39,7 +39,7 @@ public class CPUPlaying_Local : MonoBehaviour
         GameManager_Local game_manage = FindObjectOfType<GameManager_Local>();
         // Strength grows with the game setting and scales both search box size and step speed.
         strong = 1 + game_manage.cs_g;
-        racketscale = this.transform.lossyScale.x;
+        racketscale = this.transform.lossyScale.x * (0.75f + 0.25f * game_manage.ps_g);
         sidewall_scale = GameObject.FindGameObjectWithTag("SideWall").transform.lossyScale.x / 2;
 
         //パドルの大きさ調整
@@ -49,7 +49,7 @@ public class CPUPlaying_Local : MonoBehaviour
         if (game_manage.pt_g == 1)
         {
             // This value also drives the wall clamp, so halving it lets the paddle go further out.
-            racketscale = this.transform.lossyScale.x * ps * 0.5f;
+            racketscale = this.transform.lossyScale.x * 0.5f;
         }
 
         serch_level = 0;
@@ -119,7 +119,7 @@ public class CPUPlaying_Local : MonoBehaviour
         {
             // The three branches pick different aim points and return speed levels 3, 1 and 2 plus
             // strength.
-            if (Mathf.Abs(Mathf.Abs(this.transform.position.x)) - Mathf.Abs(colliders[0].transform.position.x) < (racketscale / 2 + colliders[0].transform.localScale.x / 2))
+            if (Mathf.Abs(this.transform.position.x - colliders[0].transform.position.x) < (racketscale / 2 + colliders[0].transform.localScale.x / 2))
             {
                 distance = (colliders[0].transform.position.x + colliders[0].transform.localScale.x / 2) - (this.transform.position.x + racketscale / 2);
                 if (dimentionalMove == 1)
@@ -128,7 +128,7 @@ public class CPUPlaying_Local : MonoBehaviour
                 }
                 return 3 + strong;
             }
-            else if (Mathf.Abs(Mathf.Abs(this.transform.position.x)) - Mathf.Abs(colliders[0].transform.position.x) <= (racketscale / 2))
+            else if (Mathf.Abs(this.transform.position.x - colliders[0].transform.position.x) <= (racketscale / 2))
             {
                 distance = (colliders[0].transform.position.x) - (this.transform.position.x);
                 if (dimentionalMove == 1)

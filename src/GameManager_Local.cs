@@ -198,6 +198,7 @@ public class GameManager_Local : MonoBehaviour
     private GazeView_Local GV_L;
 
     private IEnumerator padCreateAndPush;                 // 終了を待つようのコルーチン型
+    private IEnumerator timeLimitCount;                   // 試合時間計測のコルーチン型（試合終了時に止める）
 
     [SerializeField] private GameObject battlefild_objects_daikei;    // 台形オブジェクト全体
 
@@ -507,7 +508,8 @@ public class GameManager_Local : MonoBehaviour
         yield return new WaitForSeconds(1f);
         countdown_audio.Stop();
         CountDownText.text = "";
-        StartCoroutine(TimeLimitCount());
+        timeLimitCount = TimeLimitCount();
+        StartCoroutine(timeLimitCount);
     }
 
     /// <summary>
@@ -719,6 +721,7 @@ public class GameManager_Local : MonoBehaviour
         }
         else                        // 次試合がない場合
         {
+            if (timeLimitCount != null) StopCoroutine(timeLimitCount);
             StartCoroutine(GameSet());
         }
     }

@@ -159,9 +159,9 @@ public class GazeView_Local:MonoBehaviour
             sw.WriteLine("#GameTime,Gaze_X,Gaze_Y");
 
 
-            // Writes countend - 1 rows, so the last sample is left out of the log; with zero
-            // samples the loop does not run.
-            for (int ii = 0; ii < countend -1; ii++)
+            // Writes countend rows, one per sample, as the header count states; with zero samples
+            // the loop does not run.
+            for (int ii = 0; ii < countend; ii++)
             {
                 sw.Write(GameTime[ii].ToString("f3"));
                 sw.Write(",");

@@ -90,7 +90,7 @@ public class GoalScallChenge_Local : MonoBehaviour
         var EnemyLeftBottomPos = EnemyLeftBottomBar.transform.localPosition;
         var EnemyLeftBottomScale = EnemyLeftBottomBar.transform.localScale;
         var ELBendPos = new Vector3(EnemyLeftBottomPos.x - EnemyLeftBottomScale.x / 2, EnemyLeftBottomPos.y, EnemyLeftBottomPos.z);
-        EnemyLeftBottomBar.transform.localScale = new Vector3(EnemyLeftBottomScale.x - halfDelta, MyLeftBottomScale.y, MyLeftBottomScale.z);
+        EnemyLeftBottomBar.transform.localScale = new Vector3(EnemyLeftBottomScale.x - halfDelta, EnemyLeftBottomScale.y, EnemyLeftBottomScale.z);
         EnemyLeftBottomBar.transform.localPosition = new Vector3(ELBendPos.x + (EnemyLeftBottomBar.transform.localScale.x / 2), EnemyLeftBottomPos.y, EnemyLeftBottomPos.z);
 
         var MyRightBottomPos = MyBottomRightBar.transform.localPosition;

@@ -105,5 +105,8 @@ public class Pad_Local : MonoBehaviour
                   rb.velocity = reflect;
                   afterReflectVero = rb.velocity;
              }
+             // Unity calls the OnCollisionEnter of this object's scripts in no set order, so the
+             // line is painted again from the velocity set above.
+             GetComponent<Painter_PredictionLine>().Paint_PredictionLine();
     }
 }

@@ -41,7 +41,7 @@ public class Racket_Local : MonoBehaviour
         if(GM.pt_m == GameManager_Local.PointType_Remote.modeTwo)
         {
             // Only the width used for the limits shrinks. The visible size stays.
-            racketscale = this.transform.lossyScale.x * racketSizeRate*0.5f;
+            racketscale = this.transform.lossyScale.x * 0.5f;
         }
         Debug.Log("racketscale:" + racketscale.ToString());
         pre = move_value - (-move_value);

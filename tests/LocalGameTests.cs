@@ -72,10 +72,11 @@ public class LocalGameTests
     public void L2_CountDownPuckGoalAndResult()
     {
         // Match point 1, wide goals and a faster puck so that a goal comes soon; then 2 s steps until the result.
-        var output = Run(PlayerProcess.NewRoot(), new[] { S + "PointDown", S + "PointDown", "hold RightArrow 12", S + "OK",
+        var root = PlayerProcess.NewRoot();
+        var output = Run(root, new[] { S + "PointDown", S + "PointDown", "hold RightArrow 12", S + "OK",
             "wait 0.6", "screen", "wait 1", "screen", "wait 1", "screen", "wait 1", "screen", "wait 1", "screen", "wait 1", "screen",
             "show Pad(Clone)", "mouse 1200 540", "wait 0.1", "show Racket_Round(Clone)", "show CPURacket_Round(Clone)",
-            "click Canvas/HUD/Faster", "click Canvas/HUD/Faster" }.Concat(Repeat(60, "wait 2", "screen")).ToArray());
+            "click Canvas/HUD/Faster", "click Canvas/HUD/Faster" }.Concat(Repeat(60, "wait 2", "screen")).Concat(new[] { "wait 200" }).ToArray());
         var screens = Screens(output);
         var count = new[] { "Ready", "3", "2", "1", "GO!" };
         for (int i = 0; i < 5; i++) Assert.Contains("Canvas/HUD/CountDown: " + count[i] + "\n", screens[i]);
@@ -95,6 +96,8 @@ public class LocalGameTests
         bool won = end.Contains("Canvas/HUD/YouScore: 1\n");
         Assert.True(won ^ end.Contains("Canvas/HUD/ComputerScore: 1\n"), end);
         Assert.Contains("ResultCanvas/Result: " + (won ? "You Win" : "You Lose"), end);
+        // The clock stops at match point: time-up later does not end the match (and write the gaze record) again.
+        Assert.Single(File.ReadAllLines(Directory.GetFiles(Path.Combine(root, "YOUR_RECORD"), "*.csv").Single()), l => l == "#Date");
 
         // Control 1 steps the racket on each click: first to the left end, then one tenth of the span to the right.
         output = Run(PlayerProcess.NewRoot(), S + "Step", S + "OK", "wait 1", "show Racket_Round(Clone)", "press", "show Racket_Round(Clone)",
@@ -160,6 +163,11 @@ public class LocalGameTests
         Assert.True((line.GetPosition(3) - new Vector3(-1.545f * 6 / 7, 0.1f, -1.545f)).magnitude < 1e-4f);
         Assert.True(ghost.GetComponent<MeshRenderer>().enabled);
         Assert.True((ghost.transform.position - new Vector3(-1.245f * 6 / 7, 0.1f, -1.245f)).magnitude < 1e-4f);
+        // Unity sends a hit to the puck's scripts in no set order: with the painter's first, the line still follows the bounce.
+        var hit = typeof(Physics).GetMethod("Hit", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { GameObject.FindWithTag("Wall").GetComponent<Collider>(), Vector3.zero, Vector3.forward });
+        foreach (var c in new MonoBehaviour[] { pad.GetComponent<Painter_PredictionLine>(), pad.GetComponent<Pad_Local>() })
+            c.GetType().GetMethod("OnCollisionEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new[] { hit });
+        Assert.Equal(1.545f, line.GetPosition(line.positionCount - 1).z);           // (-0.6, 0, 0.7) ends on the top wall
         pad.GetComponent<Pad_Local>().Velocity_Change(0.1f, 1, 1);   // (-0.6, 0, -0.1): ends on the left wall
         Assert.Equal(6, line.positionCount);
         Assert.Equal(-2.675f, line.GetPosition(5).x);
@@ -191,7 +199,7 @@ public class LocalGameTests
         var dir = Path.Combine(root, "YOUR_RECORD");
         var csv = File.ReadAllLines(Directory.GetFiles(dir, "*.csv").Single());
         int header = Array.IndexOf(csv, "#Screen_X,Screen_Y,GazeDataCount"), rows = csv.Length - Array.IndexOf(csv, "#GameTime,Gaze_X,Gaze_Y") - 1;
-        Assert.Equal("1920,1080," + (rows + 1), csv[header + 1]);     // one sample a physics step; the last is not written
+        Assert.Equal("1920,1080," + rows, csv[header + 1]);           // one sample a physics step, each written
         Assert.InRange(rows, 50 * 15, 50 * 17);
         Assert.EndsWith(",300,200", csv.Last());
         foreach (var kind in new[] { "_HM.png", "_Line.png" })
