@@ -140,6 +140,7 @@ public class GameOption_online : Photon.MonoBehaviour
 
     private IEnumerator createPadCol;
 	private IEnumerator countdownCol;
+    private IEnumerator timeLimitCol;
     private static IEnumerator selectbuttoncheck_coroutine;
     private IEnumerator cor;
     private IEnumerator padCreateAndPush;
@@ -405,6 +406,9 @@ public class GameOption_online : Photon.MonoBehaviour
     /// </summary>
     private IEnumerator PadPositionReset_Coroutine()
     {
+        // Before the first pucks are spawned there is nothing to reset; the match's own spawn
+        // makes them.
+        if (pad == null) yield break;
         foreach (GameObject g in pad){
             if (g != null)
                 PhotonNetwork.Destroy(g);
@@ -515,9 +519,10 @@ public class GameOption_online : Photon.MonoBehaviour
             customRoomProperties["PlayerNum"] = 1;
             PhotonNetwork.room.SetCustomProperties(customRoomProperties);
             
-            // The countdown and puck spawning are stopped so that a match cannot begin or continue
-            // with one player.
+            // The countdown, the clock and puck spawning are stopped so that a match cannot begin or
+            // continue with one player.
             if (countdownCol != null) StopCoroutine(countdownCol);
+            if (timeLimitCol != null) StopCoroutine(timeLimitCol);
             if (createPadCol != null) StopCoroutine(createPadCol);
             if (padCreateAndPush != null) { StopCoroutine(padCreateAndPush); padCreateAndPush = null; }
             countdown_text.text = "";
@@ -1200,9 +1205,8 @@ public class GameOption_online : Photon.MonoBehaviour
     {
         if ((int)PhotonNetwork.room.CustomProperties["NumOfPack"] == 0)
         {
-            // The array size is fixed the first time it is created. Switching between one and two
-            // pucks later keeps the old length.
-            if (pad == null)
+            // The array is made again when the puck count has changed since the last match.
+            if (pad == null || pad.Length != 1)
             {
                 pad = new GameObject[1];
             }
@@ -1215,7 +1219,7 @@ public class GameOption_online : Photon.MonoBehaviour
         }
         else
         {
-            if (pad == null)
+            if (pad == null || pad.Length != 2)
             {
                 pad = new GameObject[2];
             }
@@ -1289,7 +1293,8 @@ public class GameOption_online : Photon.MonoBehaviour
         {
             FindObjectOfType<GazeView>().Calc_Start();
         }
-        StartCoroutine(TimeLimitCount());
+        timeLimitCol = TimeLimitCount();
+        StartCoroutine(timeLimitCol);
         StartCoroutine(CheckBGM());
     }
 
@@ -1347,7 +1352,8 @@ public class GameOption_online : Photon.MonoBehaviour
 
         yield return null;
 
-        // A tie goes to the else branch, so the guest is shown as winner when scores are equal.
+        // A tie goes to the else branch and counts as a loss for both players, as in the local
+        // match; spectators see a draw.
         if (ms > gs)
         {
             if (PhotonNetwork.player.NickName == "Player")
@@ -1385,13 +1391,13 @@ public class GameOption_online : Photon.MonoBehaviour
                 }
                 else
                 {
-                    winlose_tmp.text = "You Win";
+                    winlose_tmp.text = gs > ms ? "You Win" : "You Lose";
                     winlose_tmp.color = guest_color;
                 }
             }
             else
             {
-                winlose_tmp.text = (string)customRoomProperties["GuestName"] + " Win";
+                winlose_tmp.text = gs > ms ? (string)customRoomProperties["GuestName"] + " Win" : "Draw";
                 winlose_tmp.color = guest_color;
             }
             gamebgm.clip = def_bgmlist[2];
@@ -1407,6 +1413,9 @@ public class GameOption_online : Photon.MonoBehaviour
     [PunRPC]
     private void GameSet_PunRPC()
     {
+        // A match ended at match point stops its clock, so it neither sets the game again at
+        // zero nor runs on beside the next match's clock.
+        if (timeLimitCol != null) StopCoroutine(timeLimitCol);
         StartCoroutine(GameSet());
     }
 

@@ -79,11 +79,11 @@ public class OnlinePainter_PredictionLine : MonoBehaviour
         if (PhotonNetwork.isMasterClient) { ghostPadPositionZ = GhostPadMasterPostion_z; }
         else { ghostPadPositionZ = GhostPadGuestPostion_z; }
 
-        float slope = (from_point.z - to_point.z) / (from_point.x - to_point.x);
-        float intercept = to_point.z - (slope * to_point.x);
+        // x change per unit of z, so a path straight along z keeps its x.
+        float slope_zx = (from_point.x - to_point.x) / (from_point.z - to_point.z);
 
         // Example: a path through the origin with slope 1 puts a guest's ghost pad at x 1.245.
-        to_point = new Vector3((ghostPadPositionZ - intercept) * (float)(1 / slope), to_point.y, ghostPadPositionZ);
+        to_point = new Vector3(to_point.x + (ghostPadPositionZ - to_point.z) * slope_zx, to_point.y, ghostPadPositionZ);
 
         return to_point;
     }
@@ -166,13 +166,15 @@ public class OnlinePainter_PredictionLine : MonoBehaviour
             to_point = new Vector3(Right, to_point.y, Right * slope + intercept);
         }
 
-        else if (to_point.z < Bottom)
+        // Checked after the side walls too, so a step past a corner ends on the end wall it meets
+        // first. x follows z along the step, so a path straight along z keeps its x.
+        if (to_point.z < Bottom)
         {
-            to_point = new Vector3((Bottom - intercept) * (float)(1 / slope), to_point.y, Bottom);
+            to_point = new Vector3(to_point.x + (Bottom - to_point.z) * (from_point.x - to_point.x) / (from_point.z - to_point.z), to_point.y, Bottom);
         }
         else if (to_point.z > Top)
         {
-            to_point = new Vector3((Top - intercept) * (float)(1 / slope), to_point.y, Top);
+            to_point = new Vector3(to_point.x + (Top - to_point.z) * (from_point.x - to_point.x) / (from_point.z - to_point.z), to_point.y, Top);
         }
 
         return to_point;

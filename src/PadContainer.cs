@@ -26,6 +26,11 @@ public class PadContainer : MonoBehaviour, IEnumerable<PadContainerChild>
         }
     }
 
+    private void Awake()
+    {
+        // Pads already under the container when it loads are listed too.
+        OnTransformChildrenChanged();
+    }
 
     private void OnTransformChildrenChanged()
     {

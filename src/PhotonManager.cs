@@ -122,6 +122,7 @@ public class PhotonManager : Photon.MonoBehaviour
         if (newMasterClient.NickName=="Player")
         {
             //マスタクラならば自身のオブジェクトを偶数地点(カメラ1地点)に配置
+            MainCam = Camera.main.gameObject;
             MainCam.gameObject.transform.localEulerAngles = cam_d_rot1;
             MainCam.gameObject.transform.localPosition = cam_d_pos1;
 

@@ -279,6 +279,15 @@ public class ComponentTests : IDisposable
         var system = GameObject.Find("System(Clone)");
         Assert.True(system.GetComponent<PhotonView>().isMine);
         Assert.False(PhotonManager.Cursor_flag);   // the spawned Systems' Start
+
+        var cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };   // a master switch to "Player" resets the camera and spawns the racket
+        Host.RegisterPrefab("AirHockeyPad_Master", new GameObject("AirHockeyPad_Master"));
+        Set(pm, "guide", new GameObject("Guide"));
+        PhotonNetwork.playerName = "Player";
+        pm.StartCoroutine((System.Collections.IEnumerator)typeof(PhotonManager).GetMethod("MasterCliant_Serch", Any).Invoke(pm, new object[] { PhotonNetwork.player }));
+        Host.Frame();
+        Near(new Vector3(0, 6.5f, 0), cam.transform.localPosition);
+        Assert.NotNull(GameObject.Find("AirHockeyPad_Master(Clone)"));
         UnityEngine.Object.Destroy(pm.gameObject);
         Host.Frame();
     }

@@ -2,6 +2,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 public class OnlineTests
@@ -60,6 +61,14 @@ public class OnlineTests
     static float[] Vec(string line, string name) =>
         Regex.Match(line, name + @"=\(([^)]*)\)").Groups[1].Value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 
+    /// <summary>An empty scene of the engine stand-in in this process, for the parts no Player run reaches.</summary>
+    static void InProcess()
+    {
+        Host.SetDataPath(PlayerProcess.NewRoot());
+        Host.RegisterScene("online-parts", 200, () => { });
+        Host.LoadScene("online-parts");
+    }
+
     static int Score(string screen, string label) => int.Parse(Regex.Match(screen, Hud + label + @": (\d+)").Groups[1].Value);
 
     [Fact]
@@ -112,7 +121,8 @@ public class OnlineTests
 
         parts = Run(Root(), InPeerRoom(0), new[] { "click " + Opt + "OK", "wait 1.5", "screen", "show AirHockeyPad_Guest(Clone)",
             "show CameraCenter/Main Camera", "peer rpc GameOption CountDownStart_PunRPC", "wait 0.1", "screen", "wait 6", "peer spawn Carol Pad 0 0.075 0 90 0 0",
-            "peer serialize GameOption 250.5", "wait 0.1", "show PadContainer/Pad(Clone)", "screen", "peer set GuestScore 1", "peer rpc GameOption GameSet_PunRPC", "wait 0.1", "screen" });
+            "peer serialize GameOption 250.5", "wait 0.1", "show PadContainer/Pad(Clone)", "screen", "peer set GuestScore 1", "peer rpc GameOption GameSet_PunRPC", "wait 0.1", "screen",
+            "wait 2", "peer set MasterScore 1", "peer rpc GameOption GameSet_PunRPC", "wait 0.1", "screen" });
         Assert.Matches(@"AirHockeyPad_Guest\(Clone\) active=True inHierarchy=True tag=EnemyRacket position=\(\S+ 0\.11, 1\.17\)", parts[1]);
         Assert.Contains("CameraCenter/Main Camera active=True inHierarchy=True tag=MainCamera position=(0.00, 8.60, -0.25) localPosition=(0.00, 6.50, 0.00) euler=(89.99, 180.00, 0.00)", parts[1]);
         Assert.Contains(Hud + "GuestName: Alice", parts[1]);
@@ -121,25 +131,40 @@ public class OnlineTests
         Assert.Contains("PadContainer/Pad(Clone) active=True inHierarchy=True tag=Pad position=(0.00, 0.08, 0.00)", parts[2]);   // the master's puck
         Assert.Contains(Hud + "Time: 250\n", parts[3]);                  // the time left follows the master
         Assert.Contains("ResultCanvas/Result: You Win", parts[4]);
+        Assert.Contains("ResultCanvas/Result: You Lose", parts[5]);        // a tie counts as a loss
+        Assert.Contains(Hud + "Time: 250\n", parts[5]);                  // the clock stopped at game set
 
-        parts = Run(Root(), InPeerRoom(1), new[] { "screen", "peer set MasterScore 2", "peer rpc GameOption GameSet_PunRPC", "wait 0.1", "screen" });
+        parts = Run(Root(), InPeerRoom(1), new[] { "screen", "peer set MasterScore 2", "peer rpc GameOption GameSet_PunRPC", "wait 0.1", "screen",
+            "peer set GuestScore 2", "peer rpc GameOption GameSet_PunRPC", "wait 0.1", "screen" });
         Assert.Contains(Opt + "OK/Text: OK", parts[1]);                 // a spectator sees the options until OK
         Assert.Contains("ResultCanvas/Result: Carol Win", parts[2]);
         Assert.DoesNotContain("ResultCanvas/Lobby", parts[2]);           // and has no vote
+        Assert.Contains("ResultCanvas/Result: Draw", parts[3]);
+
+        InProcess();   // a moving puck that is reset waits hidden and still at its spawn point
+        var puck = new GameObject("Pad", typeof(MeshRenderer), typeof(Rigidbody), typeof(PadController));
+        puck.GetComponent<Rigidbody>().useGravity = false;
+        puck.GetComponent<Rigidbody>().velocity = Vector3.right;
+        Host.Frame();
+        puck.GetComponent<PadController>().StartCoroutine(puck.GetComponent<PadController>().PadResetAndPush(1, 1));
+        Host.Wait(0.5f);
+        Assert.Equal(Vector3.zero, puck.transform.position);
     }
 
     [Fact]
     public void O3_BothVotesReplayThenLobby()
     {
-        var parts = Run(Root(), TimeUp, new[] { "peer rpc GameOption ScoreUpdate_PunRPC 2 0 true", "wait 0.1", "screen" }, Vote("Replay", "Replay"),
-            new[] { "wait 2.5", "screen", "peer set BattleSetNum 1", "click " + Opt + "OK", "wait 17", "screen" }, Vote("Lobby", "End"), new[] { "wait 0.1", "screen" });
+        var root = Root();
+        var parts = Run(root, TimeUp, new[] { "peer rpc GameOption ScoreUpdate_PunRPC 2 0 true", "wait 0.1", "screen" }, Vote("Replay", "Replay"),
+            new[] { "wait 2.5", "screen", "peer set BattleSetNum 1", "click " + Opt + "TwoPucks", "click " + Opt + "OK", "wait 17", "screen" }, Vote("Lobby", "End"), new[] { "wait 0.1", "screen" });
         Assert.Contains("ResultCanvas/Result: You ", parts[1]);           // a puck may have gone in within the 10 s
         Assert.Contains(Hud + "Time: 0", parts[1]);
         Assert.Contains(Hud + "MasterScore: 2", parts[2]);
         Assert.DoesNotContain("ResultCanvas", parts[3]);                 // replay: the room is reset and the options open again
         Assert.Contains(Opt + "OK/Text: OK", parts[3]);
         Assert.Contains(Hud + "MasterScore: 0", parts[3]);
-        Assert.Contains("ResultCanvas/Result: You ", parts[4]);           // a second match
+        Assert.Contains("ResultCanvas/Result: You ", parts[4]);           // a second match, with two pucks
+        Assert.DoesNotContain("IndexOutOfRange", File.ReadAllText(Path.Combine(root, "Player_Data", "Player.log")));
         Assert.StartsWith("Title", parts[5]);                             // lobby leaves the room
         Assert.Contains("Canvas/RoomPanel(Clone)/GuestName: Bob", parts[5]);
     }
@@ -181,6 +206,25 @@ public class OnlineTests
         Assert.True(points[1] >= 2, "the path from the puck to a wall");
         Assert.Equal(0, points[2]);
         Assert.StartsWith("Game", o.Split(new[] { "scene: " }, System.StringSplitOptions.None).Last());  // back in Bob's room, watching: still on
+
+        InProcess();   // the path straight along z, and a step past the bottom-left corner, end on the bottom wall
+        var painter = new GameObject("Pad", typeof(Rigidbody), typeof(OnlinePainter_PredictionLine)).GetComponent<OnlinePainter_PredictionLine>();
+        object Call(string method, params object[] args) => typeof(OnlinePainter_PredictionLine).GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(painter, args);
+        Vector3 End(Vector3 velocity) { painter.GetComponent<Rigidbody>().velocity = velocity; return ((Vector3[])Call("Get_FuturePoint")).Last(); }
+        painter.transform.position = new Vector3(0.5f, 0.1f, 0);
+        Assert.Equal(new Vector3(0.5f, 0.1f, -1.545f), End(new Vector3(0, 0, -1)));
+        Assert.Equal(0.5f, ((Vector3)Call("Get_GhostHokeyDisplayPosition", new Vector3(0.5f, 0.1f, -1.545f), new Vector3(0.5f, 0.1f, -0.5f))).x);
+        painter.transform.position = new Vector3(0, 0.1f, 0);
+        Assert.Equal(-1.545f, End(new Vector3(-3, 0, -2)).z);
+        Assert.InRange(End(new Vector3(-3, 0, -2)).x, -2.32f, -2.31f);
+
+        var container = new GameObject("PadContainer");   // a pad already under the container when it loads is listed
+        var pad = new GameObject("Pad", typeof(PadContainerChild));
+        pad.transform.SetParent(container.transform);
+        Host.Frame();
+        var list = container.AddComponent<PadContainer>();
+        Host.Frame();
+        Assert.Same(pad.GetComponent<PadContainerChild>(), list[0]);
     }
 
     [Fact]
