@@ -152,6 +152,8 @@ public class GazeView : Photon.MonoBehaviour
 
     private IEnumerator DelayMethod()
      {
+        // The last round's textures and sprites are released before new ones are made.
+        if (heatmapImage != null) { Destroy(heatmapImage); Destroy(lineImage); Destroy(image_bak); Destroy(line_bak); }
         //物体のテクスチャを呼んで生成
         yield return heatmapImage = ReadPng(app_path + @"\"  + playDate + "_HM.png");
         yield return lineImage = ReadPng(app_path + @"\" + playDate + "_Line.png");
@@ -162,6 +164,8 @@ public class GazeView : Photon.MonoBehaviour
         // A pivot of Vector2.zero puts the sprite's origin at its bottom-left corner.
         Sprite mysprite = Sprite.Create(heatmapImage, new Rect(0, 0, heatmapImage.width, heatmapImage.height), Vector2.zero);
         Sprite mysprite2 = Sprite.Create(lineImage, new Rect(0, 0, lineImage.width, lineImage.height), Vector2.zero);
+        image_bak = mysprite;
+        line_bak = mysprite2;
 
         image_canvas.GetComponent<Image>().sprite = mysprite;
         line_canvas.GetComponent<Image>().sprite = mysprite2;
@@ -216,11 +220,12 @@ public class GazeView : Photon.MonoBehaviour
         sw.Write("\n");
         sw.Write("\n");
         sw.WriteLine("#Screen_X,Screen_Y,GazeDataCount");
-        // The header count is the full list length, while the loop below writes countend - 1 rows.
+        // The header count is the full list length, the same as the countend rows the loop below
+        // writes, since recording has stopped.
         sw.WriteLine(resolution[0].ToString() + "," + resolution[1].ToString() + "," + datacount.ToString());
         sw.WriteLine("#GameTime,Gaze_X,Gaze_Y");
 
-        for (int z = 0; z < countend - 1; z++)
+        for (int z = 0; z < countend; z++)
         {
             // "f3" keeps three decimals, so 1.23456 s is written as 1.235.
             sw.Write(GameTime[z].ToString("f3"));

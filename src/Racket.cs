@@ -66,9 +66,9 @@ public class Racket : Photon.MonoBehaviour
         GameOption_online GOO = FindObjectOfType<GameOption_online>();
         if (PhotonNetwork.isMasterClient)
         {
-            // When the option is nonzero, RacketScale is taken after localScale is already
-            // enlarged, so the factor counts twice before halving; e.g. size 2 and lossy x 1 gives
-            // 1.25 * 1.25 * 0.5.
+            // RacketScale is read before localScale is enlarged and then multiplied, so the size
+            // factor counts once; when the option is nonzero only the width for the limits is
+            // halved, e.g. size 2 and lossy x 1 gives 1.25 * 0.5.
             if (GOO.pt_m == 0)
             {
                 control = (int)CustomProperties["MasterPaddleControl"];
@@ -80,8 +80,8 @@ public class Racket : Photon.MonoBehaviour
             {
                 control = (int)CustomProperties["MasterPaddleControl"];
                 float Racket_size = 0.75f + ((int)CustomProperties["MasterPaddleSize"] * 0.25f);
-                transform.localScale = transform.localScale * Racket_size;
                 RacketScale = transform.lossyScale.x * Racket_size * 0.5f;
+                transform.localScale = transform.localScale * Racket_size;
             }
 
             //Master
@@ -102,8 +102,8 @@ public class Racket : Photon.MonoBehaviour
             {
                 control = (int)CustomProperties["GuestPaddleControl"];
                 float Racket_size = 0.75f + ((int)CustomProperties["GuestPaddleSize"] * 0.25f);
-                transform.localScale = transform.localScale * Racket_size;
                 RacketScale = transform.lossyScale.x * Racket_size * 0.5f;
+                transform.localScale = transform.localScale * Racket_size;
             }
             //Client
             owner = 1;
@@ -142,8 +142,9 @@ public class Racket : Photon.MonoBehaviour
                 {
                     //動く方向切り替え動作関数呼び出し
                     SwichMove_1();
-                    CalcRacketPositionVelocity();
                 }
+                // Every frame, so the velocity falls back to zero while the racket rests.
+                CalcRacketPositionVelocity();
             }
 
             if (control == 2)
@@ -270,7 +271,7 @@ public class Racket : Photon.MonoBehaviour
     void SwichMove_1()
     {
         //左右のｘ軸の範囲
-        pre = move_value + move_value - RacketScale / 2 - RacketScale / 2 - sidewall_scale/2 - sidewall_scale/2;
+        pre = move_value + move_value - RacketScale / 2 - RacketScale / 2 - sidewall_scale/2 - sidewall_scale/2 - prism_scale - prism_scale;
 
         //動く最小単位
         float Mom_space = pre / Mom;
@@ -327,14 +328,15 @@ public class Racket : Photon.MonoBehaviour
     void SwichMove_2()
     {
 
-        // prepos reduces to pre - RacketScale - sidewall_scale, the travel width of the sweep.
-        prepos = (-pre / 2 + RacketScale / 2 + sidewall_scale / 2) * -1 + ((pre / 2) - RacketScale / 2 - sidewall_scale / 2);
+        // prepos reduces to pre - RacketScale - sidewall_scale - 2 * prism_scale, the travel width
+        // of the sweep, the same span as the mouse mode's.
+        prepos = (-pre / 2 + RacketScale / 2 + sidewall_scale / 2 + prism_scale) * -1 + ((pre / 2) - RacketScale / 2 - sidewall_scale / 2 - prism_scale);
 
 
         //オブジェクトの移動先の値を出す
         Vector3 localPos = this.transform.position;
         // feal/full runs 0 to 1 over 200 fixed steps, so a full sweep takes 200 physics ticks.
-        float RacketPos_y = (-pre/2 + RacketScale / 2 + sidewall_scale / 2) + (prepos * (feal / (float)full));
+        float RacketPos_y = (-pre/2 + RacketScale / 2 + sidewall_scale / 2 + prism_scale) + (prepos * (feal / (float)full));
         this.transform.position = new Vector3(RacketPos_y, localPos.y, localPos.z);
 
         if (feal >= full)

@@ -81,7 +81,7 @@ public class StatsManager : Photon.MonoBehaviour
         ExitGames.Client.Photon.Hashtable ht = PhotonNetwork.room.CustomProperties;
         host_name_tmp.text = (string)ht["MasterName"];
         // Blue for the host and red for the guest, matching the colours in SetScores and
-        // OnRoomPropertiesUpdate.
+        // OnPhotonCustomRoomPropertiesChanged.
         host_name_tmp.color = new Color(66f / 255f, 91f / 255f, 245f / 255f, 1.0f);
         guest_name_tmp.text = (string)ht["GuestName"];
         guest_name_tmp.color = new Color(224f / 255f, 31f / 255f, 31f / 255f, 1.0f);
@@ -110,10 +110,12 @@ public class StatsManager : Photon.MonoBehaviour
 
 
     /// <summary>
-    /// This updates names only, not scores.
+    /// This updates names only, not scores. Photon passes only the changed keys, so the names are
+    /// read from the whole room.
     /// </summary>
-    private void OnRoomPropertiesUpdate(System.Collections.Hashtable customRoomProperties)
+    private void OnPhotonCustomRoomPropertiesChanged(ExitGames.Client.Photon.Hashtable propertiesThatChanged)
     {
+        ExitGames.Client.Photon.Hashtable customRoomProperties = PhotonNetwork.room.CustomProperties;
         host_name_tmp.text = (string)customRoomProperties["MasterName"];
         host_name_tmp.color = new Color(66f / 255f, 91f / 255f, 245f / 255f, 1.0f);
         guest_name_tmp.text = (string)customRoomProperties["GuestName"];
