@@ -57,8 +57,8 @@ public class ColorPaletteManager : MonoBehaviour
         // not fire a change and resave.
         Init_SliderComponent();
         Init_ButtonComponent();
-        // This reassigns colorPalette while rebuilding swatches, so after load the current color
-        // is the last saved swatch, not the latest color loaded above.
+        // Rebuilding the swatches passes each one through colorPalette, then puts the latest color
+        // loaded above back.
         Init_ColorPaletteArray();
     }
 
@@ -140,9 +140,9 @@ public class ColorPaletteManager : MonoBehaviour
 
         paletteImageObj.GetComponent<Button>().onClick.AddListener(() =>
         {
-            // Selecting a swatch makes its ColorPalette the live one, so slider edits after this
-            // also change that swatch's stored color.
-            colorPalette = cpip.colorPalette;
+            // Selecting a swatch copies its color into a new live ColorPalette, so slider edits
+            // after this leave the swatch's stored color as it is.
+            colorPalette = new ColorPalette(cpip.colorPalette.red, cpip.colorPalette.green, cpip.colorPalette.blue);
             ChangePaletteImage(cpip.colorPalette.ReturnColor());
             // Slider values are set through a coroutine that detaches listeners first, so the jump
             // does not write channel by channel into the palette.
@@ -175,6 +175,7 @@ public class ColorPaletteManager : MonoBehaviour
     private void Init_ColorPaletteArray()
     {
         paletteImageObjList = new List<GameObject>();
+        ColorPalette latestColorPalette = colorPalette;
         // Saved swatches are rebuilt in stored order by reusing the save-button path with each
         // entry as the current color.
         foreach (ColorPalette cp in SaveGame.Load<List<ColorPalette>>(COLORPALETTE + colorPaletteDataName, new List<ColorPalette>()))
@@ -182,6 +183,7 @@ public class ColorPaletteManager : MonoBehaviour
             colorPalette = cp;
             PaletteImageSaveButton();
         }
+        colorPalette = latestColorPalette;
     }
 
     private void ChangePaletteImage(Color color)

@@ -185,11 +185,13 @@ public class TitleSettingsTests
     public void T5_PaletteKeepsSwatchesAndLatestColourAcrossScenes()
     {
         string p = Palette + "/", swatch = p + "Content/ColorPaletteImage(Clone)";
-        var output = Run(PlayerProcess.NewRoot(), NoServer, Yes, "wait 0.1", "click " + Opt + "/ColorTabButton", "click " + Opt + "/ColorTab/BackGroundPalette",
+        var root = PlayerProcess.NewRoot();
+        var output = Run(root, NoServer, Yes, "wait 0.1", "click " + Opt + "/ColorTabButton", "click " + Opt + "/ColorTab/BackGroundPalette",
             "slide " + p + "Red 255", "click " + p + "Save", "slide " + p + "Green 255", "click " + p + "Save", "slide " + p + "Blue 255",
             "click " + swatch + "#0", "wait 0.1", "show " + p + "Blue", "click " + p + "Delete", "click " + p + "OK", "screen",
             "click Canvas/MenuBackground/StartButton", "click Canvas/LocalButton", "wait 0.5", "key Escape", "wait 0.5",
-            "show " + swatch, "show " + swatch + "#1", "show " + p + "Preview", "show " + p + "Red", "show " + p + "Green");
+            "show " + swatch, "show " + swatch + "#1", "show " + p + "Preview", "show " + p + "Red", "show " + p + "Green", "click " + Opt + "/ColorTabButton",
+            "click " + Opt + "/ColorTab/BackGroundPalette", "slide " + p + "Blue 255", "show " + p + "Preview", "click " + swatch, "wait 0.1", "slide " + p + "Green 128");
         Assert.Contains("value=0 ", Shown(output, p + "Blue"));
         Assert.DoesNotContain("Background colour", Screens(output)[1]);
         Assert.Contains("color=RGBA(1.000, 1.000, 0.000, 1.000)", Shown(output, swatch));
@@ -197,6 +199,8 @@ public class TitleSettingsTests
         Assert.Contains("color=RGBA(1.000, 0.000, 0.000, 1.000)", Shown(output, p + "Preview"));
         Assert.Contains("value=255 ", Shown(output, p + "Red"));
         Assert.Contains("value=0 ", Shown(output, p + "Green"));
+        Assert.Contains("color=RGBA(1.000, 0.000, 1.000, 1.000)", Shown(output, p + "Preview", 1));   // a slider moves the latest colour, not a rebuilt swatch's
+        Assert.Contains("color=RGBA(1.000, 1.000, 0.000, 1.000)", Shown(Run(root, NoServer, "show " + swatch), swatch));   // a picked swatch keeps its colour
     }
 
     static void Wav(string path)
