@@ -78,6 +78,8 @@ public class EnterPanelController : MonoBehaviour, IPointerEnterHandler, IPointe
     }
 
     public void Clicked(){
+            time = 0;
+            mouseOver = false;
             if(key == "Enter")
             {
                 string saveName = "";
@@ -85,8 +87,6 @@ public class EnterPanelController : MonoBehaviour, IPointerEnterHandler, IPointe
                         saveName += PlayerNameManager.NameList[i];
                 }
 
-                time = 0;
-                mouseOver = false;
                 gazeCircle.transform.localScale = gazeCircleScale;
                 gazeCircle.enabled = false;
                 nameText.text = saveName;

@@ -209,10 +209,10 @@ public class Exe_Awake : MonoBehaviour
     {
         if (cmdprocess != null)
         {       
-            // Asks the process to exit, waits up to 1.5 seconds, then kills it in any case.
+            // Asks the process to exit, waits up to 1.5 seconds, then kills it if it is still running.
             cmdprocess.StandardInput.WriteLine("exit");
-            cmdprocess.WaitForExit(1500);
-            cmdprocess.Kill();
+            if (!cmdprocess.WaitForExit(1500))
+                cmdprocess.Kill();
             cmdprocess.Dispose();
             cmdprocess = null;
         }

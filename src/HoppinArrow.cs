@@ -67,14 +67,14 @@ public class HoppinArrow : MonoBehaviour
     }
 
     /// <summary>
-    /// Re-reads the start position on each enable so a moved arrow bobs from its new place; time is
-    /// not reset.
+    /// Re-reads the start position on each enable, less the bounce height left from the last frame,
+    /// so a moved arrow bobs from its new place; time is not reset.
     /// </summary>
     private void OnEnable()
     {
         thisTransform = GetComponent<Transform>();
         thisPos = thisTransform.localPosition;
 
-        originPos = thisPos;
+        originPos = new Vector3(thisPos.x, thisPos.y - Mathf.Abs(Mathf.Sin(time)) * POSRANGE, thisPos.z);
     }
 }

@@ -127,7 +127,7 @@ public class RoomCreate : Photon.MonoBehaviour
         if(humans_ != PhotonNetwork.countOfPlayersOnMaster)
         {
             humans_ = PhotonNetwork.countOfPlayersOnMaster;
-            if (PhotonNetwork.connected)
+            if (PhotonNetwork.connected && Names_Room.Count > 0)
             {
                 Invoke("OnReceivedRoomListUpdate", 0.5f);
             }

@@ -37,6 +37,7 @@ public class buildversion : MonoBehaviour {
             result = www.downloadHandler.text;
             results = www.downloadHandler.data;
         }
+        www.Dispose();
 
         // Runs even when the request failed; an empty result then returns early.
         Cheaker();

@@ -272,7 +272,7 @@ public class TitleSettingsTests
         Assert.Contains(On, Shown(output, gaze, 3));
         Assert.Contains(grey, Shown(output, gaze, 4));
         Assert.Contains("error: no object Exe_Awake\n", output);
-        // The script kills the helper after asking it to exit; the helper had already ended on its own.
-        Assert.Contains("has exited", log);
+        // The helper ends on the exit it is sent, so the script does not kill it again.
+        Assert.DoesNotContain("has exited", log);
     }
 }

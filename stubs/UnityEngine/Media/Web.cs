@@ -161,7 +161,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private UnityWebRequestAsyncOperation operation;
 
@@ -193,5 +193,8 @@ namespace UnityEngine.Networking
             });
             return op;
         }
+
+        /// <summary>Releases the request; its download handler goes with it, as in Unity.</summary>
+        public void Dispose() { downloadHandler = null; }
     }
 }
