@@ -107,7 +107,8 @@ public class Painter_PredictionLine : MonoBehaviour
         float slope = (from_point.z - to_point.z) / (from_point.x - to_point.x);
         float intercept = to_point.z - (slope * to_point.x);
 
-        // Side walls are tested first, so a step leaving through a corner is clamped on x only.
+        // Side walls are tested first; the end walls after them, so a step leaving through a corner
+        // ends on the end wall it meets first.
         if (to_point.x < Left)
         {
             to_point = new Vector3(Left, to_point.y, Left * slope + intercept);
@@ -117,13 +118,14 @@ public class Painter_PredictionLine : MonoBehaviour
             to_point = new Vector3(Right, to_point.y, Right * slope + intercept);
         }
 
-        else if (to_point.z < Bottom)
+        // x follows z along the step, so a path straight along z keeps its x.
+        if (to_point.z < Bottom)
         {
-            to_point = new Vector3((Bottom - intercept) * (float)(1 / slope), to_point.y, Bottom);
+            to_point = new Vector3(to_point.x + (Bottom - to_point.z) * (from_point.x - to_point.x) / (from_point.z - to_point.z), to_point.y, Bottom);
         }
         else if (to_point.z > Top)
         {
-            to_point = new Vector3((Top - intercept) * (float)(1 / slope), to_point.y, Top);
+            to_point = new Vector3(to_point.x + (Top - to_point.z) * (from_point.x - to_point.x) / (from_point.z - to_point.z), to_point.y, Top);
         }
 
         return to_point;
@@ -131,12 +133,12 @@ public class Painter_PredictionLine : MonoBehaviour
         
     private Vector3 Get_GhostHokeyDisplayPosition(Vector3 to_point, Vector3 from_point)
     {
-        float slope = (from_point.z - to_point.z) / (from_point.x - to_point.x);
-        float intercept = to_point.z - (slope * to_point.x);
+        // x change per unit of z, so a path straight along z keeps its x.
+        float slope_zx = (from_point.x - to_point.x) / (from_point.z - to_point.z);
 
-        // Projects the path onto z -1.245, 0.3 in front of the Bottom wall. With slope 1 and
-        // intercept 0, x is -1.245.
-        to_point = new Vector3((GhostPadPostion_z - intercept) * (float)(1 / slope), to_point.y, GhostPadPostion_z);
+        // Projects the path onto z -1.245, 0.3 in front of the Bottom wall. For a path through the
+        // origin with slope 1, x is -1.245.
+        to_point = new Vector3(to_point.x + (GhostPadPostion_z - to_point.z) * slope_zx, to_point.y, GhostPadPostion_z);
 
         return to_point;
     }

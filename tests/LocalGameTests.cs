@@ -172,6 +172,9 @@ public class LocalGameTests
         Assert.Equal(6, line.positionCount);
         Assert.Equal(-2.675f, line.GetPosition(5).x);
         Assert.False(ghost.GetComponent<MeshRenderer>().enabled);
+        pad.transform.position = new Vector3(-2.5f, 0.1f, -1.4f);
+        pad.GetComponent<Pad_Local>().Velocity_Change(0.7f, 1, 1);   // a step past the bottom-left corner ends on the bottom wall
+        Assert.Equal(-1.545f, line.GetPosition(line.positionCount - 1).z);
         Host.Click(toggle);                                          // off: the line goes and is not drawn again
         pad.GetComponent<Pad_Local>().Velocity_Change(0.7f, 1, 1);
         Assert.Equal(0, line.positionCount);
