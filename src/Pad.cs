@@ -77,9 +77,10 @@ public class Pad : MonoBehaviour
     {
         //pad Object is invalid
         GetComponent<MeshRenderer>().enabled = false;
-        // The puck is hidden at its spawn point with Exist_flag true for wait seconds, then shown
-        // and launched.
+        // The puck is hidden and held still at its spawn point with Exist_flag true for wait
+        // seconds, then shown and launched.
         transform.position = def_pos;
+        GetComponent<Rigidbody>().velocity = Vector3.zero;
         float pad_vec_z = Random.Range(0.1f, 0.7f);
         // Int Range excludes the maximum, so this is 1–9. Its parity picks the z direction: odd
         // gives negative through (-1)^sign.

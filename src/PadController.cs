@@ -23,8 +23,8 @@ public class PadController : MonoBehaviour
     {
         //pad Object is invalid
         GetComponent<MeshRenderer>().enabled = false;
-        // Like Pad's reset, but the puck is also held still: hidden at its spawn point for wait
-        // seconds, then launched with a z speed of 0.1–0.7 and a sign from a 1–9 roll.
+        // Same reset as Pad. The puck is hidden and held still at its spawn point for wait seconds,
+        // then launched with a z speed of 0.1–0.7 and a sign from a 1–9 roll.
         transform.position = def_pos;
         GetComponent<Rigidbody>().velocity = Vector3.zero;
         float pad_vec_z = Random.Range(0.1f, 0.7f);
