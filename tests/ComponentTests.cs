@@ -16,7 +16,7 @@ public class ComponentTests : IDisposable
     static int scenes;
 
     /// <summary>Loads a new empty scene of the test's own (leftovers are destroyed) and resets the statics the scripts share.</summary>
-    static void Scene()
+    internal static void Scene()
     {
         Host.SetDataPath(data);
         Pad.hit = 0;

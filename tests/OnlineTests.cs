@@ -61,14 +61,6 @@ public class OnlineTests
     static float[] Vec(string line, string name) =>
         Regex.Match(line, name + @"=\(([^)]*)\)").Groups[1].Value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 
-    /// <summary>An empty scene of the engine stand-in in this process, for the parts no Player run reaches.</summary>
-    static void InProcess()
-    {
-        Host.SetDataPath(PlayerProcess.NewRoot());
-        Host.RegisterScene("online-parts", 200, () => { });
-        Host.LoadScene("online-parts");
-    }
-
     static int Score(string screen, string label) => int.Parse(Regex.Match(screen, Hud + label + @": (\d+)").Groups[1].Value);
 
     [Fact]
@@ -141,7 +133,7 @@ public class OnlineTests
         Assert.DoesNotContain("ResultCanvas/Lobby", parts[2]);           // and has no vote
         Assert.Contains("ResultCanvas/Result: Draw", parts[3]);
 
-        InProcess();   // a moving puck that is reset waits hidden and still at its spawn point
+        ComponentTests.Scene();   // a moving puck that is reset waits hidden and still at its spawn point
         var puck = new GameObject("Pad", typeof(MeshRenderer), typeof(Rigidbody), typeof(PadController));
         puck.GetComponent<Rigidbody>().useGravity = false;
         puck.GetComponent<Rigidbody>().velocity = Vector3.right;
@@ -207,7 +199,7 @@ public class OnlineTests
         Assert.Equal(0, points[2]);
         Assert.StartsWith("Game", o.Split(new[] { "scene: " }, System.StringSplitOptions.None).Last());  // back in Bob's room, watching: still on
 
-        InProcess();   // the path straight along z, and a step past the bottom-left corner, end on the bottom wall
+        ComponentTests.Scene();   // the path straight along z, and a step past the bottom-left corner, end on the bottom wall
         var painter = new GameObject("Pad", typeof(Rigidbody), typeof(OnlinePainter_PredictionLine)).GetComponent<OnlinePainter_PredictionLine>();
         object Call(string method, params object[] args) => typeof(OnlinePainter_PredictionLine).GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(painter, args);
         Vector3 End(Vector3 velocity) { painter.GetComponent<Rigidbody>().velocity = velocity; return ((Vector3[])Call("Get_FuturePoint")).Last(); }
