@@ -35,7 +35,7 @@ public class goaleffectmanager : MonoBehaviour
 
     public GameObject GoalEffectTMP;
 
-    bool startcorutie = false;
+    bool startcoroutine = false;
 
     // Start is called before the first frame update
     void Start()
@@ -51,7 +51,7 @@ public class goaleffectmanager : MonoBehaviour
         // The side leg is 147 - 51 = 96 units, so at 76.8 units/s it takes 1.25 s.
         sep2 = 76.8f;
 
-        startcorutie = false;
+        startcoroutine = false;
     }
 
     void Update()
@@ -70,9 +70,9 @@ public class goaleffectmanager : MonoBehaviour
         {
             // The latch makes sure only one coroutine starts for each goal; it is reset by Start()
             // once the flag returns to 0.
-            if (startcorutie == false)
+            if (startcoroutine == false)
             {
-                startcorutie = true;
+                startcoroutine = true;
 
                 StartCoroutine(GoalMotion(Goal_flag));
 
@@ -81,9 +81,9 @@ public class goaleffectmanager : MonoBehaviour
         }
         else if (Goal_flag == 2)
         {
-            if (startcorutie == false)
+            if (startcoroutine == false)
             {
-                startcorutie = true;
+                startcoroutine = true;
                 StartCoroutine(GoalMotion(Goal_flag));
             }
 
