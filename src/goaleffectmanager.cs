@@ -23,8 +23,8 @@ public class goaleffectmanager : MonoBehaviour
     bool pos_preset = false;
     bool add_power = false;
 
-    float sep;
-    float sep2;
+    float vertical_speed;
+    float side_speed;
 
     Vector3 right_pos;
     Vector3 left_pos;
@@ -47,9 +47,9 @@ public class goaleffectmanager : MonoBehaviour
         pos_preset = false;
 
         // The vertical leg is 327 - 93 = 234 units, so at 187.2 units/s it takes 1.25 s.
-        sep = 187.20001f;
+        vertical_speed = 187.20001f;
         // The side leg is 147 - 51 = 96 units, so at 76.8 units/s it takes 1.25 s.
-        sep2 = 76.8f;
+        side_speed = 76.8f;
 
         startcoroutine = false;
     }
@@ -115,8 +115,8 @@ public class goaleffectmanager : MonoBehaviour
                 right_pos = right_cube.transform.position;
                 left_pos = left_cube.transform.position;
 
-                right_pos.y += Time.deltaTime * sep;
-                left_pos.y += Time.deltaTime * sep;
+                right_pos.y += Time.deltaTime * vertical_speed;
+                left_pos.y += Time.deltaTime * vertical_speed;
 
                 right_cube.transform.position = right_pos;
                 left_cube.transform.position = left_pos;
@@ -139,8 +139,8 @@ public class goaleffectmanager : MonoBehaviour
                 right_pos = right_cube.transform.position;
                 left_pos = left_cube.transform.position;
 
-                right_pos.x -= Time.deltaTime * sep2;
-                left_pos.x += Time.deltaTime * sep2;
+                right_pos.x -= Time.deltaTime * side_speed;
+                left_pos.x += Time.deltaTime * side_speed;
 
                 right_cube.transform.position = right_pos;
                 left_cube.transform.position = left_pos;
@@ -187,8 +187,8 @@ public class goaleffectmanager : MonoBehaviour
                 right_pos = right_cube.transform.position;
                 left_pos = left_cube.transform.position;
 
-                right_pos.y -= Time.deltaTime * sep;
-                left_pos.y -= Time.deltaTime * sep;
+                right_pos.y -= Time.deltaTime * vertical_speed;
+                left_pos.y -= Time.deltaTime * vertical_speed;
 
                 right_cube.transform.position = right_pos;
                 left_cube.transform.position = left_pos;
@@ -210,8 +210,8 @@ public class goaleffectmanager : MonoBehaviour
                 right_pos = right_cube.transform.position;
                 left_pos = left_cube.transform.position;
 
-                right_pos.x -= Time.deltaTime * sep2;
-                left_pos.x += Time.deltaTime * sep2;
+                right_pos.x -= Time.deltaTime * side_speed;
+                left_pos.x += Time.deltaTime * side_speed;
 
                 right_cube.transform.position = right_pos;
                 left_cube.transform.position = left_pos;
