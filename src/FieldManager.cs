@@ -46,18 +46,18 @@ public class FieldManager : Graphic
             uv0.y = (yMin + sprite.rect.height / 2f) / sprite.texture.height;
         }
 
-        var uv1 = new Vector2();
+        var position = new Vector2();
         for (int i = 0; i < _vertices.Length; i++)
         {
             var pair = _vertices[i];
-            uv1 = pair.outer;
-            uv1.x *= size.x;
-            uv1.y *= size.y;
-            vh.AddVert(uv1, color, uv0);
-            uv1 = pair.inner;
-            uv1.x *= size.x;
-            uv1.y *= size.y;
-            vh.AddVert(uv1, color, uv0);
+            position = pair.outer;
+            position.x *= size.x;
+            position.y *= size.y;
+            vh.AddVert(position, color, uv0);
+            position = pair.inner;
+            position.x *= size.x;
+            position.y *= size.y;
+            vh.AddVert(position, color, uv0);
         }
 
         // Pair i uses indices 2i outer and 2i+1 inner; each step emits two triangles forming a
