@@ -33,29 +33,29 @@ public class Porigon : Racket
                 if (PhotonNetwork.isMasterClient)
                 {
 
-                    // TryGetValue leaves race_num null if the key is absent, and the int cast then
+                    // TryGetValue leaves paddle_size null if the key is absent, and the int cast then
                     // throws; size 0 gives a 0.75 factor, each step adds 0.25, e.g. size 2 gives
                     // 13 * 1.25 = 16.25.
-                    CustomProperties.TryGetValue("MasterPaddleSize", out object race_num);
-                    XZRange = XZRange * (0.75f + ((int)race_num * 0.25f));
+                    CustomProperties.TryGetValue("MasterPaddleSize", out object paddle_size);
+                    XZRange = XZRange * (0.75f + ((int)paddle_size * 0.25f));
                 }
                 else
                 {
-                    CustomProperties.TryGetValue("GuestPaddleSize", out object race_num);
-                    XZRange = XZRange * (0.75f + ((int)race_num * 0.25f));
+                    CustomProperties.TryGetValue("GuestPaddleSize", out object paddle_size);
+                    XZRange = XZRange * (0.75f + ((int)paddle_size * 0.25f));
                 }
             }
             else
             {
                 if (PhotonNetwork.isMasterClient == false)
                 {
-                    CustomProperties.TryGetValue("MasterPaddleSize", out object race_num);
-                    XZRange = XZRange * (0.75f + ((int)race_num * 0.25f));
+                    CustomProperties.TryGetValue("MasterPaddleSize", out object paddle_size);
+                    XZRange = XZRange * (0.75f + ((int)paddle_size * 0.25f));
                 }
                 else
                 {
-                    CustomProperties.TryGetValue("GuestPaddleSize", out object race_num);
-                    XZRange = XZRange * (0.75f + ((int)race_num * 0.25f));
+                    CustomProperties.TryGetValue("GuestPaddleSize", out object paddle_size);
+                    XZRange = XZRange * (0.75f + ((int)paddle_size * 0.25f));
                 }
             }
             float YRange = 2f; //円の半径(高さは2倍)
