@@ -45,7 +45,6 @@ public class MiniGame : MonoBehaviour
                     Pin = PhotonNetwork.InstantiateSceneObject("BounsPads (4)", new Vector3(OneWidth, OneHeight, 0), Quaternion.Euler(90f, 0, 0), 0, null);
                 }
                 var prb = Pin.transform.GetComponent<Rigidbody>();
-                var velocity = prb.velocity;
                 //なぜかpinの上で発行しないとPadの初期の方向がおかしくなる
                 prb.velocity = new Vector3(0, 0, 0);
             }
