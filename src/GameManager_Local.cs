@@ -94,28 +94,25 @@ public class GameManager_Local : MonoBehaviour
             {
                 // This branch mirrors the host branch, with the curves keyed from the current
                 // position to the guest targets over maxTime seconds.
-                AnimationCurve curve_a_z = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.x), new Keyframe(maxTime, cam_m_pos2.x));
+                AnimationCurve curve_a_x = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.x), new Keyframe(maxTime, cam_m_pos2.x));
                 AnimationCurve curve_a_y = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.y), new Keyframe(maxTime, cam_m_pos2.y));
-                AnimationCurve curve_a_x = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.z), new Keyframe(maxTime, cam_m_pos2.z));
+                AnimationCurve curve_a_z = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.z), new Keyframe(maxTime, cam_m_pos2.z));
 
-                AnimationCurve curve_b_z = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.x), new Keyframe(maxTime, cam_d_rot2.x));
+                AnimationCurve curve_b_x = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.x), new Keyframe(maxTime, cam_d_rot2.x));
                 AnimationCurve curve_b_y = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.y), new Keyframe(maxTime, cam_d_rot2.y));
-                AnimationCurve curve_b_x = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.z), new Keyframe(maxTime, cam_d_rot2.z));
+                AnimationCurve curve_b_z = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.z), new Keyframe(maxTime, cam_d_rot2.z));
 
-                AnimationCurve curve_c_z = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.x), new Keyframe(maxTime, cam_d_pos2.x));
+                AnimationCurve curve_c_x = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.x), new Keyframe(maxTime, cam_d_pos2.x));
                 AnimationCurve curve_c_y = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.y), new Keyframe(maxTime, cam_d_pos2.y));
-                AnimationCurve curve_c_x = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.z), new Keyframe(maxTime, cam_d_pos2.z));
+                AnimationCurve curve_c_z = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.z), new Keyframe(maxTime, cam_d_pos2.z));
 
                 while (true)
                 {
                     time += Time.deltaTime;
 
-                    // The curve variable names here are swapped (curve_a_z holds x, curve_a_x
-                    // holds z), but each curve is still written back to the axis it was built
-                    // from, so the result matches the host branch.
-                    centerGameObj.transform.position = new Vector3(curve_a_z.Evaluate(time), curve_a_y.Evaluate(time), curve_a_x.Evaluate(time));
-                    Camera.main.gameObject.transform.localEulerAngles = new Vector3(curve_b_z.Evaluate(time), curve_b_y.Evaluate(time), curve_b_x.Evaluate(time));
-                    Camera.main.gameObject.transform.localPosition = new Vector3(curve_c_z.Evaluate(time), curve_c_y.Evaluate(time), curve_c_x.Evaluate(time));
+                    centerGameObj.transform.position = new Vector3(curve_a_x.Evaluate(time), curve_a_y.Evaluate(time), curve_a_z.Evaluate(time));
+                    Camera.main.gameObject.transform.localEulerAngles = new Vector3(curve_b_x.Evaluate(time), curve_b_y.Evaluate(time), curve_b_z.Evaluate(time));
+                    Camera.main.gameObject.transform.localPosition = new Vector3(curve_c_x.Evaluate(time), curve_c_y.Evaluate(time), curve_c_z.Evaluate(time));
 
                     if (time > maxTime) break;
                     yield return new WaitForEndOfFrame();
