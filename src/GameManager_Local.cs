@@ -534,12 +534,12 @@ public class GameManager_Local : MonoBehaviour
         float minus_z = 500 * 0.001f * pad_local.transform.localScale.x - 500 * 0.001f * transform.localScale.y;
 
 
-        GameObject[] ppp = new GameObject[3];
+        GameObject[] markers = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            ppp[i] = Instantiate(pad_pushposition, transform.position, transform.rotation);
+            markers[i] = Instantiate(pad_pushposition, transform.position, transform.rotation);
             // The markers grow with i (10, 11, 12) so they read as an arrow.
-            ppp[i].transform.localScale = new Vector3(10.0f + i, 10.0f + i, 1.0f);
+            markers[i].transform.localScale = new Vector3(10.0f + i, 10.0f + i, 1.0f);
         }
 
 
@@ -559,27 +559,27 @@ public class GameManager_Local : MonoBehaviour
         // The markers sit at radii 0.25, 0.375 and 0.5 around the point (0, 210).
         new_pos_y = board_pos * Mathf.Sin(theta) + 210.0f;
 
-        ppp[0].transform.position = new Vector3(new_pos_x, new_pos_y, 0.0f);
+        markers[0].transform.position = new Vector3(new_pos_x, new_pos_y, 0.0f);
 
         // 二点目
         // 円上の座標から座標を算出
         new_pos_x = 1.5f * board_pos * Mathf.Cos(theta);
         new_pos_y = 1.5f * board_pos * Mathf.Sin(theta) + 210.0f;
 
-        ppp[1].transform.position = new Vector3(new_pos_x, new_pos_y, 0.0f);
+        markers[1].transform.position = new Vector3(new_pos_x, new_pos_y, 0.0f);
 
         // 三点目
         // 円上の座標から座標を算出
         new_pos_x = 2.0f * board_pos * Mathf.Cos(theta);
         new_pos_y = 2.0f * board_pos * Mathf.Sin(theta) + 210.0f;
 
-        ppp[2].transform.position = new Vector3(new_pos_x, new_pos_y, 0.0f);
+        markers[2].transform.position = new Vector3(new_pos_x, new_pos_y, 0.0f);
 
 
         // 射出位置プレビュー削除
         yield return new WaitForSeconds(destroy_wait);
 
-        foreach (var p in ppp)
+        foreach (var p in markers)
         {
             Destroy(p);
         }
@@ -1234,31 +1234,31 @@ public class GameManager_Local : MonoBehaviour
         float sep = 39.0f * 4.8f;
         float sep2 = 16.0f * 4.8f;
 
-        float set2;
-        float set3;
-        float set4;
-        float set5;
+        float end_y;
+        float right_end_x;
+        float left_end_x;
+        float start_y;
         if (!master)  // hostがとった場合
         {
-            set5 = m_t.position.y - m_t.lossyScale.y / 2.0f;           // 上半分のみ
-            set2 = e_t.position.y;
-            set3 = e_t.position.x + e_t.lossyScale.x / 2.0f;
-            set4 = m_t.position.x - m_t.lossyScale.x / 2.0f;
+            start_y = m_t.position.y - m_t.lossyScale.y / 2.0f;           // 上半分のみ
+            end_y = e_t.position.y;
+            right_end_x = e_t.position.x + e_t.lossyScale.x / 2.0f;
+            left_end_x = m_t.position.x - m_t.lossyScale.x / 2.0f;
         }
         else
         {
-            set2 = m_t.position.y;
-            set5 = e_t.position.y + e_t.lossyScale.y / 2.0f;           // 上半分のみ
-            set3 = e_t.position.x + e_t.lossyScale.x / 2.0f;
-            set4 = m_t.position.x - m_t.lossyScale.x / 2.0f;
+            end_y = m_t.position.y;
+            start_y = e_t.position.y + e_t.lossyScale.y / 2.0f;           // 上半分のみ
+            right_end_x = e_t.position.x + e_t.lossyScale.x / 2.0f;
+            left_end_x = m_t.position.x - m_t.lossyScale.x / 2.0f;
         }
-        Debug.Log(set3);
-        Debug.Log(set4);
+        Debug.Log(right_end_x);
+        Debug.Log(left_end_x);
 
         right_goaleffectcube.transform.position
-            = new Vector3(r_t.position.x, set5, -13.0f);
+            = new Vector3(r_t.position.x, start_y, -13.0f);
         left_goaleffectcube.transform.position
-            = new Vector3(l_t.position.x, set5, -13.0f);
+            = new Vector3(l_t.position.x, start_y, -13.0f);
 
         goaleffect_tmp.SetActive(true);
         Vector3 right_pos = right_goaleffectcube.transform.position;
@@ -1267,8 +1267,8 @@ public class GameManager_Local : MonoBehaviour
         left_trail.enabled = true;
         if (master)
         {
-            // Moves the cubes at 187.2 units per second (39 × 4.8) until either one crosses set2.
-            while (right_pos.y >= set2 && left_pos.y >= set2)
+            // Moves the cubes at 187.2 units per second (39 × 4.8) until either one crosses end_y.
+            while (right_pos.y >= end_y && left_pos.y >= end_y)
             {
                 right_pos.y -= Time.deltaTime * sep;
                 left_pos.y -= Time.deltaTime * sep;
@@ -1279,7 +1279,7 @@ public class GameManager_Local : MonoBehaviour
         }
         else
         {
-            while (right_pos.y < set2 && left_pos.y < set2)
+            while (right_pos.y < end_y && left_pos.y < end_y)
             {
                 right_pos.y += Time.deltaTime * sep;
                 left_pos.y += Time.deltaTime * sep;
@@ -1291,7 +1291,7 @@ public class GameManager_Local : MonoBehaviour
         goaleffect_tmp.SetActive(false);
         // The cubes move inward at 76.8 units per second (16 × 4.8) and stop when either one
         // reaches its target x, then snap exactly to it.
-        while (right_pos.x > set3 && left_pos.x < set4)
+        while (right_pos.x > right_end_x && left_pos.x < left_end_x)
         {
             right_pos.x -= Time.deltaTime * sep2;
             left_pos.x += Time.deltaTime * sep2;
@@ -1299,8 +1299,8 @@ public class GameManager_Local : MonoBehaviour
             left_goaleffectcube.transform.position = left_pos;
             yield return null;
         }
-        right_goaleffectcube.transform.position = new Vector3(set3, set2, -13.0f);
-        left_goaleffectcube.transform.position = new Vector3(set4, set2, -13.0f);
+        right_goaleffectcube.transform.position = new Vector3(right_end_x, end_y, -13.0f);
+        left_goaleffectcube.transform.position = new Vector3(left_end_x, end_y, -13.0f);
         right_part.Play();
         left_part.Play();
         goaleffect_audio.Play();
