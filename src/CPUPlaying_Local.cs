@@ -46,7 +46,7 @@ public class CPUPlaying_Local : MonoBehaviour
         float ps = (0.75f + 0.25f * game_manage.ps_g);
         // Settings 0 to 3 scale the paddle by 0.75 to 1.5 times.
         this.transform.localScale = this.transform.localScale * ps;
-        if (game_manage.pt_g == 1)
+        if (game_manage.pt_g == GameManager_Local.PointType_Remote.modeTwo)
         {
             // This value also drives the wall clamp, so halving it lets the paddle go further out.
             racketscale = this.transform.lossyScale.x * 0.5f;
@@ -60,7 +60,7 @@ public class CPUPlaying_Local : MonoBehaviour
         //追加
         old_racket_pos = this.transform.position;
         racketDefaultZPos = this.transform.position.z;
-        dimentionalMove = SaveGame.Load<int>("DIMENSIONAL_MOTION", 0);
+        dimentionalMove = SaveGame.Load<int>(dM, 0);
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ public class GuideParent_Local : MonoBehaviour
         GameManager_Local gm_local = FindObjectOfType<GameManager_Local>();
         MeScale = transform.localScale; //初期のfloor倍率におけるガイドラインの長さを計算して直したりするのに使う
         #region local-game
-        if (gm_local.pt_m == 1) {
+        if (gm_local.pt_m == GameManager_Local.PointType_Remote.modeTwo) {
             transform.localScale = new Vector3(1, 1, 1f);//GuidParentのscaleを1に
             transform.localEulerAngles = new Vector3(0, 0, 0);//回転を全部０に直して
             // With localScale.y reset to 1 this ratio is the parent chain's Y scale. Example:
