@@ -93,7 +93,7 @@ public class CPUPlaying_Local : MonoBehaviour
 
         Vector3 pos = this.transform.position;
         // Each call moves 1/200 of that span, reversing at either wall.
-        dis = prepos * ((float)feal / (float)full);
+        dis = prepos * ((float)feal / full);
         this.transform.position = new Vector3(pos.x + dis, pos.y, pos.z);
 
         // Compares the position from before this step's move.
@@ -154,10 +154,10 @@ public class CPUPlaying_Local : MonoBehaviour
     {
         // Moves a fraction of the gap per step; with level 4 and strength 1, 5/200 of the
         // distance.
-        Vector3 Pos = new Vector3(this.transform.position.x + distance * ((float)(serch_level + strong) / (float)full), this.transform.position.y, this.transform.position.z);
+        Vector3 Pos = new Vector3(this.transform.position.x + distance * ((float)(serch_level + strong) / full), this.transform.position.y, this.transform.position.z);
         if (dimentionalMove == 1)
         {
-            Pos.z = this.transform.position.z + distanceY * ((float)(serch_level + strong) / (float)full);
+            Pos.z = this.transform.position.z + distanceY * ((float)(serch_level + strong) / full);
         }
         if (Pos.x > move_value - (racketscale / 2) - (sidewall_scale / 2))
         {

@@ -82,7 +82,7 @@ public class CanvasManager_Local : MonoBehaviour
             if (ip.AddressFamily == AddressFamily.InterNetwork)
             {
                 string[] arr = ip.ToString().Split('.');
-                return arr[arr.Length - 1].ToString();
+                return arr[arr.Length - 1];
             }
         }
         throw new System.Exception("No network adapters with an IPv4 address in the system!");
