@@ -10,7 +10,7 @@ public class CPUPlaying_Local : MonoBehaviour
     const string dM = "DIMENSIONAL_MOTION";
     private static float move_value;
     private float racketscale;
-    private int serch_level, strong;
+    private int search_level, strong;
     private float sidewall_scale;
     private float pre = 2.88f;            //予測時のパネル移動総距離
     private int feal = 1;                 //本体側移動方向補正
@@ -20,7 +20,7 @@ public class CPUPlaying_Local : MonoBehaviour
     private bool sw_f2 = false;               //パネルが限界位置に座標したか
     [SerializeField]
     GameObject serchzone;                 //パネル探索範囲
-    private Vector3 serchsize;            //探索範囲
+    private Vector3 searchsize;            //探索範囲
     float distance, distanceY;
     int control;
     int dimentionalMove;
@@ -52,10 +52,10 @@ public class CPUPlaying_Local : MonoBehaviour
             racketscale = this.transform.lossyScale.x * 0.5f;
         }
 
-        serch_level = 0;
+        search_level = 0;
         // With strong 2 the box half-extents are 25 by 10 by 10.
-        serchsize = new Vector3(12.5f * strong, 5f * strong, 10f);
-        serchzone.transform.localScale = serchsize;
+        searchsize = new Vector3(12.5f * strong, 5f * strong, 10f);
+        serchzone.transform.localScale = searchsize;
 
         //追加
         old_racket_pos = this.transform.position;
@@ -68,8 +68,8 @@ public class CPUPlaying_Local : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        serch_level = SerchPad();
-        if (serch_level != 0)
+        search_level = SearchPad();
+        if (search_level != 0)
         {
             Moving_Start();
         }
@@ -112,9 +112,9 @@ public class CPUPlaying_Local : MonoBehaviour
     }
 
 
-    private int SerchPad()
+    private int SearchPad()
     {
-        Collider[] colliders = Physics.OverlapBox(transform.position, serchsize, Quaternion.EulerAngles(Vector3.zero), LayerMask.GetMask("Pad"));
+        Collider[] colliders = Physics.OverlapBox(transform.position, searchsize, Quaternion.EulerAngles(Vector3.zero), LayerMask.GetMask("Pad"));
         if (colliders.Length != 0)
         {
             // The three branches pick different aim points and return speed levels 3, 1 and 2 plus
@@ -154,10 +154,10 @@ public class CPUPlaying_Local : MonoBehaviour
     {
         // Moves a fraction of the gap per step; with level 4 and strength 1, 5/200 of the
         // distance.
-        Vector3 Pos = new Vector3(this.transform.position.x + distance * ((float)(serch_level + strong) / full), this.transform.position.y, this.transform.position.z);
+        Vector3 Pos = new Vector3(this.transform.position.x + distance * ((float)(search_level + strong) / full), this.transform.position.y, this.transform.position.z);
         if (dimentionalMove == 1)
         {
-            Pos.z = this.transform.position.z + distanceY * ((float)(serch_level + strong) / full);
+            Pos.z = this.transform.position.z + distanceY * ((float)(search_level + strong) / full);
         }
         if (Pos.x > move_value - (racketscale / 2) - (sidewall_scale / 2))
         {
@@ -187,7 +187,7 @@ public class CPUPlaying_Local : MonoBehaviour
                 this.transform.position = Pos;
             }
         }
-        Debug.Log("distanceY:" + distanceY.ToString() + ":" + (serch_level + strong).ToString() + ":" + full.ToString());
+        Debug.Log("distanceY:" + distanceY.ToString() + ":" + (search_level + strong).ToString() + ":" + full.ToString());
         Debug.Log("pos.z::" + Pos.z.ToString());
 
     }

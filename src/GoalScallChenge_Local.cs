@@ -45,14 +45,14 @@ public class GoalScallChenge_Local : MonoBehaviour
         {
             // In FixedUpdate Time.deltaTime is the fixed step, so the size changes 20 units per
             // second, and holding both arrows cancels out.
-            SetScall(Delta_Speed * Time.deltaTime);
+            SetScale(Delta_Speed * Time.deltaTime);
         }
         if (Input.GetKey(KeyCode.LeftArrow))
         {
-            SetScall(-Delta_Speed * Time.deltaTime);
+            SetScale(-Delta_Speed * Time.deltaTime);
         }
     }
-    private void SetScall(float delta)
+    private void SetScale(float delta)
     {
         // Only the enemy centre bar and my out zone are read, and both goals are written from
         // them, so the two sides always end up equal.

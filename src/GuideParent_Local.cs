@@ -54,10 +54,10 @@ public class GuideParent_Local : MonoBehaviour
         else
         {
             //親がステートレスの場合、親からの相対位置でしか設定できないためガイドラインが横方向にわざわざ長いのを作って、ステートレスゴールの場所から自分を最短距離に回転するためにあるステートレスゴールの長さ＋向かい側までの長さに直した。
-            float hight = 10;
+            float height = 10;
             // This scale is set only so lossyScale can be read; its Y is replaced on the next
             // lines.
-            transform.localScale = new Vector3(2, hight * 2, 1f);
+            transform.localScale = new Vector3(2, height * 2, 1f);
             transform.localEulerAngles = new Vector3(0, 0, 0);//回転を全部０に直して
             float parent_y = transform.lossyScale.y / transform.localScale.y;//迷路からのサイズ規定値(floorのスケーリングによって変わる）
             transform.localScale = new Vector3(transform.localScale.x, lossy_y / parent_y, transform.localScale.z);//ガイドラインが目標サイズと同じになるように逆数をかける。floor_puk(parentPlane)が10倍のサイズのとき、ガイドラインも10倍。

@@ -15,7 +15,7 @@ public class Pad_Local : MonoBehaviour
     private Rigidbody rb;
     private Vector3 vec = Vector3.zero;
 
-    private Vector3 objNomalVector = Vector3.zero;
+    private Vector3 objNormalVector = Vector3.zero;
 
     [HideInInspector] public Vector3 afterReflectVero = Vector3.zero;
 
@@ -71,9 +71,9 @@ public class Pad_Local : MonoBehaviour
     void OnCollisionEnter(Collision collision)
     {
 
-             objNomalVector = collision.contacts[0].normal;
+             objNormalVector = collision.contacts[0].normal;
              //反射座標
-             var reflect = Vector3.Reflect(afterReflectVero, objNomalVector);
+             var reflect = Vector3.Reflect(afterReflectVero, objNormalVector);
              // A particle is spawned at the first contact point for every collision, whatever the
              // tag.
              var particle = Instantiate(starParticle.gameObject);

@@ -20,7 +20,7 @@ public class Painter_PredictionLine : MonoBehaviour
     private const float Top = 1.545f;
     private const float Bottom = -1.545f;
     private const float GhostPadPosition_y = 0.15f;
-    private const float GhostPadPostion_z = -1.245f;
+    private const float GhostPadPosition_z = -1.245f;
 
     private LocalPredictionLine_DomainService domainService;
 
@@ -138,7 +138,7 @@ public class Painter_PredictionLine : MonoBehaviour
 
         // Projects the path onto z -1.245, 0.3 in front of the Bottom wall. For a path through the
         // origin with slope 1, x is -1.245.
-        to_point = new Vector3(to_point.x + (GhostPadPostion_z - to_point.z) * slope_zx, to_point.y, GhostPadPostion_z);
+        to_point = new Vector3(to_point.x + (GhostPadPosition_z - to_point.z) * slope_zx, to_point.y, GhostPadPosition_z);
 
         return to_point;
     }
