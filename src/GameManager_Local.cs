@@ -1231,8 +1231,8 @@ public class GameManager_Local : MonoBehaviour
         }
 
 
-        float sep = 39.0f * 4.8f;
-        float sep2 = 16.0f * 4.8f;
+        float vertical_speed = 39.0f * 4.8f;
+        float side_speed = 16.0f * 4.8f;
 
         float end_y;
         float right_end_x;
@@ -1270,8 +1270,8 @@ public class GameManager_Local : MonoBehaviour
             // Moves the cubes at 187.2 units per second (39 × 4.8) until either one crosses end_y.
             while (right_pos.y >= end_y && left_pos.y >= end_y)
             {
-                right_pos.y -= Time.deltaTime * sep;
-                left_pos.y -= Time.deltaTime * sep;
+                right_pos.y -= Time.deltaTime * vertical_speed;
+                left_pos.y -= Time.deltaTime * vertical_speed;
                 right_goaleffectcube.transform.position = right_pos;
                 left_goaleffectcube.transform.position = left_pos;
                 yield return null;
@@ -1281,8 +1281,8 @@ public class GameManager_Local : MonoBehaviour
         {
             while (right_pos.y < end_y && left_pos.y < end_y)
             {
-                right_pos.y += Time.deltaTime * sep;
-                left_pos.y += Time.deltaTime * sep;
+                right_pos.y += Time.deltaTime * vertical_speed;
+                left_pos.y += Time.deltaTime * vertical_speed;
                 right_goaleffectcube.transform.position = right_pos;
                 left_goaleffectcube.transform.position = left_pos;
                 yield return null;
@@ -1293,8 +1293,8 @@ public class GameManager_Local : MonoBehaviour
         // reaches its target x, then snap exactly to it.
         while (right_pos.x > right_end_x && left_pos.x < left_end_x)
         {
-            right_pos.x -= Time.deltaTime * sep2;
-            left_pos.x += Time.deltaTime * sep2;
+            right_pos.x -= Time.deltaTime * side_speed;
+            left_pos.x += Time.deltaTime * side_speed;
             right_goaleffectcube.transform.position = right_pos;
             left_goaleffectcube.transform.position = left_pos;
             yield return null;
