@@ -40,10 +40,10 @@ public class buildversion : MonoBehaviour {
         www.Dispose();
 
         // Runs even when the request failed; an empty result then returns early.
-        Cheaker();
+        Checker();
     }
 
-    private void Cheaker() {
+    private void Checker() {
         if (string.IsNullOrEmpty(result)) {
             return;
         }
