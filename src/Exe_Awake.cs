@@ -60,7 +60,7 @@ public class Exe_Awake : MonoBehaviour
        UnityEngine.Debug.Log("Scenes: " + currentName + ", " + next.name);
         // Buttons are searched again after each scene change because the old ones are destroyed
         // with the scene.
-        SerchEyeMoTButtonImage();
+        SearchEyeMoTButtonImage();
     }
 
     private static GameObject exe_awake;
@@ -68,7 +68,7 @@ public class Exe_Awake : MonoBehaviour
 
     List<Image> eye_image = new List<Image>();
     List<Button> eye_button = new List<Button>();
-    private void SerchEyeMoTButtonImage()
+    private void SearchEyeMoTButtonImage()
     {
         GameObject [] os = GameObject.FindGameObjectsWithTag("exe_awake");
         eye_image = new List<Image>();
