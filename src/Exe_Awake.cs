@@ -180,12 +180,12 @@ public class Exe_Awake : MonoBehaviour
             s = args.Data.Trim();
             switch (s)
             {
-                case"0":
+                case MOUSE_ON:
                     {
                         UnityEngine.Debug.Log("Yes!");
                         break;
                     }
-                case "1":
+                case MOUSE_OFF:
                     {
                         UnityEngine.Debug.Log("No!");
                         SetUnityWindowHandle();
