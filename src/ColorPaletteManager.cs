@@ -219,21 +219,21 @@ public class ColorPaletteManager : MonoBehaviour
 
     private bool CheckColorSelected()
     {
-        bool wrongColorSelected = false;
+        bool colorsDiffer = false;
         // Compares the saved colors of the "SoloGame" and "field" palettes; returns true only when
         // they differ, otherwise shows the warning.
         if (SaveGame.Load<ColorPalette>(LATESTCOLORPALETTE + "SoloGame", new ColorPalette()).ReturnColor()
             != SaveGame.Load<ColorPalette>(LATESTCOLORPALETTE + "field", new ColorPalette()).ReturnColor())
         {
-            wrongColorSelected = true;
+            colorsDiffer = true;
         }
 
-        if (!wrongColorSelected)
+        if (!colorsDiffer)
         {
             attentionPanelObj.SetActive(true);
             attentionPanelObj.GetComponentInChildren<TextMeshProUGUI>().text = "背景色とぬり色は異なるものにしてください";
         }
-        return wrongColorSelected;
+        return colorsDiffer;
     }
 
     public Color SelectedColor()
