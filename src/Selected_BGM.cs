@@ -164,7 +164,7 @@ public class Selected_BGM : MonoBehaviour {
     /// </summary>
     IEnumerator CreateBGMEntry() {
         // Text用のListを作成
-        var num_list = sceneBGMEntry.ToList();
+        var sceneNames = sceneBGMEntry.ToList();
 
         foreach (var name in sceneBGMEntry) {
             var text_prefab_obj = Instantiate(bgmDropdownObj);
@@ -184,12 +184,12 @@ public class Selected_BGM : MonoBehaviour {
 
             // ゲームデータからDropdownにセットするOptionのindexを調べる
             //文字列の前に定義したName(キー)を連結
-            var number = SaveGame.Load(bgm_name_data + name, "Defalt_BGM");
+            var savedBgmName = SaveGame.Load(bgm_name_data + name, "Defalt_BGM");
 
             //リスト内に格納されたOptionStringAsset[number] と文字列が同じOptionがあるかチェック
-            if (bgmname_list.Contains(number)) {
+            if (bgmname_list.Contains(savedBgmName)) {
                 //Optionがあったらindex(添字、index number)を返す。
-                drp.value = bgmname_list.IndexOf(number);
+                drp.value = bgmname_list.IndexOf(savedBgmName);
             }
             else {
                 //なかったら0
@@ -204,11 +204,11 @@ public class Selected_BGM : MonoBehaviour {
             drp.onValueChanged.AddListener((int a) => {
                 //文字列で入れ替えられるように修正
                 BayatGames.SaveGameFree.SaveGame.Save(bgm_name_data + name, drp.captionText.text);
-                // num_list.IndexOf(name) returns the first match, so duplicate scene names all map
+                // sceneNames.IndexOf(name) returns the first match, so duplicate scene names all map
                 // to the first scene's slot.
-                Debug.Log("bgm_name_data-> " + drp.captionText.text + ":" + num_list.IndexOf(name));
+                Debug.Log("bgm_name_data-> " + drp.captionText.text + ":" + sceneNames.IndexOf(name));
 
-                StartCoroutine(TestBGM_Play(num_list.IndexOf(name), drp.value));
+                StartCoroutine(TestBGM_Play(sceneNames.IndexOf(name), drp.value));
             });
 
             //Playした時に配列番号と数値番号を合わせる
