@@ -180,7 +180,7 @@ public class RoomCreate : Photon.MonoBehaviour
         // lower, e.g. i = 4 gives (0, -150).
         for (int i = 0; i < 6; i++)
         {
-            GameObject S = Instantiate(room_fab) as GameObject;
+            GameObject S = Instantiate(room_fab);
             S.transform.SetParent(GameObject.Find("Canvas").transform, false);
             S.transform.localPosition = new Vector3(-250 + 250 * (i % 3), make_room_pos - 110 * (i/3), 0);
             S.GetComponentInChildren<Image>().color = new Color(94f / 255f, 94f / 255f, 94f / 255f, 1);
@@ -382,11 +382,11 @@ public class RoomCreate : Photon.MonoBehaviour
         {
             i.SetActive(false);
         }
-        Join_ = Instantiate(join_watch_rooms) as GameObject;
+        Join_ = Instantiate(join_watch_rooms);
         Join_.transform.SetParent(GameObject.Find("Canvas").transform, false);
         Join_.transform.localPosition = new Vector3(- 187.5f, - 92.5f, 0);
         Join_.GetComponentInChildren<TextMeshProUGUI>().text = "Join";
-        Watch_ = Instantiate(join_watch_rooms) as GameObject;
+        Watch_ = Instantiate(join_watch_rooms);
         Watch_.transform.SetParent(GameObject.Find("Canvas").transform, false);
         Watch_.transform.localPosition = new Vector3(187.5f, - 92.5f, 0);
         Watch_.GetComponentInChildren<TextMeshProUGUI>().text = "Watch";
