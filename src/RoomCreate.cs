@@ -180,16 +180,16 @@ public class RoomCreate : Photon.MonoBehaviour
         // lower, e.g. i = 4 gives (0, -150).
         for (int i = 0; i < 6; i++)
         {
-            GameObject S = Instantiate(room_fab);
-            S.transform.SetParent(GameObject.Find("Canvas").transform, false);
-            S.transform.localPosition = new Vector3(-250 + 250 * (i % 3), make_room_pos - 110 * (i/3), 0);
-            S.GetComponentInChildren<Image>().color = new Color(94f / 255f, 94f / 255f, 94f / 255f, 1);
-            RoomSetting t = S.GetComponent<RoomSetting>();
-            t.Setting_Text(new string[] { "Room" + (i + 1).ToString(), "", "" });
+            GameObject roomPanel = Instantiate(room_fab);
+            roomPanel.transform.SetParent(GameObject.Find("Canvas").transform, false);
+            roomPanel.transform.localPosition = new Vector3(-250 + 250 * (i % 3), make_room_pos - 110 * (i/3), 0);
+            roomPanel.GetComponentInChildren<Image>().color = new Color(94f / 255f, 94f / 255f, 94f / 255f, 1);
+            RoomSetting roomSetting = roomPanel.GetComponent<RoomSetting>();
+            roomSetting.Setting_Text(new string[] { "Room" + (i + 1).ToString(), "", "" });
             // Keys "Room1" to "Room6" must match the room names used online, since the room list
             // looks panels up by name.
-            Names_Room.Add("Room" + (i + 1).ToString(), S);
-            Setting_Room.Add("Room" + (i + 1).ToString(), t);
+            Names_Room.Add("Room" + (i + 1).ToString(), roomPanel);
+            Setting_Room.Add("Room" + (i + 1).ToString(), roomSetting);
         }
 
         Debug.Log("PhotonManager OnJoinedLobby");
