@@ -65,7 +65,7 @@ public class RoomCreate : Photon.MonoBehaviour
     private Dictionary<string, TextMeshProUGUI[]> L;
     private AudioSource SE;
     private int humans = 100;                               //同じく
-    private int humans_ = 100;                              //同じく
+    private int humansOnMaster = 100;                       //同じく
     public int starts;                                      //同じく
     public static int SkyBoxChange;                         //同じく
     public static int RoomsNum;                             //ルームに参加してる数
@@ -77,7 +77,7 @@ public class RoomCreate : Photon.MonoBehaviour
         // Both counts start at 100 so the first Update sees a change and writes the player count
         // text at once.
         humans = 100;
-        humans_ = 100;
+        humansOnMaster = 100;
         conect_c = false;
         if (!Cursor.visible)
         {
@@ -124,9 +124,9 @@ public class RoomCreate : Photon.MonoBehaviour
         }
 
         //ロビーに人が入ってきたときにデータを更新していい感じに変更する処理
-        if(humans_ != PhotonNetwork.countOfPlayersOnMaster)
+        if(humansOnMaster != PhotonNetwork.countOfPlayersOnMaster)
         {
-            humans_ = PhotonNetwork.countOfPlayersOnMaster;
+            humansOnMaster = PhotonNetwork.countOfPlayersOnMaster;
             if (PhotonNetwork.connected && Names_Room.Count > 0)
             {
                 Invoke("OnReceivedRoomListUpdate", 0.5f);
