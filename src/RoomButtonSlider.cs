@@ -18,7 +18,7 @@ public class RoomButtonSlider : MonoBehaviour,IPointerEnterHandler, IPointerExit
 
     private Button NextButton;
     private Image button_img;
-    private bool set;
+    private bool wasWhite;
 
     private RoomCreate RC;
     void Start()
@@ -58,11 +58,11 @@ public class RoomButtonSlider : MonoBehaviour,IPointerEnterHandler, IPointerExit
         // Only interactable buttons start the timer; the tint changes either way.
         if(NextButton.interactable == true) Enter = 1;
 
-        // set remembers that the button was white before the hover. On exit it goes back to white,
+        // wasWhite remembers that the button was white before the hover. On exit it goes back to white,
         // otherwise to the darker grey, and hovering shows a 200/255 grey.
         if (button_img.color == new Color(1f, 1f, 1f, 1f))
         {
-            set = true;
+            wasWhite = true;
         }
         button_img.color = new Color(0.78431372549f, 0.78431372549f, 0.78431372549f, 1);
     }
@@ -70,7 +70,7 @@ public class RoomButtonSlider : MonoBehaviour,IPointerEnterHandler, IPointerExit
     public void OnPointerExit(PointerEventData eventData)
     {
         Enter = 0;
-        if (set) { button_img.color = new Color(1f, 1f, 1f, 1f); set = false; }
+        if (wasWhite) { button_img.color = new Color(1f, 1f, 1f, 1f); wasWhite = false; }
         else {
 
             button_img.color = new Color(0.368627450980f, 0.368627450980f, 0.368627450980f, 1f);
