@@ -94,9 +94,9 @@ public class OptionManager : MonoBehaviour
     /// <summary>
     /// Any value other than 1 is treated as form 0.
     /// </summary>
-    public void RacketForm(int A)
+    public void RacketForm(int num)
     {
-        if(A == 1)
+        if(num == 1)
         {
             RacketFormButton[1].color = new Color(1f,1f,1f,1f);
             RacketFormButton[0].color = new Color(0.4f,0.4f,0.4f,1f);
