@@ -65,7 +65,7 @@ public class RoomCreate : Photon.MonoBehaviour
     private Dictionary<string, TextMeshProUGUI[]> L;
     private AudioSource SE;
     private int humans = 100;                               //同じく
-    private int humans_ = 100;                              //同じく
+    private int humansOnMaster = 100;                       //同じく
     public int starts;                                      //同じく
     public static int SkyBoxChange;                         //同じく
     public static int RoomsNum;                             //ルームに参加してる数
@@ -77,7 +77,7 @@ public class RoomCreate : Photon.MonoBehaviour
         // Both counts start at 100 so the first Update sees a change and writes the player count
         // text at once.
         humans = 100;
-        humans_ = 100;
+        humansOnMaster = 100;
         conect_c = false;
         if (!Cursor.visible)
         {
@@ -124,9 +124,9 @@ public class RoomCreate : Photon.MonoBehaviour
         }
 
         //ロビーに人が入ってきたときにデータを更新していい感じに変更する処理
-        if(humans_ != PhotonNetwork.countOfPlayersOnMaster)
+        if(humansOnMaster != PhotonNetwork.countOfPlayersOnMaster)
         {
-            humans_ = PhotonNetwork.countOfPlayersOnMaster;
+            humansOnMaster = PhotonNetwork.countOfPlayersOnMaster;
             if (PhotonNetwork.connected && Names_Room.Count > 0)
             {
                 Invoke("OnReceivedRoomListUpdate", 0.5f);
@@ -180,16 +180,16 @@ public class RoomCreate : Photon.MonoBehaviour
         // lower, e.g. i = 4 gives (0, -150).
         for (int i = 0; i < 6; i++)
         {
-            GameObject S = Instantiate(room_fab) as GameObject;
-            S.transform.SetParent(GameObject.Find("Canvas").transform, false);
-            S.transform.localPosition = new Vector3(-250 + 250 * (i % 3), make_room_pos - 110 * (i/3), 0);
-            S.GetComponentInChildren<Image>().color = new Color(94f / 255f, 94f / 255f, 94f / 255f, 1);
-            RoomSetting t = S.GetComponent<RoomSetting>();
-            t.Setting_Text(new string[] { "Room" + (i + 1).ToString(), "", "" });
+            GameObject roomPanel = Instantiate(room_fab);
+            roomPanel.transform.SetParent(GameObject.Find("Canvas").transform, false);
+            roomPanel.transform.localPosition = new Vector3(-250 + 250 * (i % 3), make_room_pos - 110 * (i/3), 0);
+            roomPanel.GetComponentInChildren<Image>().color = new Color(94f / 255f, 94f / 255f, 94f / 255f, 1);
+            RoomSetting roomSetting = roomPanel.GetComponent<RoomSetting>();
+            roomSetting.Setting_Text(new string[] { "Room" + (i + 1).ToString(), "", "" });
             // Keys "Room1" to "Room6" must match the room names used online, since the room list
             // looks panels up by name.
-            Names_Room.Add("Room" + (i + 1).ToString(), S);
-            Setting_Room.Add("Room" + (i + 1).ToString(), t);
+            Names_Room.Add("Room" + (i + 1).ToString(), roomPanel);
+            Setting_Room.Add("Room" + (i + 1).ToString(), roomSetting);
         }
 
         Debug.Log("PhotonManager OnJoinedLobby");
@@ -382,11 +382,11 @@ public class RoomCreate : Photon.MonoBehaviour
         {
             i.SetActive(false);
         }
-        Join_ = Instantiate(join_watch_rooms) as GameObject;
+        Join_ = Instantiate(join_watch_rooms);
         Join_.transform.SetParent(GameObject.Find("Canvas").transform, false);
         Join_.transform.localPosition = new Vector3(- 187.5f, - 92.5f, 0);
         Join_.GetComponentInChildren<TextMeshProUGUI>().text = "Join";
-        Watch_ = Instantiate(join_watch_rooms) as GameObject;
+        Watch_ = Instantiate(join_watch_rooms);
         Watch_.transform.SetParent(GameObject.Find("Canvas").transform, false);
         Watch_.transform.localPosition = new Vector3(187.5f, - 92.5f, 0);
         Watch_.GetComponentInChildren<TextMeshProUGUI>().text = "Watch";
