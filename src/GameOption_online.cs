@@ -513,9 +513,9 @@ public class GameOption_online : Photon.MonoBehaviour
             customRoomProperties["GuestName"] = "";
             // These numbers are the guest's default paddle control, shape and size when no guest
             // is present.
-            customRoomProperties["GuestPaddleControl"] = (int)3;
-            customRoomProperties["GuestPaddle"] = (int)2;
-            customRoomProperties["GuestPaddleSize"] = (int)3;
+            customRoomProperties["GuestPaddleControl"] = 3;
+            customRoomProperties["GuestPaddle"] = 2;
+            customRoomProperties["GuestPaddleSize"] = 3;
             customRoomProperties["PlayerNum"] = 1;
             PhotonNetwork.room.SetCustomProperties(customRoomProperties);
             
@@ -602,7 +602,7 @@ public class GameOption_online : Photon.MonoBehaviour
 
         //勝利ポイント
         match_point = (int)customRoomProperties["MatchScore"];
-        gameMatchPoint_Text.text = ((int)match_point).ToString();
+        gameMatchPoint_Text.text = match_point.ToString();
         gameMatchPointUI_Text.text = "- " + match_point.ToString() + "Point Match -";
 
         //制限時間
@@ -639,9 +639,9 @@ public class GameOption_online : Photon.MonoBehaviour
 
             ExitGames.Client.Photon.Hashtable customRoomProperties = PhotonNetwork.room.CustomProperties;
             customRoomProperties["MasterName"] = name;
-            customRoomProperties["MasterPaddleControl"] = (int)OptionManager.RacketType;
-            customRoomProperties["MasterPaddle"] = (int)OptionManager.RacketForm_num;
-            customRoomProperties["MasterPaddleSize"] = (int)OptionManager.RackeSize_num;
+            customRoomProperties["MasterPaddleControl"] = OptionManager.RacketType;
+            customRoomProperties["MasterPaddle"] = OptionManager.RacketForm_num;
+            customRoomProperties["MasterPaddleSize"] = OptionManager.RackeSize_num;
             customRoomProperties["PlayerNum"] = 1;
             PhotonNetwork.room.SetCustomProperties(customRoomProperties);
         }
@@ -664,9 +664,9 @@ public class GameOption_online : Photon.MonoBehaviour
 
             ExitGames.Client.Photon.Hashtable customRoomProperties = PhotonNetwork.room.CustomProperties;
             customRoomProperties["GuestName"] = name;
-            customRoomProperties["GuestPaddleControl"] = (int)OptionManager.RacketType;
-            customRoomProperties["GuestPaddle"] = (int)OptionManager.RacketForm_num;
-            customRoomProperties["GuestPaddleSize"] = (int)OptionManager.RackeSize_num;
+            customRoomProperties["GuestPaddleControl"] = OptionManager.RacketType;
+            customRoomProperties["GuestPaddle"] = OptionManager.RacketForm_num;
+            customRoomProperties["GuestPaddleSize"] = OptionManager.RackeSize_num;
             customRoomProperties["PlayerNum"] = 2;
             PhotonNetwork.room.SetCustomProperties(customRoomProperties);
         }
@@ -896,7 +896,7 @@ public class GameOption_online : Photon.MonoBehaviour
                     match_point--;
 
                 customRoomProperties["MatchScore"] = match_point;
-                gameMatchPoint_Text.text = ((int)match_point).ToString();
+                gameMatchPoint_Text.text = match_point.ToString();
                 gameMatchPointUI_Text.text = "- " + match_point.ToString() + "Point Match -";
             }
             else
@@ -905,7 +905,7 @@ public class GameOption_online : Photon.MonoBehaviour
                     match_point++;
 
                 customRoomProperties["MatchScore"] = match_point;
-                gameMatchPoint_Text.text = ((int)match_point).ToString();
+                gameMatchPoint_Text.text = match_point.ToString();
                 gameMatchPointUI_Text.text = "- " + match_point.ToString() + "Point Match -";
             }
         }else if (which == 4)//match_time
