@@ -229,7 +229,7 @@ public class StatsManager : Photon.MonoBehaviour
         if (w <= 0 || h <= 0 || w > SystemInfo.maxTextureSize || h > SystemInfo.maxTextureSize) { return null; }
         // The size must match exactly, for example 64 x 64 pixels times 4 bytes gives 16384. The
         // long math keeps a large w * h from overflowing int.
-        if ((long)w * (long)h * 4L != (long)color32_bytedata.Length) { return null; }
+        if ((long)w * h * 4L != color32_bytedata.Length) { return null; }
 
         int num = color32_bytedata.Length / 4;
         int num2 = num * 4;
@@ -245,7 +245,7 @@ public class StatsManager : Photon.MonoBehaviour
         UnityEngine.Texture2D texture2D = new UnityEngine.Texture2D(w, h, UnityEngine.TextureFormat.RGBA32, false);
         texture2D.SetPixels32(array);
         texture2D.Apply();
-        return UnityEngine.Sprite.Create(texture2D, new UnityEngine.Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), UnityEngine.Vector2.zero);
+        return UnityEngine.Sprite.Create(texture2D, new UnityEngine.Rect(0f, 0f, texture2D.width, texture2D.height), UnityEngine.Vector2.zero);
     }
 
 
