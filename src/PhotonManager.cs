@@ -114,7 +114,7 @@ public class PhotonManager : Photon.MonoBehaviour
     /// "Player", resets the camera, spawns the racket and guide, then restarts the game; otherwise
     /// hands master back to a player named "Player".
     /// </summary>
-    IEnumerator MasterCliant_Serch (PhotonPlayer newMasterClient)
+    IEnumerator MasterClient_Search (PhotonPlayer newMasterClient)
     {
 
         yield return null;

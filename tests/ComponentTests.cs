@@ -328,7 +328,7 @@ public class ComponentTests : IDisposable
         Host.RegisterPrefab("AirHockeyPad_Master", new GameObject("AirHockeyPad_Master"));
         Set(pm, "guide", new GameObject("Guide"));
         PhotonNetwork.playerName = "Player";
-        pm.StartCoroutine((System.Collections.IEnumerator)typeof(PhotonManager).GetMethod("MasterCliant_Serch", Any).Invoke(pm, new object[] { PhotonNetwork.player }));
+        pm.StartCoroutine((System.Collections.IEnumerator)typeof(PhotonManager).GetMethod("MasterClient_Search", Any).Invoke(pm, new object[] { PhotonNetwork.player }));
         Host.Frame();
         Near(new Vector3(0, 6.5f, 0), cam.transform.localPosition);
         Assert.NotNull(GameObject.Find("AirHockeyPad_Master(Clone)"));
