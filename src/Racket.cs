@@ -280,8 +280,8 @@ public class Racket : Photon.MonoBehaviour
         Vector3 localPos = this.transform.position;
         // Each step moves one tenth of pre; process 0 to Mom maps from -pre/2 to +pre/2, reversing
         // at each end.
-        float RacketPos_y = Mom_space * process - (pre / 2);
-        this.transform.position = new Vector3(RacketPos_y, localPos.y, localPos.z);
+        float RacketPos_x = Mom_space * process - (pre / 2);
+        this.transform.position = new Vector3(RacketPos_x, localPos.y, localPos.z);
 
         if (process == Mom)
         {
@@ -336,8 +336,8 @@ public class Racket : Photon.MonoBehaviour
         //オブジェクトの移動先の値を出す
         Vector3 localPos = this.transform.position;
         // feal/full runs 0 to 1 over 200 fixed steps, so a full sweep takes 200 physics ticks.
-        float RacketPos_y = (-pre/2 + RacketScale / 2 + sidewall_scale / 2 + prism_scale) + (prepos * (feal / (float)full));
-        this.transform.position = new Vector3(RacketPos_y, localPos.y, localPos.z);
+        float RacketPos_x = (-pre/2 + RacketScale / 2 + sidewall_scale / 2 + prism_scale) + (prepos * (feal / (float)full));
+        this.transform.position = new Vector3(RacketPos_x, localPos.y, localPos.z);
 
         if (feal >= full)
         {
