@@ -208,11 +208,11 @@ public class GazeView : Photon.MonoBehaviour
             Directory.CreateDirectory(path);
         }
 
-        Encoding sjisEnc = Encoding.GetEncoding("UTF-8");
+        Encoding utf8Enc = Encoding.GetEncoding("UTF-8");
 
         // Opened in append mode, so a second run within the same second adds to the file written
         // by the first.
-        StreamWriter sw = new StreamWriter(app_path + @"\" + playDate + ".csv", true, sjisEnc);
+        StreamWriter sw = new StreamWriter(app_path + @"\" + playDate + ".csv", true, utf8Enc);
 
         sw.WriteLine("#Date");
         sw.WriteLine(playDate);
