@@ -61,12 +61,12 @@ public class guidparent : MonoBehaviour
                 // parent y scale of 0.5 gives a local y of 5.6.
                 float up = this.transform.lossyScale.y/this.transform.localScale.y;
                 this.transform.localScale = new Vector3(this.transform.localScale.x, lossy_y / up, this.transform.localScale.z);
-                Vector3 parentzscale = this.transform.parent.position;
+                Vector3 parentposition = this.transform.parent.position;
                 // With local position zero, the child's world position equals the racket's, so the
                 // next line sets world z to 0 and keeps x and y.
                 this.transform.localPosition = new Vector3(0, 0, 0);
-                Vector3 childpotision = this.transform.position;
-                this.transform.position = new Vector3(childpotision.x, childpotision.y, childpotision.z-parentzscale.z);
+                Vector3 childposition = this.transform.position;
+                this.transform.position = new Vector3(childposition.x, childposition.y, childposition.z-parentposition.z);
             }
             else
             {
@@ -79,10 +79,10 @@ public class guidparent : MonoBehaviour
                 this.transform.localScale = new Vector3(this.transform.localScale.x, lossy_y / up, this.transform.localScale.z);
 
 
-                Vector3 parentzscale = this.transform.parent.position;
+                Vector3 parentposition = this.transform.parent.position;
                 this.transform.localPosition = new Vector3(0, 0, 0);
-                Vector3 childpotision = this.transform.position;
-                this.transform.position = new Vector3(childpotision.x, childpotision.y, childpotision.z - parentzscale.z);
+                Vector3 childposition = this.transform.position;
+                this.transform.position = new Vector3(childposition.x, childposition.y, childposition.z - parentposition.z);
             }
         }
 
@@ -95,10 +95,10 @@ public class guidparent : MonoBehaviour
                 this.transform.localEulerAngles = new Vector3(0, 0, 0);
                 float up = this.transform.lossyScale.y / this.transform.localScale.y;
                 this.transform.localScale = new Vector3(this.transform.localScale.x, lossy_y / up, this.transform.localScale.z);
-                Vector3 parentzscale = this.transform.parent.position;
+                Vector3 parentposition = this.transform.parent.position;
                 this.transform.localPosition = new Vector3(0, 0, 0);
-                Vector3 childpotision = this.transform.position;
-                this.transform.position = new Vector3(childpotision.x, childpotision.y, childpotision.z - parentzscale.z);
+                Vector3 childposition = this.transform.position;
+                this.transform.position = new Vector3(childposition.x, childposition.y, childposition.z - parentposition.z);
             }
 
             else
@@ -110,10 +110,10 @@ public class guidparent : MonoBehaviour
                 this.transform.localScale = new Vector3(this.transform.localScale.x, lossy_y / up, this.transform.localScale.z);
 
 
-                Vector3 parentzscale = this.transform.parent.position;
+                Vector3 parentposition = this.transform.parent.position;
                 this.transform.localPosition = new Vector3(0, 0, 0);
-                Vector3 childpotision = this.transform.position;
-                this.transform.position = new Vector3(childpotision.x, childpotision.y, childpotision.z - parentzscale.z);
+                Vector3 childposition = this.transform.position;
+                this.transform.position = new Vector3(childposition.x, childposition.y, childposition.z - parentposition.z);
             }
         }
     }
