@@ -48,11 +48,11 @@ public class guidparent : MonoBehaviour
         transform.parent = Rac.transform;
         // Waits half a second before reading the paddle types from GameOption_online.
         yield return new WaitForSeconds(0.5f);
-        GameOption_online a = GameObject.FindObjectOfType<GameOption_online>();
+        GameOption_online GOO = GameObject.FindObjectOfType<GameOption_online>();
         MeScale = this.transform.localScale;
 
         if (master) {
-            if(a.pt_m == 1)
+            if(GOO.pt_m == 1)
             {
                 this.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                 this.transform.localEulerAngles = new Vector3(0, 0, 0);
@@ -89,7 +89,7 @@ public class guidparent : MonoBehaviour
         else
         {
             // Same as the master branch, but driven by the guest's paddle type.
-            if (a.pt_g == 1)
+            if (GOO.pt_g == 1)
             {
                 this.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                 this.transform.localEulerAngles = new Vector3(0, 0, 0);
