@@ -258,25 +258,22 @@ public class GameOption_online : Photon.MonoBehaviour
 				}
                 camPosNum = 1;
 			}else{
-				// The curve variables in this branch are named in reverse order compared with the
-				// branch above. Each curve is still evaluated into the same axis it was built
-				// from, so the result matches the first branch.
-				AnimationCurve cz = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.x), new Keyframe(maxTime, cam_m_pos2.x)); 
-				AnimationCurve cy = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.y), new Keyframe(maxTime, cam_m_pos2.y));
-				AnimationCurve cx = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.z), new Keyframe(maxTime, cam_m_pos2.z)); 
+				AnimationCurve ax = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.x), new Keyframe(maxTime, cam_m_pos2.x)); 
+				AnimationCurve ay = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.y), new Keyframe(maxTime, cam_m_pos2.y));
+				AnimationCurve az = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.z), new Keyframe(maxTime, cam_m_pos2.z)); 
 
-				AnimationCurve bz = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.x), new Keyframe(maxTime, cam_d_rot2.x));
+				AnimationCurve bx = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.x), new Keyframe(maxTime, cam_d_rot2.x));
 				AnimationCurve by = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.y), new Keyframe(maxTime, cam_d_rot2.y));
-				AnimationCurve bx = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.z), new Keyframe(maxTime, cam_d_rot2.z));
+				AnimationCurve bz = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.z), new Keyframe(maxTime, cam_d_rot2.z));
 
-				AnimationCurve az = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.x), new Keyframe(maxTime, cam_d_pos2.x));
-				AnimationCurve ay = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.y), new Keyframe(maxTime, cam_d_pos2.y));
-				AnimationCurve ax = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.z), new Keyframe(maxTime, cam_d_pos2.z)); 
+				AnimationCurve cx = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.x), new Keyframe(maxTime, cam_d_pos2.x));
+				AnimationCurve cy = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.y), new Keyframe(maxTime, cam_d_pos2.y));
+				AnimationCurve cz = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.z), new Keyframe(maxTime, cam_d_pos2.z)); 
 				while(true){
 					time += Time.deltaTime;
-					centerGameObj.transform.position = new Vector3(cz.Evaluate(time), cy.Evaluate(time), cx.Evaluate(time)); 
-					Camera.main.gameObject.transform.localEulerAngles = new Vector3(bz.Evaluate(time), by.Evaluate(time), bx.Evaluate(time)); 
-					Camera.main.gameObject.transform.localPosition = new Vector3(az.Evaluate(time), ay.Evaluate(time), ax.Evaluate(time)); 
+					centerGameObj.transform.position = new Vector3(ax.Evaluate(time), ay.Evaluate(time), az.Evaluate(time)); 
+					Camera.main.gameObject.transform.localEulerAngles = new Vector3(bx.Evaluate(time), by.Evaluate(time), bz.Evaluate(time)); 
+					Camera.main.gameObject.transform.localPosition = new Vector3(cx.Evaluate(time), cy.Evaluate(time), cz.Evaluate(time)); 
 
 					if(time > maxTime){
 						break; 
