@@ -382,8 +382,7 @@ public class GameOption_online : Photon.MonoBehaviour
         _pv.RPC("ScoreUpdate_PunRPC", PhotonTargets.All, ms, gs, master);
         // The wait matches the first confetti system's start lifetime, so the next puck appears
         // after the goal effect ends.
-        float time = goal_Kamihubuki_ParticleSystem[0].startLifetime;
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(goal_Kamihubuki_ParticleSystem[0].startLifetime);
 
         // A score equal to match_point ends the match. Pucks are not created once the time limit
         // has already hit zero, because GameSet has already run from TimeLimitCount.

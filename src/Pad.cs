@@ -154,7 +154,6 @@ public class Pad : MonoBehaviour
     }
     [PunRPC]
     void MakeStarParticle_PunRPC(Vector3 pos){
-        ParticleSystem emit_particle = Instantiate(starParticle);
-        emit_particle.transform.position = pos;
+        Instantiate(starParticle).transform.position = pos;
     }
 }

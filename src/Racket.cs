@@ -37,8 +37,7 @@ public class Racket : Photon.MonoBehaviour
     private void CalcRacketPositionVelocity()
     {
         // ラケットの位置ベクトルから速度ベクトルを算出
-        var  vector = transform.position - old_racket_pos;
-        racket_pos_velocity = vector * 5;
+        racket_pos_velocity = (transform.position - old_racket_pos) * 5;
         old_racket_pos = transform.position;
     }
 

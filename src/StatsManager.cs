@@ -238,8 +238,7 @@ public class StatsManager : Photon.MonoBehaviour
         Debug.Log("num" + num2.ToString());
         for (int i = 0; i < num2; i += 4)
         {
-            UnityEngine.Color32 color = new UnityEngine.Color32(color32_bytedata[i], color32_bytedata[i + 1], color32_bytedata[i + 2], color32_bytedata[i + 3]);
-            array[i / 4] = color;
+            array[i / 4] = new UnityEngine.Color32(color32_bytedata[i], color32_bytedata[i + 1], color32_bytedata[i + 2], color32_bytedata[i + 3]);
         }
         // RGBA32 matches the r, g, b, a byte order written by Color32ArrayToByteArray.
         UnityEngine.Texture2D texture2D = new UnityEngine.Texture2D(w, h, UnityEngine.TextureFormat.RGBA32, false);
