@@ -80,9 +80,9 @@ public class GameEndButton : MonoBehaviour, IEventSystemHandler, IPointerEnterHa
     /// vote.
     /// </summary>
     [PunRPC]
-    public void GuestDisision(int A)
+    public void GuestDisision(int player)
     {
-        if (A == 1)
+        if (player == 1)
         {
             UserDisision.Host_disision = 3;
             Debug.Log("Host_set");

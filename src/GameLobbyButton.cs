@@ -81,9 +81,9 @@ public class GameLobbyButton : MonoBehaviour, IEventSystemHandler, IPointerEnter
     /// Runs on every client so both copies of the votes agree. 1 marks the master client's vote.
     /// </summary>
     [PunRPC]
-    public void GuestDisision(int A)
+    public void GuestDisision(int player)
     {
-        if (A == 1)
+        if (player == 1)
         {
             UserDisision.Host_disision = 1;
             Debug.Log("Host_set");

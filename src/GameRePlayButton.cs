@@ -82,9 +82,9 @@ public class GameRePlayButton : MonoBehaviour, IEventSystemHandler, IPointerEnte
     /// Runs on every client so both copies of the votes agree. 1 marks the master client's vote.
     /// </summary>
     [PunRPC]
-    public void GuestDisision(int A)
+    public void GuestDisision(int player)
     {
-        if (A == 1)
+        if (player == 1)
         {
             UserDisision.Host_disision = 2;
             Debug.Log("Host_set");
