@@ -65,7 +65,7 @@ public class GameOption_online : Photon.MonoBehaviour
 
     private static Color master_color = new Color(66f / 255f, 91f / 255f, 235f / 255f);
     private static Color guest_color = new Color(224f / 255f, 31f / 255f, 31f / 255f);
-    private static Color defalt_color = new Color(255f / 255f, 255f / 255f, 255f / 255f);
+    private static Color default_color = new Color(255f / 255f, 255f / 255f, 255f / 255f);
 
     [SerializeField]
     private Button ok_button = null;
@@ -799,7 +799,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                            optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                         }
                     }
                     break;
@@ -813,7 +813,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                            optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                         }
                     }
                     break;
@@ -827,7 +827,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                            optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                         }
                     }
                     break;
@@ -847,7 +847,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                            optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                         }
                     }
                     break;
@@ -861,7 +861,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                            optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                         }
                     }
                     break;
@@ -875,7 +875,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                            optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                         }
                     }
                     break;
@@ -1010,7 +1010,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                 }
                                 else
                                 {
-                                    optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                                    optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                                 }
                             }
                             break;
@@ -1024,7 +1024,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                 }
                                 else
                                 {
-                                    optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                                    optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                                 }
                             }
                             break;
@@ -1038,7 +1038,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                 }
                                 else
                                 {
-                                    optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                                    optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                                 }
                             }
                             break;
@@ -1064,7 +1064,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                     }
                                     else
                                     {
-                                        optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                                        optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                                     }
                                 }
                                 break;
@@ -1078,7 +1078,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                     }
                                     else
                                     {
-                                        optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                                        optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                                     }
                                 }
                                 break;
@@ -1092,7 +1092,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                     }
                                     else
                                     {
-                                        optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                                        optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                                     }
                                 }
                                 break;
