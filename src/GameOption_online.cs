@@ -65,7 +65,7 @@ public class GameOption_online : Photon.MonoBehaviour
 
     private static Color master_color = new Color(66f / 255f, 91f / 255f, 235f / 255f);
     private static Color guest_color = new Color(224f / 255f, 31f / 255f, 31f / 255f);
-    private static Color defalt_color = new Color(255f / 255f, 255f / 255f, 255f / 255f);
+    private static Color default_color = new Color(255f / 255f, 255f / 255f, 255f / 255f);
 
     [SerializeField]
     private Button ok_button = null;
@@ -258,25 +258,22 @@ public class GameOption_online : Photon.MonoBehaviour
 				}
                 camPosNum = 1;
 			}else{
-				// The curve variables in this branch are named in reverse order compared with the
-				// branch above. Each curve is still evaluated into the same axis it was built
-				// from, so the result matches the first branch.
-				AnimationCurve cz = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.x), new Keyframe(maxTime, cam_m_pos2.x)); 
-				AnimationCurve cy = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.y), new Keyframe(maxTime, cam_m_pos2.y));
-				AnimationCurve cx = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.z), new Keyframe(maxTime, cam_m_pos2.z)); 
+				AnimationCurve ax = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.x), new Keyframe(maxTime, cam_m_pos2.x)); 
+				AnimationCurve ay = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.y), new Keyframe(maxTime, cam_m_pos2.y));
+				AnimationCurve az = new AnimationCurve(new Keyframe(0, centerGameObj.transform.position.z), new Keyframe(maxTime, cam_m_pos2.z)); 
 
-				AnimationCurve bz = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.x), new Keyframe(maxTime, cam_d_rot2.x));
+				AnimationCurve bx = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.x), new Keyframe(maxTime, cam_d_rot2.x));
 				AnimationCurve by = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.y), new Keyframe(maxTime, cam_d_rot2.y));
-				AnimationCurve bx = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.z), new Keyframe(maxTime, cam_d_rot2.z));
+				AnimationCurve bz = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localEulerAngles.z), new Keyframe(maxTime, cam_d_rot2.z));
 
-				AnimationCurve az = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.x), new Keyframe(maxTime, cam_d_pos2.x));
-				AnimationCurve ay = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.y), new Keyframe(maxTime, cam_d_pos2.y));
-				AnimationCurve ax = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.z), new Keyframe(maxTime, cam_d_pos2.z)); 
+				AnimationCurve cx = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.x), new Keyframe(maxTime, cam_d_pos2.x));
+				AnimationCurve cy = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.y), new Keyframe(maxTime, cam_d_pos2.y));
+				AnimationCurve cz = new AnimationCurve(new Keyframe(0, Camera.main.gameObject.transform.localPosition.z), new Keyframe(maxTime, cam_d_pos2.z)); 
 				while(true){
 					time += Time.deltaTime;
-					centerGameObj.transform.position = new Vector3(cz.Evaluate(time), cy.Evaluate(time), cx.Evaluate(time)); 
-					Camera.main.gameObject.transform.localEulerAngles = new Vector3(bz.Evaluate(time), by.Evaluate(time), bx.Evaluate(time)); 
-					Camera.main.gameObject.transform.localPosition = new Vector3(az.Evaluate(time), ay.Evaluate(time), ax.Evaluate(time)); 
+					centerGameObj.transform.position = new Vector3(ax.Evaluate(time), ay.Evaluate(time), az.Evaluate(time)); 
+					Camera.main.gameObject.transform.localEulerAngles = new Vector3(bx.Evaluate(time), by.Evaluate(time), bz.Evaluate(time)); 
+					Camera.main.gameObject.transform.localPosition = new Vector3(cx.Evaluate(time), cy.Evaluate(time), cz.Evaluate(time)); 
 
 					if(time > maxTime){
 						break; 
@@ -385,8 +382,7 @@ public class GameOption_online : Photon.MonoBehaviour
         _pv.RPC("ScoreUpdate_PunRPC", PhotonTargets.All, ms, gs, master);
         // The wait matches the first confetti system's start lifetime, so the next puck appears
         // after the goal effect ends.
-        float time = goal_Kamihubuki_ParticleSystem[0].startLifetime;
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(goal_Kamihubuki_ParticleSystem[0].startLifetime);
 
         // A score equal to match_point ends the match. Pucks are not created once the time limit
         // has already hit zero, because GameSet has already run from TimeLimitCount.
@@ -513,9 +509,9 @@ public class GameOption_online : Photon.MonoBehaviour
             customRoomProperties["GuestName"] = "";
             // These numbers are the guest's default paddle control, shape and size when no guest
             // is present.
-            customRoomProperties["GuestPaddleControl"] = (int)3;
-            customRoomProperties["GuestPaddle"] = (int)2;
-            customRoomProperties["GuestPaddleSize"] = (int)3;
+            customRoomProperties["GuestPaddleControl"] = 3;
+            customRoomProperties["GuestPaddle"] = 2;
+            customRoomProperties["GuestPaddleSize"] = 3;
             customRoomProperties["PlayerNum"] = 1;
             PhotonNetwork.room.SetCustomProperties(customRoomProperties);
             
@@ -602,7 +598,7 @@ public class GameOption_online : Photon.MonoBehaviour
 
         //勝利ポイント
         match_point = (int)customRoomProperties["MatchScore"];
-        gameMatchPoint_Text.text = ((int)match_point).ToString();
+        gameMatchPoint_Text.text = match_point.ToString();
         gameMatchPointUI_Text.text = "- " + match_point.ToString() + "Point Match -";
 
         //制限時間
@@ -639,9 +635,9 @@ public class GameOption_online : Photon.MonoBehaviour
 
             ExitGames.Client.Photon.Hashtable customRoomProperties = PhotonNetwork.room.CustomProperties;
             customRoomProperties["MasterName"] = name;
-            customRoomProperties["MasterPaddleControl"] = (int)OptionManager.RacketType;
-            customRoomProperties["MasterPaddle"] = (int)OptionManager.RacketForm_num;
-            customRoomProperties["MasterPaddleSize"] = (int)OptionManager.RackeSize_num;
+            customRoomProperties["MasterPaddleControl"] = OptionManager.RacketType;
+            customRoomProperties["MasterPaddle"] = OptionManager.RacketForm_num;
+            customRoomProperties["MasterPaddleSize"] = OptionManager.RackeSize_num;
             customRoomProperties["PlayerNum"] = 1;
             PhotonNetwork.room.SetCustomProperties(customRoomProperties);
         }
@@ -664,9 +660,9 @@ public class GameOption_online : Photon.MonoBehaviour
 
             ExitGames.Client.Photon.Hashtable customRoomProperties = PhotonNetwork.room.CustomProperties;
             customRoomProperties["GuestName"] = name;
-            customRoomProperties["GuestPaddleControl"] = (int)OptionManager.RacketType;
-            customRoomProperties["GuestPaddle"] = (int)OptionManager.RacketForm_num;
-            customRoomProperties["GuestPaddleSize"] = (int)OptionManager.RackeSize_num;
+            customRoomProperties["GuestPaddleControl"] = OptionManager.RacketType;
+            customRoomProperties["GuestPaddle"] = OptionManager.RacketForm_num;
+            customRoomProperties["GuestPaddleSize"] = OptionManager.RackeSize_num;
             customRoomProperties["PlayerNum"] = 2;
             PhotonNetwork.room.SetCustomProperties(customRoomProperties);
         }
@@ -803,7 +799,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                            optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                         }
                     }
                     break;
@@ -817,7 +813,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                            optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                         }
                     }
                     break;
@@ -831,7 +827,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                            optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                         }
                     }
                     break;
@@ -851,7 +847,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                            optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                         }
                     }
                     break;
@@ -865,7 +861,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                            optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                         }
                     }
                     break;
@@ -879,7 +875,7 @@ public class GameOption_online : Photon.MonoBehaviour
                         }
                         else
                         {
-                            optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                            optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                         }
                     }
                     break;
@@ -896,7 +892,7 @@ public class GameOption_online : Photon.MonoBehaviour
                     match_point--;
 
                 customRoomProperties["MatchScore"] = match_point;
-                gameMatchPoint_Text.text = ((int)match_point).ToString();
+                gameMatchPoint_Text.text = match_point.ToString();
                 gameMatchPointUI_Text.text = "- " + match_point.ToString() + "Point Match -";
             }
             else
@@ -905,7 +901,7 @@ public class GameOption_online : Photon.MonoBehaviour
                     match_point++;
 
                 customRoomProperties["MatchScore"] = match_point;
-                gameMatchPoint_Text.text = ((int)match_point).ToString();
+                gameMatchPoint_Text.text = match_point.ToString();
                 gameMatchPointUI_Text.text = "- " + match_point.ToString() + "Point Match -";
             }
         }else if (which == 4)//match_time
@@ -1014,7 +1010,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                 }
                                 else
                                 {
-                                    optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                                    optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                                 }
                             }
                             break;
@@ -1028,7 +1024,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                 }
                                 else
                                 {
-                                    optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                                    optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                                 }
                             }
                             break;
@@ -1042,7 +1038,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                 }
                                 else
                                 {
-                                    optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = defalt_color;
+                                    optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[1].color = default_color;
                                 }
                             }
                             break;
@@ -1068,7 +1064,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                     }
                                     else
                                     {
-                                        optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                                        optionvalue0_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                                     }
                                 }
                                 break;
@@ -1082,7 +1078,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                     }
                                     else
                                     {
-                                        optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                                        optionvalue1_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                                     }
                                 }
                                 break;
@@ -1096,7 +1092,7 @@ public class GameOption_online : Photon.MonoBehaviour
                                     }
                                     else
                                     {
-                                        optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = defalt_color;
+                                        optionvalue2_button[i].gameObject.GetComponentsInChildren<Image>()[2].color = default_color;
                                     }
                                 }
                                 break;
