@@ -23,7 +23,7 @@ public class CPUPlaying_Local : MonoBehaviour
     private Vector3 searchsize;            //探索範囲
     float distance, distanceY;
     int control;
-    int dimentionalMove;
+    int dimensionalMove;
 
     //追加
     private Vector3 old_racket_pos;
@@ -60,7 +60,7 @@ public class CPUPlaying_Local : MonoBehaviour
         //追加
         old_racket_pos = this.transform.position;
         racketDefaultZPos = this.transform.position.z;
-        dimentionalMove = SaveGame.Load<int>(dM, 0);
+        dimensionalMove = SaveGame.Load<int>(dM, 0);
     }
 
     /// <summary>
@@ -122,7 +122,7 @@ public class CPUPlaying_Local : MonoBehaviour
             if (Mathf.Abs(this.transform.position.x - colliders[0].transform.position.x) < (racketscale / 2 + colliders[0].transform.localScale.x / 2))
             {
                 distance = (colliders[0].transform.position.x + colliders[0].transform.localScale.x / 2) - (this.transform.position.x + racketscale / 2);
-                if (dimentionalMove == 1)
+                if (dimensionalMove == 1)
                 {
                     distanceY = (colliders[0].transform.position.z) - (this.transform.position.z);
                 }
@@ -131,7 +131,7 @@ public class CPUPlaying_Local : MonoBehaviour
             else if (Mathf.Abs(this.transform.position.x - colliders[0].transform.position.x) <= (racketscale / 2))
             {
                 distance = (colliders[0].transform.position.x) - (this.transform.position.x);
-                if (dimentionalMove == 1)
+                if (dimensionalMove == 1)
                 {
                     distanceY = (colliders[0].transform.position.z) - (this.transform.position.z + racketscale / 2);
                 }
@@ -140,7 +140,7 @@ public class CPUPlaying_Local : MonoBehaviour
             else
             {
                 distance = (colliders[0].transform.position.x) - (this.transform.position.x + racketscale / 2);
-                if (dimentionalMove == 1)
+                if (dimensionalMove == 1)
                 {
                     distanceY = (colliders[0].transform.position.z + colliders[0].transform.localScale.z / 2) - (this.transform.position.z + racketscale / 2);
                 }
@@ -155,7 +155,7 @@ public class CPUPlaying_Local : MonoBehaviour
         // Moves a fraction of the gap per step; with level 4 and strength 1, 5/200 of the
         // distance.
         Vector3 Pos = new Vector3(this.transform.position.x + distance * ((float)(search_level + strong) / full), this.transform.position.y, this.transform.position.z);
-        if (dimentionalMove == 1)
+        if (dimensionalMove == 1)
         {
             Pos.z = this.transform.position.z + distanceY * ((float)(search_level + strong) / full);
         }
@@ -174,7 +174,7 @@ public class CPUPlaying_Local : MonoBehaviour
             this.transform.position = Pos;
         }
         // Depth limits are kept between racketscale and the start depth.
-        if (dimentionalMove == 1)
+        if (dimensionalMove == 1)
         {
             if (Pos.z < 0 + racketscale)
             {

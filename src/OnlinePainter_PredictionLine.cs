@@ -12,8 +12,8 @@ public class OnlinePainter_PredictionLine : MonoBehaviour
     private const float Top = 1.545f;
     private const float Bottom = -1.545f;
     private const float GhostPadPosition_y = 0.15f;
-    private const float GhostPadMasterPostion_z = -1.245f;
-    private const float GhostPadGuestPostion_z = 1.245f;
+    private const float GhostPadMasterPosition_z = -1.245f;
+    private const float GhostPadGuestPosition_z = 1.245f;
 
     private Rigidbody moveObject_Rigidbody;
     private LineRenderer lineRenderer;
@@ -64,20 +64,20 @@ public class OnlinePainter_PredictionLine : MonoBehaviour
             return false;
         }
 
-        Vector3 display_point = Get_GhostHokeyDisplayPosition(points[points.Length - 1], points[points.Length - 2]);
+        Vector3 display_point = Get_GhostHockeyDisplayPosition(points[points.Length - 1], points[points.Length - 2]);
         GetComponent<GhostPadDisplayer>().Display_Pad(display_point);
 
         return true;
     }
 
 
-    private Vector3 Get_GhostHokeyDisplayPosition(Vector3 to_point, Vector3 from_point)
+    private Vector3 Get_GhostHockeyDisplayPosition(Vector3 to_point, Vector3 from_point)
     {
         float ghostPadPositionZ;
         // Each side's pad line lies 0.3 inside its own wall: -1.245 for the master, +1.245 for a
         // guest.
-        if (PhotonNetwork.isMasterClient) { ghostPadPositionZ = GhostPadMasterPostion_z; }
-        else { ghostPadPositionZ = GhostPadGuestPostion_z; }
+        if (PhotonNetwork.isMasterClient) { ghostPadPositionZ = GhostPadMasterPosition_z; }
+        else { ghostPadPositionZ = GhostPadGuestPosition_z; }
 
         // x change per unit of z, so a path straight along z keeps its x.
         float slope_zx = (from_point.x - to_point.x) / (from_point.z - to_point.z);

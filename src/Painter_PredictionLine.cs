@@ -56,7 +56,7 @@ public class Painter_PredictionLine : MonoBehaviour
             return false; 
         }
 
-        Vector3 display_point = Get_GhostHokeyDisplayPosition(points[points.Length-1], points[points.Length-2]);
+        Vector3 display_point = Get_GhostHockeyDisplayPosition(points[points.Length-1], points[points.Length-2]);
         GetComponent<GhostPadDisplayer>().Display_Pad(display_point);
 
         return true;
@@ -131,7 +131,7 @@ public class Painter_PredictionLine : MonoBehaviour
         return to_point;
     }
         
-    private Vector3 Get_GhostHokeyDisplayPosition(Vector3 to_point, Vector3 from_point)
+    private Vector3 Get_GhostHockeyDisplayPosition(Vector3 to_point, Vector3 from_point)
     {
         // x change per unit of z, so a path straight along z keeps its x.
         float slope_zx = (from_point.x - to_point.x) / (from_point.z - to_point.z);

@@ -45,7 +45,7 @@ public class Racket : Photon.MonoBehaviour
 
     Rigidbody rb;
 
-    int dimentionalMove;
+    int dimensionalMove;
 
     private float racketDefaultZPos;
 
@@ -109,7 +109,7 @@ public class Racket : Photon.MonoBehaviour
 
         }
 
-                dimentionalMove = (int)CustomProperties["DimensionalMotion"];
+                dimensionalMove = (int)CustomProperties["DimensionalMotion"];
 
         pre = move_value - -move_value;
 
@@ -198,7 +198,7 @@ public class Racket : Photon.MonoBehaviour
 
         Vector3 _mousepos;
 
-        if (dimentionalMove == 0)
+        if (dimensionalMove == 0)
         {
             _mousepos = new Vector3(Input.mousePosition.x, racketPos.y, racketPos.z);
         }
@@ -209,7 +209,7 @@ public class Racket : Photon.MonoBehaviour
 
         Vector3 position = Camera.main.ScreenToWorldPoint(_mousepos);
 
-        if (dimentionalMove == 0)
+        if (dimensionalMove == 0)
         {
             position.y = this.transform.position.y;
             position.z = this.transform.position.z;
@@ -234,7 +234,7 @@ public class Racket : Photon.MonoBehaviour
 
         // In 3D mode each side may move between its starting Z and one racket scale short of the
         // centre line.
-        if (dimentionalMove == 1)
+        if (dimensionalMove == 1)
         {
             if (owner == 0)
             {

@@ -21,7 +21,7 @@ public class Racket_Local : MonoBehaviour
     private int Mom = 10;
 
     // 次元モード
-    int dimentionalMove;
+    int dimensionalMove;
     float racketDefaultZPos;
 
     // ラケットの移動量を求めるために必要な前値
@@ -49,7 +49,7 @@ public class Racket_Local : MonoBehaviour
         old_racket_pos = transform.position;
 
         // 0 means x-only motion, which is used when nothing is saved under this key.
-        dimentionalMove = SaveGame.Load<int>(dM, 0);
+        dimensionalMove = SaveGame.Load<int>(dM, 0);
 
         racketDefaultZPos= this.transform.position.z;
     }
@@ -90,7 +90,7 @@ public class Racket_Local : MonoBehaviour
     {
         Vector3 racketApos = Camera.main.WorldToScreenPoint(this.transform.position);
         Vector3 mousePos;
-        if (dimentionalMove == 0)
+        if (dimensionalMove == 0)
         {
             // Reusing the racket's screen z keeps the converted point at the racket's depth.
             mousePos = new Vector3(Input.mousePosition.x, racketApos.y, racketApos.z);
@@ -100,7 +100,7 @@ public class Racket_Local : MonoBehaviour
             mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, racketApos.z);
         }
         Vector3 mouse = Camera.main.ScreenToWorldPoint(mousePos);
-        if (dimentionalMove == 0)
+        if (dimensionalMove == 0)
         {
             mouse.y= this.transform.position.y;
             mouse.z = this.transform.position.z;
@@ -123,7 +123,7 @@ public class Racket_Local : MonoBehaviour
         }
 
         //ラケットを前でのみ移動されるようにしている処理
-        if (dimentionalMove == 1)
+        if (dimensionalMove == 1)
         {
             if (rackPos.z > 0-racketscale)
             {

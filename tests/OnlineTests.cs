@@ -205,7 +205,7 @@ public class OnlineTests
         Vector3 End(Vector3 velocity) { painter.GetComponent<Rigidbody>().velocity = velocity; return ((Vector3[])Call("Get_FuturePoint")).Last(); }
         painter.transform.position = new Vector3(0.5f, 0.1f, 0);
         Assert.Equal(new Vector3(0.5f, 0.1f, -1.545f), End(new Vector3(0, 0, -1)));
-        Assert.Equal(0.5f, ((Vector3)Call("Get_GhostHokeyDisplayPosition", new Vector3(0.5f, 0.1f, -1.545f), new Vector3(0.5f, 0.1f, -0.5f))).x);
+        Assert.Equal(0.5f, ((Vector3)Call("Get_GhostHockeyDisplayPosition", new Vector3(0.5f, 0.1f, -1.545f), new Vector3(0.5f, 0.1f, -0.5f))).x);
         painter.transform.position = new Vector3(0, 0.1f, 0);
         Assert.Equal(-1.545f, End(new Vector3(-3, 0, -2)).z);
         Assert.InRange(End(new Vector3(-3, 0, -2)).x, -2.32f, -2.31f);
