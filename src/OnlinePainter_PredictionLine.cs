@@ -156,6 +156,8 @@ public class OnlinePainter_PredictionLine : MonoBehaviour
     {
         float slope = (from_point.z - to_point.z) / (from_point.x - to_point.x);
         float intercept = to_point.z - (slope * to_point.x);
+        // x change per unit of z, so a path straight along z keeps its x at an end wall.
+        float slope_zx = (from_point.x - to_point.x) / (from_point.z - to_point.z);
 
         if (to_point.x < Left)
         {
@@ -167,14 +169,14 @@ public class OnlinePainter_PredictionLine : MonoBehaviour
         }
 
         // Checked after the side walls too, so a step past a corner ends on the end wall it meets
-        // first. x follows z along the step, so a path straight along z keeps its x.
+        // first.
         if (to_point.z < Bottom)
         {
-            to_point = new Vector3(to_point.x + (Bottom - to_point.z) * (from_point.x - to_point.x) / (from_point.z - to_point.z), to_point.y, Bottom);
+            to_point = new Vector3(to_point.x + (Bottom - to_point.z) * slope_zx, to_point.y, Bottom);
         }
         else if (to_point.z > Top)
         {
-            to_point = new Vector3(to_point.x + (Top - to_point.z) * (from_point.x - to_point.x) / (from_point.z - to_point.z), to_point.y, Top);
+            to_point = new Vector3(to_point.x + (Top - to_point.z) * slope_zx, to_point.y, Top);
         }
 
         return to_point;

@@ -106,6 +106,8 @@ public class Painter_PredictionLine : MonoBehaviour
         // the x-z plane.
         float slope = (from_point.z - to_point.z) / (from_point.x - to_point.x);
         float intercept = to_point.z - (slope * to_point.x);
+        // x change per unit of z, so a path straight along z keeps its x at an end wall.
+        float slope_zx = (from_point.x - to_point.x) / (from_point.z - to_point.z);
 
         // Side walls are tested first; the end walls after them, so a step leaving through a corner
         // ends on the end wall it meets first.
@@ -118,14 +120,13 @@ public class Painter_PredictionLine : MonoBehaviour
             to_point = new Vector3(Right, to_point.y, Right * slope + intercept);
         }
 
-        // x follows z along the step, so a path straight along z keeps its x.
         if (to_point.z < Bottom)
         {
-            to_point = new Vector3(to_point.x + (Bottom - to_point.z) * (from_point.x - to_point.x) / (from_point.z - to_point.z), to_point.y, Bottom);
+            to_point = new Vector3(to_point.x + (Bottom - to_point.z) * slope_zx, to_point.y, Bottom);
         }
         else if (to_point.z > Top)
         {
-            to_point = new Vector3(to_point.x + (Top - to_point.z) * (from_point.x - to_point.x) / (from_point.z - to_point.z), to_point.y, Top);
+            to_point = new Vector3(to_point.x + (Top - to_point.z) * slope_zx, to_point.y, Top);
         }
 
         return to_point;
