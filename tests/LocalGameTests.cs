@@ -1,4 +1,4 @@
-// L1-L5: the match against the computer (local_Game), through the Player (L4's exact path in-process).
+// L1-L5: the match against the computer (local_Game), through the Player (L4's exact path and L2's wall press in-process).
 using System;
 using System.IO;
 using System.Linq;
@@ -29,6 +29,16 @@ public class LocalGameTests
         var m = Regex.Matches(output, "^" + Regex.Escape(path) + " active=.*(\n  .*)*", RegexOptions.Multiline);
         Assert.True(m.Count > n, "no show #" + n + " of " + path + ":\n" + output);
         return m[n].Value;
+    }
+
+    /// <summary>Starts local_Game in this process, as the Player does, with its build folder in root.</summary>
+    static void LoadInProcess(string root)
+    {
+        Host.SetDataPath(root + "/Player_Data");
+        Host.SetPersistentDataPath(root + "/Player_Data/persistent");
+        Type.GetType("Scenes, Player").GetMethod("Register", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
+        Host.LoadScene("local_Game");
+        Host.Frame();
     }
 
     static float[] Vec(string shown, string key)
@@ -106,6 +116,25 @@ public class LocalGameTests
         Assert.Equal(0f, x[0], 2);
         Assert.InRange(x[1] + 4.465f / 2, -0.006f, 0.006f);         // span 2 * 2.52 - racket 0.375 - wall 0.2
         Assert.InRange(x[2] + 4.465f / 2 - 4.465f / 10, -0.006f, 0.006f);
+
+        // The computer's racket, stepping to the left wall, presses the puck into it: the puck stays on the table.
+        LoadInProcess(PlayerProcess.NewRoot());
+        Assert.True(Host.Click(Host.FindPath("Canvas/Settings/OK")));
+        Host.Wait(5.7f);
+        var pad = GameObject.FindWithTag("Pad");
+        var cpu = GameObject.FindWithTag("EnemyRacket");
+        cpu.GetComponent<CPUPlaying_Local>().enabled = false;
+        var at = cpu.transform.position;
+        pad.transform.position = new Vector3(-2.2f, pad.transform.position.y, at.z);
+        pad.GetComponent<Rigidbody>().velocity = new Vector3(-0.6f, 0, 0);
+        for (float racketX = -1.8f; racketX > -2.23f; racketX -= 0.01f)
+        {
+            cpu.transform.position = new Vector3(racketX, at.y, at.z);
+            Host.Frame();
+        }
+        Host.Wait(2);
+        Assert.InRange(pad.transform.position.x, -2.675f, 2.675f);
+        Assert.InRange(pad.transform.position.z, -1.9f, 1.9f);
     }
 
     [Fact]
@@ -145,11 +174,7 @@ public class LocalGameTests
     public void L4_PredictionLineEndsOnAWallAndShowsTheGhostOnTheRacketLine()
     {
         var root = PlayerProcess.NewRoot();
-        Host.SetDataPath(root + "/Player_Data");
-        Host.SetPersistentDataPath(root + "/Player_Data/persistent");
-        Type.GetType("Scenes, Player").GetMethod("Register", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
-        Host.LoadScene("local_Game");
-        Host.Frame();
+        LoadInProcess(root);
         var toggle = Host.FindPath("Canvas/HUD/PredictionLine");
         Assert.True(Host.Click(toggle));
         Assert.True(Host.Click(Host.FindPath("Canvas/Settings/OK")));

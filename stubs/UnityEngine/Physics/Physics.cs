@@ -7,7 +7,7 @@ namespace UnityEngine
     /// <summary>
     /// Each step moves the non-kinematic bodies, then checks every collider of such a body against every
     /// other collider (not of the same body or hierarchy) as world boxes. A pair that starts to overlap
-    /// pushes the moving side(s) out along the axis of least overlap (unless frozen on it), reflects the
+    /// pushes the moving side(s) out along the axis of least overlap one of them can move on, reflects the
     /// velocity along it when moving in, and sends OnCollisionEnter to both sides; a pair still in contact
     /// is kept apart; a parting pair gets OnCollisionExit. Pairs with a trigger get OnTriggerEnter/Exit and
     /// no push. Touching boxes do not collide, so a puck frozen in Y that rests on the table never hits it.
@@ -103,12 +103,15 @@ namespace UnityEngine
             foreach (Action message in messages) message();
         }
 
-        // Pushes the moving side(s) apart along the axis of least overlap (a side frozen on it stays)
-        // and, on entering, reflects a velocity that points into the other side. Returns the normal
-        // from b into a.
+        // Pushes the moving side(s) apart along the axis of least overlap that one of them can move on
+        // (of all axes when neither can; a side frozen on it stays) and, on entering, reflects a velocity
+        // that points into the other side. Returns the normal from b into a.
         static Vector3 Separate(Rigidbody bodyA, Rigidbody bodyB, Vector3 minA, Vector3 maxA, Vector3 minB, Vector3 maxB, Vector3 depth, bool reflect)
         {
-            int axis = depth.x <= depth.y && depth.x <= depth.z ? 0 : depth.y <= depth.z ? 1 : 2;
+            int axis = -1;
+            for (int i = 0; i < 3; i++)
+                if ((Free(bodyA, i) || Free(bodyB, i)) && (axis < 0 || depth[i] < depth[axis])) axis = i;
+            if (axis < 0) axis = depth.x <= depth.y && depth.x <= depth.z ? 0 : depth.y <= depth.z ? 1 : 2;
             float gap = minA[axis] + maxA[axis] - minB[axis] - maxB[axis];
             float approach = (Velocity(bodyA) - Velocity(bodyB))[axis];
             float sign = gap > 0f || gap == 0f && approach < 0f ? 1f : -1f;
