@@ -39,13 +39,13 @@ public class CPUPlaying_Local : MonoBehaviour
         GameManager_Local game_manage = FindObjectOfType<GameManager_Local>();
         // Strength grows with the game setting and scales both search box size and step speed.
         strong = 1 + game_manage.cs_g;
-        racketscale = this.transform.lossyScale.x * (0.75f + 0.25f * game_manage.ps_g);
         sidewall_scale = GameObject.FindGameObjectWithTag("SideWall").transform.lossyScale.x / 2;
 
         //パドルの大きさ調整
         float ps = (0.75f + 0.25f * game_manage.ps_g);
         // Settings 0 to 3 scale the paddle by 0.75 to 1.5 times.
         this.transform.localScale = this.transform.localScale * ps;
+        racketscale = this.transform.lossyScale.x;
         if (game_manage.pt_g == GameManager_Local.PointType_Remote.modeTwo)
         {
             // This value also drives the wall clamp, so halving it lets the paddle go further out.

@@ -175,7 +175,7 @@ public class GoalEffect : MonoBehaviour
     {
         Debug.Log("Positioning");
 
-        if ((pos.x < Road_X[1] || pos.x > Road_X[1]) && pos.y == Road_Y[1])
+        if (pos.x != Road_X[1] && pos.y == Road_Y[1])
         {
             x = Road_X[1] - Road_X[0];
             // Speed is distance / sep per second: from 0 to 90 with sep 30 gives 3 units/s.
@@ -190,7 +190,7 @@ public class GoalEffect : MonoBehaviour
                 Pos.position = pos;
             }
         }
-        else if (pos.x == Road_X[2] && (pos.y < Road_Y[2] || pos.y > Road_Y[2]))
+        else if (pos.x == Road_X[2] && pos.y != Road_Y[2])
         {
             y = Road_Y[2] - Road_Y[1];
             dy = y / sep;
@@ -241,7 +241,7 @@ public class GoalEffect : MonoBehaviour
     void Positioning2()
     {
         Debug.Log("Positioning2");
-        if ((pos.x > Road_X[1] || pos.x < Road_X[1]) && pos.y == Road_Y[1])
+        if (pos.x != Road_X[1] && pos.y == Road_Y[1])
         {
             x = Road_X[1] - Road_X[0];
             dx = x / sep;
@@ -254,7 +254,7 @@ public class GoalEffect : MonoBehaviour
                 Pos.position = pos;
             }
         }
-        else if (pos.x == Road_X[2] && (pos.y < Road_Y[2] || pos.y > Road_Y[2]))
+        else if (pos.x == Road_X[2] && pos.y != Road_Y[2])
         {
             y = Road_Y[2] - Road_Y[1];
             dy = y / sep;

@@ -164,7 +164,7 @@ public class GoalEffect2 : MonoBehaviour
     {
         Debug.Log("Positioning");
 
-        if ((pos.x < Road_X[1] || pos.x > Road_X[1]) && pos.y == Road_Y[1])
+        if (pos.x != Road_X[1] && pos.y == Road_Y[1])
         {
             x = Road_X[1] - Road_X[0];
             // With a path from 0 to 90 and sep 30, the speed is 3 units/s.
@@ -178,7 +178,7 @@ public class GoalEffect2 : MonoBehaviour
                 Pos.position = pos;
             }
         }
-        else if (pos.x == Road_X[2] && (pos.y < Road_Y[2] || pos.y > Road_Y[2]))
+        else if (pos.x == Road_X[2] && pos.y != Road_Y[2])
         {
             y = Road_Y[2] - Road_Y[1];
             dy = y / sep;
@@ -226,7 +226,7 @@ public class GoalEffect2 : MonoBehaviour
     void Positioning2()
     {
         Debug.Log("Positioning2");
-        if ((pos.x > Road_X[1] || pos.x < Road_X[1]) && pos.y == Road_Y[1])
+        if (pos.x != Road_X[1] && pos.y == Road_Y[1])
         {
             x = Road_X[1] - Road_X[0];
             dx = x / sep;
@@ -239,7 +239,7 @@ public class GoalEffect2 : MonoBehaviour
                 Pos.position = pos;
             }
         }
-        else if (pos.x == Road_X[2] && (pos.y < Road_Y[2] || pos.y > Road_Y[2]))
+        else if (pos.x == Road_X[2] && pos.y != Road_Y[2])
         {
             y = Road_Y[2] - Road_Y[1];
             dy = y / sep;
