@@ -135,6 +135,10 @@ public class LocalGameTests
         Host.Wait(2);
         Assert.InRange(pad.transform.position.x, -2.675f, 2.675f);
         Assert.InRange(pad.transform.position.z, -1.9f, 1.9f);
+        // The racket, having sent the puck back into the wall it touches, goes away: the puck leaves the wall.
+        cpu.transform.position = at;
+        Host.Wait(2);
+        Assert.InRange(pad.transform.position.x, -2.4f, 2.675f);
     }
 
     [Fact]

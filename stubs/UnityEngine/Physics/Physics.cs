@@ -9,7 +9,8 @@ namespace UnityEngine
     /// other collider (not of the same body or hierarchy) as world boxes. A pair that starts to overlap
     /// pushes the moving side(s) out along the axis of least overlap one of them can move on, reflects the
     /// velocity along it when moving in, and sends OnCollisionEnter to both sides; a pair still in contact
-    /// is kept apart; a parting pair gets OnCollisionExit. Pairs with a trigger get OnTriggerEnter/Exit and
+    /// is kept apart, and a side of it still moving in is turned back and both get OnCollisionEnter as at
+    /// a first contact; a parting pair gets OnCollisionExit. Pairs with a trigger get OnTriggerEnter/Exit and
     /// no push. Touching boxes do not collide, so a puck frozen in Y that rests on the table never hits it.
     /// </summary>
     public static class Physics
@@ -74,8 +75,9 @@ namespace UnityEngine
                         continue;
                     }
                     if (Least(depth) <= 0f && was) continue;
-                    Vector3 normal = Separate(bodyA, bodyB, minA, maxA, minB, maxB, depth, !was);
-                    if (was) continue;
+                    bool enter = !was;
+                    Vector3 normal = Separate(bodyA, bodyB, minA, maxA, minB, maxB, depth, ref enter);
+                    if (!enter) continue;
                     a.WorldBox(out minA, out maxA);
                     b.WorldBox(out minB, out maxB);
                     Vector3 point = (Vector3.Max(minA, minB) + Vector3.Min(maxA, maxB)) * 0.5f;
@@ -104,9 +106,9 @@ namespace UnityEngine
         }
 
         // Pushes the moving side(s) apart along the axis of least overlap that one of them can move on
-        // (of all axes when neither can; a side frozen on it stays) and, on entering, reflects a velocity
-        // that points into the other side. Returns the normal from b into a.
-        static Vector3 Separate(Rigidbody bodyA, Rigidbody bodyB, Vector3 minA, Vector3 maxA, Vector3 minB, Vector3 maxB, Vector3 depth, bool reflect)
+        // (of all axes when neither can; a side frozen on it stays) and reflects a velocity that points
+        // into the other side, setting turned when it does. Returns the normal from b into a.
+        static Vector3 Separate(Rigidbody bodyA, Rigidbody bodyB, Vector3 minA, Vector3 maxA, Vector3 minB, Vector3 maxB, Vector3 depth, ref bool turned)
         {
             int axis = -1;
             for (int i = 0; i < 3; i++)
@@ -121,13 +123,15 @@ namespace UnityEngine
             float push = freeA && freeB ? depth[axis] * 0.5f : depth[axis];
             if (freeA) bodyA.transform.position += normal * push;
             if (freeB) bodyB.transform.position -= normal * push;
-            if (reflect) { Reflect(bodyA, axis, sign); Reflect(bodyB, axis, -sign); }
+            if (Reflect(bodyA, axis, sign) | Reflect(bodyB, axis, -sign)) turned = true;
             return normal;
         }
 
-        static void Reflect(Rigidbody body, int axis, float outward)
+        static bool Reflect(Rigidbody body, int axis, float outward)
         {
-            if (body != null && body.velocity[axis] * outward < 0f) body.velocity[axis] = -body.velocity[axis];
+            if (body == null || body.velocity[axis] * outward >= 0f) return false;
+            body.velocity[axis] = -body.velocity[axis];
+            return true;
         }
 
         static Collision Hit(Collider other, Vector3 point, Vector3 normal)
